@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class BoostEnergyAmplifier : Boost
+{
+
+    public int amount;
+
+    public override void useBoost()
+    {
+        for (int i = 0; i < amount; i++)
+        {
+            IAGlobalController.getPlayerController().increaseEnergyMax();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Each phase has a pre step and a bool step, presumably repeated until it returns true.
+/// </summary>
+public interface IRamielState {
+    void preBeginState();
+    bool beginState();
+
+    void preUpdateState();
+    bool updateState();
+
+    void preEndState();
+    bool endState();
+    void postEndState();
+}
