@@ -86,7 +86,7 @@ public class CenterTurretBody : EnemyController
     protected override void doDamageExplosion(ExplosionController explosion)
     {
         // Explosions of the Enemy type, such as the orbiter's own blast, never hurt the turret.
-        if (explosion.explosionDamageType == ExplosionController.ExplosionDamageType.Enemy)
+        if (explosion.explosionDamageType == ExplosionController.ExplosionDamageType.Enemies)
         {
             return;
         }

@@ -219,7 +219,7 @@ public abstract class EnemyController : MonoBehaviour
                 collisionWithPlayer(other.gameObject);
                 break;
             case "Explosion":
-                if (other.GetComponentInParent<ExplosionController>().explosionDamageType == ExplosionController.ExplosionDamageType.None
+                if (other.GetComponentInParent<ExplosionController>().explosionDamageType == ExplosionController.ExplosionDamageType.All
                     || other.GetComponentInParent<ExplosionController>().explosionDamageType == ExplosionController.ExplosionDamageType.Enemies)
                 {
                     // Explosions share the same invincibility window as ammo, so one blast cannot
@@ -243,7 +243,7 @@ public abstract class EnemyController : MonoBehaviour
         switch (other.gameObject.tag)
         {
             case "Explosion":
-                if (other.GetComponentInParent<ExplosionController>().explosionDamageType == ExplosionController.ExplosionDamageType.None
+                if (other.GetComponentInParent<ExplosionController>().explosionDamageType == ExplosionController.ExplosionDamageType.All
                     || other.GetComponentInParent<ExplosionController>().explosionDamageType == ExplosionController.ExplosionDamageType.Enemies)
                 {
                     if (invencibilityTimer < Time.time)

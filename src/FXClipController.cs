@@ -15,6 +15,11 @@ public class FXClipController : MonoBehaviour {
 
     public AudioClip[] audioClips;
 
+    public static class fxClipIndex {
+        public const int AntiAntivirus_start = 0;
+        public const int AntiAntivirus_restore = 1;
+    }
+
     // Use this for initialization
     void Awake () {
         audioSource = this.GetComponent<AudioSource>();

@@ -36,7 +36,7 @@ public class FinalBossAttackCameraRound : MonoBehaviour
 			
 			CameraTrackerMinion minionController = minionsPool.getObjectFromPool (PoolableEnum.CameraTrackerMinion).GetComponent<CameraTrackerMinion> ();
 			minionController.onSpawn ();
-			minionController.launch (Vector3.zero, minionsPool);
+			minionController.launch (Vector3.zero, minionsPool, null);
 
 			minionController.transform.rotation = Random.rotation;
 			minionController.transform.position = spawnPoints[i].transform.position;

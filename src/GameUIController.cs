@@ -82,7 +82,7 @@ public class GameUIController : MonoBehaviour
 	//method that will be called when the pause button is clicked
 	public void pauseGame()
 	{
-		if (GameStateController.instance.CurrentGameState == GameStateController.GameState.GAMEPLAY)
+		if (GameStateController.instance.CurrentGameState == GameStateController.GameState.GameStarted)
 		{
 			GetComponent<SoundFXController>().playClip("buttonClick");
 			GameStateController.instance.pauseGame();

@@ -64,7 +64,7 @@ public class StageManager : MonoBehaviour
             killBossAchievement = null;
         }
 
-        bool boss = killBossAchievement == null ? false : (AchievementCenterController.instance.GamesPlayed < 15 && (killBossAchievement.State == Achievement.AchievementState.ToDo || killBossAchievement.State == Achievement.AchievementState.InProgress));
+        bool boss = killBossAchievement == null ? false : (AchievementCenterController.instance.GamesPlayed < 15 && (killBossAchievement.State == Achievement.AchievementState.Locked || killBossAchievement.State == Achievement.AchievementState.InProgress));
 
         // The count includes the stages that loadStagePrefabs just parented here. The loop order
         // does not matter because the list is shuffled afterwards.

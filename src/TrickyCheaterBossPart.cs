@@ -125,7 +125,7 @@ public class TrickyCheaterBossPart : MonoBehaviour
         switch (other.gameObject.tag)
         {
             case "Explosion":
-                if (other.GetComponentInParent<ExplosionController>().explosionDamageType == ExplosionController.ExplosionDamageType.None
+                if (other.GetComponentInParent<ExplosionController>().explosionDamageType == ExplosionController.ExplosionDamageType.All
                     || other.GetComponentInParent<ExplosionController>().explosionDamageType == ExplosionController.ExplosionDamageType.Enemies)
                 {
                     boss.partCollisionWithExplosion(this, other.GetComponentInParent<ExplosionController>());

@@ -12,7 +12,7 @@ public class TutorialGameUIController : MonoBehaviour {
     {
         // Pauses only while Playing, so pressing back while already paused neither pauses again
         // nor plays the click.
-        if (GameStateController.instance.CurrentGameState.Equals(GameState.Playing))
+        if (GameStateController.instance.CurrentGameState.Equals(GameStateController.GameState.GameStarted))
         {
             GetComponent<SoundFXController>().playClip("buttonClick");
             GameStateController.instance.pauseGame();
