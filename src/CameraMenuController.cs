@@ -207,9 +207,9 @@ public class CameraMenuController : MonoBehaviour {
 		{
 			timer += Time.deltaTime;
 
-      		// Each frame adds the full angles/time step regardless of deltaTime; the final
-      		// assignment below corrects the total to source + angles.
-      		aux.x = transform.localEulerAngles.x + angles / time;
+      		// Each frame adds its deltaTime share of angles/time; the final assignment below
+      		// corrects the total to source + angles.
+      		aux.x = transform.localEulerAngles.x + angles / time * Time.deltaTime;
     		transform.localEulerAngles = aux;
 
             // Past 0.7 s the glitch is turned on and is not switched off by this coroutine.

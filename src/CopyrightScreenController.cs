@@ -42,7 +42,7 @@ public class CopyrightScreenController : MonoBehaviour
 		coverBackground.gameObject.SetActive(true);
 		coverBackground.color = auxColor;
 
-		yield return asyncOp;
+		while(asyncOp.progress < 0.9f) yield return null;
 
 		// Fades the cover from transparent to opaque over about 0.8 s of unscaled time.
 		while(counter <= 0.8f)

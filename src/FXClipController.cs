@@ -35,13 +35,11 @@ public class FXClipController : MonoBehaviour {
 
     void Start()
     {
+        volumeReduction = SavedDataController.instance.SettingsSavedData.FxVolume / 100f;
         if (playOnStart)
         {
             playClip();
         }
-        // Read after playOnStart, so a clip started here uses the default factor 1 until the next
-        // volume change.
-        volumeReduction = SavedDataController.instance.SettingsSavedData.FxVolume / 100f;
     }
 	
 	// Update is called once per frame

@@ -31,12 +31,11 @@ public class MultiFXClipController : MonoBehaviour {
 
     void Start()
     {
+        volumeReduction = SavedDataController.instance.SettingsSavedData.FxVolume / 100f;
         if (playOnStart)
         {
-            // Plays before volumeReduction is loaded, so this clip starts at the default factor 1.
             playClip(0);
         }
-        volumeReduction = SavedDataController.instance.SettingsSavedData.FxVolume / 100f;
     }
 	
 	// Update is called once per frame

@@ -146,7 +146,7 @@ public class SettingsMenuController : MonoBehaviour
 		yield return new WaitForSeconds(.08f);
 		GetComponent<SoundFXController>().playClip("buttonClick", .95f);
 		yield return new WaitForSeconds(.08f);
-		GetComponent<SoundFXController>().playClip("buttonClick", .1f);
+		GetComponent<SoundFXController>().playClip("buttonClick", 1f);
 	}
 
 	private void openSecondModal(){
