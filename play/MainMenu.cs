@@ -13,7 +13,7 @@ public static partial class Scenes
     {
         Build.Object("BetaCenter").Add<BetaCenterController>();
         Build.SavedData();
-        Build.Object("AchievementCenter").Add<AchievementCenterController>();
+        MissionCenter();
         Build.Object("BoostCenter").Add<BoostCenterController>();
         Build.Object("AdCenter").Add<AdCenterController>();
         Build.Object("SoundFXCenter").Add<SoundFXCenter>(s => { s.startAudioSources = 10; s.maxAudioSources = 20; });
@@ -97,6 +97,7 @@ public static partial class Scenes
         missions.Sounds("buttonClick");
         AchievementsMenuController missionsMenu = missions.Add<AchievementsMenuController>(a => a.cameraMenu = camera);
         Build.Button(missions.transform, missionsMenu, "backMainMenu", "backMainMenu_Missions");
+        MissionsMenu(menu, missions.transform);
 
         GameObject popUp = Build.UI("PopUpNotification", canvas);
         popUp.Sounds("notificationPopUp");

@@ -68,17 +68,21 @@ public class AchievementUI : MonoBehaviour
         if (achievement.chipRewardPerLevel[achievement.CurrentLevel] > 0)
         {
             achievementChipRewardText.text = achievement.chipRewardPerLevel[achievement.CurrentLevel].ToString();
+            achievementChipRewardText.gameObject.SetActive(true);
+            chipIcon.gameObject.SetActive(true);
         }
         else
         {
-            // Hidden reward widgets are never re-enabled here, so a row that later gains a reward
-            // at a higher level keeps that reward hidden.
+            // A level with no reward hides it; the branch above shows it again for a later level
+            // of the same row that has one.
             achievementChipRewardText.gameObject.SetActive(false);
             chipIcon.gameObject.SetActive(false);
         }
         if (achievement.bitRewardPerLevel[achievement.CurrentLevel] > 0)
         {
             achievementBitRewardText.text = achievement.bitRewardPerLevel[achievement.CurrentLevel].ToString();
+            achievementBitRewardText.gameObject.SetActive(true);
+            bitIcon.gameObject.SetActive(true);
         }
         else
         {

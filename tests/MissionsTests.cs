@@ -1,0 +1,175 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Advertisements;
+using UnityEngine.Analytics;
+using UnityEngine.UI;
+using Xunit;
+
+public class MissionsTests : PlayTest
+{
+    const string Row = "Canvas/Missions/MissionsList/Content/MissionRow(Clone)/";
+
+    /// <summary>MainMenu behind the expiry check, the tutorial done.</summary>
+    static SavedDataController Menu()
+    {
+        Restart("MainMenu");
+        GameObject.Find("BetaCenter").SetActive(false);
+        SavedDataController.instance.SettingsSavedData.TutorialDone = true;
+        return SavedDataController.instance;
+    }
+
+    static bool Shows(string line) { return ScreenPrinter.Texts().Contains(line); }
+
+    /// <summary>The rows on screen, in list order.</summary>
+    static AchievementUI[] Rows()
+    {
+        return Host.Live().Select(go => go.GetComponent<AchievementUI>()).Where(ui => ui != null && ui.gameObject.activeInHierarchy).ToArray();
+    }
+
+    static AchievementUI Mission(string id) { return Rows().Single(ui => ui.Achievement.id == id); }
+
+    /// <summary>A player's click on a row's active button (every row has one of each).</summary>
+    static void Press(AchievementUI row, string button)
+    {
+        row.GetComponentsInChildren<Button>().Single(b => b.name == button).onClick.Invoke();
+    }
+
+    static float Y(AchievementUI row) { return row.transform.localPosition.y; }
+
+    [Fact]
+    public void TheListShowsTheMissionsInProgressAndARowExpandsAndClosesMovingTheRowsBelow()
+    {
+        Menu();
+        Run(0.5f);
+        Assert.Equal(new[] { "PlayGames", "killThreatTrackers", "reachLevel", "buyWeapons" }, Rows().Select(ui => ui.Achievement.id));
+        Assert.True(Shows(Row + "Name: Rookie"));
+        Assert.True(Shows(Row + "Description: Play a game of over 20 seconds"));
+        Assert.True(Shows(Row + "BitReward: 100"));
+        Assert.True(Shows(Row + "ProgressBar/Progress: 1/2"));
+        Assert.DoesNotContain(ScreenPrinter.Texts(), line => line.Contains("ChipReward"));
+        AchievementUI first = Mission("PlayGames"), second = Mission("killThreatTrackers");
+        Assert.Equal(-70f, Y(second));
+
+        Press(first, "framePressed");
+        Press(first, "framePressed");
+        Assert.Equal(new[] { "expand" }, first.GetComponent<Animator>().triggers);
+        Run(0.3f);
+        Assert.Equal(-160f, Y(second), 3);
+        Press(first, "framePressed");
+        Run(0.3f);
+        Assert.Equal("close", first.GetComponent<Animator>().triggers.Last());
+        Assert.Equal(-70f, Y(second), 3);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void ACollectPaysTheLevelsRewardsMovesOnAndTheLastLevelLeavesTheListAllSaved()
+    {
+        SavedDataController saved = Menu();
+        saved.AchievementsSavedData.GamesPlayed = 15;
+        Run(0.5f);
+        Assert.True(Shows("Canvas/PopUpNotification/Frame/Text: Mission \"Rookie\" completed!"));
+        AchievementUI games = Mission("PlayGames"), next = Mission("killThreatTrackers");
+        Press(games, "framePressed");
+        Run(0.3f);
+        Press(games, "getPaidButtonPressed");
+        Assert.Equal((100, 0), (saved.ScoreSavedData.Money, saved.ScoreSavedData.Chips));
+        Assert.True(Shows(Row + "Name: Regular"));
+        Assert.True(Shows(Row + "ChipReward: 1"));
+        Assert.Equal("finishGames", Rows().Last().Achievement.id);
+        Press(games, "getPaidButtonPressed");
+        Assert.True(Shows(Row + "Name: Addict"));
+        Press(games, "getPaidButtonPressed");
+        Assert.Equal((850, 3), (saved.ScoreSavedData.Money, saved.ScoreSavedData.Chips));
+        Assert.False(games.gameObject.activeSelf);
+        Run(0.3f);
+        Assert.Equal(-5f, Y(next), 3);
+        Assert.True(Shows("Canvas/Money/Bits: 850"));
+        Assert.True(Shows("Canvas/Money/Chips: 3"));
+        Assert.Equal(3, Analytics.events.Count(e => e == "missionCompleted"));
+
+        saved = Menu();
+        Run(0.5f);
+        Assert.Equal(new[] { "killThreatTrackers", "reachLevel", "buyWeapons", "finishGames" }, Rows().Select(ui => ui.Achievement.id));
+        Assert.Equal(850, saved.ScoreSavedData.Money);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void TheBadgeShowsWhileAMissionIsNewAndAgainForANewlyUnlockedOne()
+    {
+        Menu();
+        Run(0.5f);
+        GameObject star = GameObject.Find("setAchievementsMenu").transform.FindChild("NewMissions").gameObject;
+        Assert.True(star.activeSelf);
+        AchievementUI[] rows = Rows();
+        foreach (AchievementUI row in rows.Skip(1)) Press(row, "framePressed");
+        Assert.True(star.activeSelf);
+        Press(rows[0], "framePressed");
+        Assert.False(star.activeSelf);
+
+        Menu().AchievementsSavedData.GamesPlayed = 1;
+        Run(0.5f);
+        star = GameObject.Find("setAchievementsMenu").transform.FindChild("NewMissions").gameObject;
+        Assert.False(star.activeSelf);
+        Press(Mission("PlayGames"), "getPaidButtonPressed");
+        Assert.True(star.activeSelf);
+        Run(4.5f);
+        Assert.True(Shows("Canvas/PopUpNotification/Frame/Text: New missions unlocked!"));
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void ABoughtWeaponCompletesTheBuyMissionWhoseCollectUnlocksTheUpgradeMission()
+    {
+        SavedDataController saved = Menu();
+        Run(0.5f);
+        saved.UnlockedItemsSavedData.addUnlockedWeapon("weapon_LaserCannon");
+        Run(0.5f);
+        Assert.True(Shows("Canvas/PopUpNotification/Frame/Text: Mission \"Armed\" completed!"));
+        Press(Mission("buyWeapons"), "getPaidButtonPressed");
+        Assert.True(Shows(Row + "ProgressBar/Progress: 0/1"));
+
+        saved.UnlockedItemsSavedData.updateUnlockedWeapon("weapon_LaserCannon", 3);
+        Assert.Equal(Achievement.AchievementState.Completed, Mission("upgradeWeapons").Achievement.State);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void TheChipButtonRefusesWithNoVideoPaysForAFinishedOneThenRefusesUntilItsCooldownEnds()
+    {
+        SavedDataController saved = Menu();
+        Run(0.5f);
+        Animator chipButton = GameObject.Find("showChipAdReward").GetComponent<Animator>();
+        Assert.True(Shows("Canvas/Main/showChipAdReward/Time: Free Chips!"));
+        Assert.True(chipButton.GetBool("available"));
+        ScriptRunner.Click("showChipAdReward");
+        Assert.True(Shows("Canvas/InfoModalWindow/Description: You've reached the advertisement limit. Try again later."));
+        Assert.Empty(Analytics.events);
+
+        Advertisement.MakeReadyForTest(ShowResult.Finished);
+        ScriptRunner.Click("showChipAdReward");
+        Assert.Equal(1, saved.ScoreSavedData.Chips);
+        Assert.Contains("chipAdVideoSeen", Analytics.events);
+        Run(0.5f);
+        Assert.True(Shows("Canvas/PopUpNotification/Frame/Text: You have earned 1 Chips!"));
+        Assert.True(Shows("Canvas/Main/showChipAdReward/Time: 01:59:59"));
+        Assert.False(chipButton.GetBool("available"));
+
+        saved = Menu();
+        Run(0.5f);
+        Assert.Equal(1, saved.ScoreSavedData.Chips);
+        Advertisement.MakeReadyForTest(ShowResult.Finished);
+        ScriptRunner.Click("showChipAdReward");
+        Assert.True(Shows("Canvas/InfoModalWindow/Description: Chip reward is not available yet!"));
+        saved.AdSavedData.NextTimeChipRewardVideoAvailable = DateTime.UtcNow.AddSeconds(-7200);
+        Advertisement.MakeReadyForTest(ShowResult.Skipped);
+        ScriptRunner.Click("showChipAdReward");
+        Assert.Equal(1, saved.ScoreSavedData.Chips);
+        Assert.Equal(new[] { "chipAdVideoSeen" }, Analytics.events);
+        Run(0.1f);
+        Assert.True(Shows("Canvas/Main/showChipAdReward/Time: 01:59:59"));
+        Assert.Empty(Host.errors);
+    }
+}
