@@ -21,7 +21,7 @@ namespace UnityEngine
         public static Action<string> log = Console.WriteLine;
         public static readonly List<string> logged = new List<string>();
         public static readonly List<Exception> errors = new List<Exception>();
-        public static Action physicsStep;
+        public static Action physicsStep = Physics.Step;
         public static Transform viewCamera;
         public static Vector2 viewHalfSize = new Vector2(20f, 12f);
 
@@ -525,6 +525,7 @@ namespace UnityEngine
             finally { buildingScene--; }
             foreach (GameObject go in objects.ToArray())
                 if (go.order > first && go.transform.parentTransform == null && go.activeSelf) Activate(go);
+            ProcessDestroys();
             if (op != null && op.scene == scene)
             {
                 op.progress = 1f;
@@ -556,6 +557,7 @@ namespace UnityEngine
         {
             GameObject copy = new GameObject(source.name);
             copy.tag = source.tag;
+            copy.layer = source.layer;
             if (!source.activeSelf) copy.SetActive(false);
             map[source] = copy;
             foreach (Component c in source.components)

@@ -78,6 +78,8 @@ namespace UnityEngine
 
         public string tag { get { return tagName; } set { tagName = value; } }
 
+        public int layer { get; set; }
+
         public bool activeSelf { get { return active; } }
 
         public bool activeInHierarchy
