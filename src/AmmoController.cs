@@ -127,6 +127,7 @@ public abstract class AmmoController : MonoBehaviour {
 
     /** Inicia la rutina de muerte del snowball si lo mata el enemigo */
     public virtual void kill() {
+        if (alive && ammoPoolableEnum == PoolableEnum.IonCannonAmmo) NotificationCenter.DefaultCenter.PostNotification(this, "IonCannonAmmoDestroyed");
         alive = false;
         if(bounceOnKill) {
             auxVector = OriginalSpeed;

@@ -229,8 +229,7 @@ public class CameraController : MonoBehaviour
     }
 
     /// <summary>
-    /// Time scale falls in a line to 1 - slowFactor, then is set to slowFactor; they match only
-    /// when slowFactor is 0.5.
+    /// Time scale falls in a line from 1 to slowFactor.
     /// </summary>
     IEnumerator slowDownTimeCoroutine(float slowFactor, float decreaseTime)
     {
@@ -241,7 +240,7 @@ public class CameraController : MonoBehaviour
         {
             // The timer advances by deltaTime times timeScale, so it slows as time slows.
             timer += Time.deltaTime * Time.timeScale;
-            Time.timeScale = 1 - slowFactor * timer / decreaseTime;
+            Time.timeScale = 1 - (1 - slowFactor) * timer / decreaseTime;
             yield return null;
         }
         Time.timeScale = slowFactor;

@@ -108,7 +108,7 @@ public class DebugUIController : MonoBehaviour {
 	}
 	public void spawnEnemysToggle(bool b)
 	{
-		bSpawnEnemys = toggleSpawnEnemys.isActiveAndEnabled;
+		bSpawnEnemys = b;
 	}
 
 

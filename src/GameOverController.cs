@@ -193,10 +193,7 @@ public class GameOverController : MonoBehaviour
 
         blackBG.gameObject.SetActive(true);
 
-        // Exact float comparison: counter steps by frame time and will rarely equal 1.0, so the
-        // loop keeps running until the scene load destroys this object; Lerp clamps alpha at 1
-        // meanwhile.
-        while (counter != 1.0f)
+        while (counter < 1.0f)
         {
             auxColor.a = Mathf.Lerp(0, 1, counter);
             blackBG.color = auxColor;

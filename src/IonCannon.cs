@@ -191,6 +191,7 @@ public class IonCannon : BasicShootWeapon
 
 	protected override void playShootSound ()
 	{
+		NotificationCenter.DefaultCenter.PostNotification(this, "IonCannonAmmoShooted");
 		// Only the main cannon plays the sound, so the clones do not stack the clip; pitch varies
 		// from 0.8 to 1.2.
 		if (IsMainWeapon)

@@ -27,7 +27,6 @@ public class LevelReader : MonoBehaviour {
             /// The enum value is parsed from its member name, so a name in the XML that does not
             /// match makes deserialization throw.
             /// </summary>
-            [XmlEnum]
             public Spawner.SpawnerType BossObjective;
             public float TimeObjective;
             public int EnemyObjective;
@@ -42,7 +41,6 @@ public class LevelReader : MonoBehaviour {
         [XmlAttribute("isBoss")]
         public bool IsBoss;
         public bool IsLevelSpawner;
-        [XmlEnum]
         public Spawner.SpawnerType SpawnerType;
         public bool HasFixedPosition;
         public int MaxEnemysSimultaneous;
@@ -66,7 +64,6 @@ public class LevelReader : MonoBehaviour {
         public List<LootInfo> Loots = new List<LootInfo>();
 
         public class LootInfo {
-            [XmlEnum]
             public PoolableEnum PoolEnum;
             public int Amount;
             public float Probability;

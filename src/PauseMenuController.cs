@@ -64,6 +64,7 @@ public class PauseMenuController : MonoBehaviour
         GameInfoController.instance.updateTotalChips();
         GameInfoController.instance.saveGameInfoData();
 
+        NotificationCenter.DefaultCenter.PostNotification(this, "gameExit");
         AchievementCenterController.instance.updateAchievements();
         AchievementCenterController.instance.saveData();
 
@@ -89,6 +90,7 @@ public class PauseMenuController : MonoBehaviour
         GameInfoController.instance.updateTotalChips();
         GameInfoController.instance.saveGameInfoData();
 
+        NotificationCenter.DefaultCenter.PostNotification(this, "gameExit");
         AchievementCenterController.instance.updateAchievements();
         AchievementCenterController.instance.saveData();
 
@@ -125,9 +127,7 @@ public class PauseMenuController : MonoBehaviour
         float counter = 0;
         blackBG.gameObject.SetActive(true);
 
-        // counter rarely hits exactly 1, so the loop keeps running past full alpha (Lerp clamps
-        // it) until the scene loads.
-        while (counter != 1)
+        while (counter < 1)
         {
             auxColor.a = Mathf.Lerp(0, 1, counter);
             blackBG.color = auxColor;

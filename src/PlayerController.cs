@@ -723,15 +723,15 @@ public class PlayerController : MonoBehaviour {
 	}
 	
 	public void increaseEnergyMax(){
-		// Max energy grows by one up to 6 only when a skill exists; current energy rises by one in
-		// every case.
+		// Max energy grows by one up to 6 only when a skill exists; current energy rises by one up
+		// to the max.
 		if(ActiveSkill != null && this.energyMax < 6){
 			// Toggling off then on restarts the upgrade particle.
 			this.particleUpgradeEnergy.SetActive(false);
 			this.particleUpgradeEnergy.SetActive(true);
 			this.energyMax++;
 		}
-		this.energyNow++;
+		this.EnergyNow += 1;
 	}
 	
 	// to disable the weapon when we need it for some reason

@@ -86,15 +86,15 @@ public class SoundFXCenter : MonoBehaviour {
          */
         if(audioSources.Length<maxAudioSources)
         {
+            // The first new source takes the clip: from 10 sources with factor 5 the pool grows to
+            // 15 and this is 10.
+            int first = audioSources.Length;
             increaseAudioSourceAmount();
-            // Index of the second new source, not the first: from 10 sources with factor 5 the
-            // pool grows to 15 and this is 11. When growth is capped below the factor the index
-            // differs again.
-            maxVolumes[audioSources.Length - increaseAudioSourceFactor + 1] = volume;
-            audioSources[audioSources.Length - increaseAudioSourceFactor + 1].clip = clip;
-            audioSources[audioSources.Length - increaseAudioSourceFactor + 1].volume = maxVolumes[audioSources.Length - increaseAudioSourceFactor + 1] * volumeReduction;
-            audioSources[audioSources.Length - increaseAudioSourceFactor + 1].pitch = pitch;
-            audioSources[audioSources.Length - increaseAudioSourceFactor + 1].Play();
+            maxVolumes[first] = volume;
+            audioSources[first].clip = clip;
+            audioSources[first].volume = maxVolumes[first] * volumeReduction;
+            audioSources[first].pitch = pitch;
+            audioSources[first].Play();
         }
     }
 

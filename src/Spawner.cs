@@ -381,9 +381,9 @@ public class Spawner : MonoBehaviour
 
     private void doSpawn()
     {
-        // The int overload of Random.Range excludes the maximum, so with min 1 and max 3 this
-        // yields 1 or 2; equal min and max always yield that value.
-        int randomSpawnCount = UnityEngine.Random.Range(minSpawnCount, maxSpawnCount);
+        // The int overload of Random.Range excludes its maximum, so +1 makes maxSpawnCount itself
+        // reachable: with min 1 and max 3 this yields 1, 2 or 3.
+        int randomSpawnCount = UnityEngine.Random.Range(minSpawnCount, maxSpawnCount + 1);
         if (!spawnInGroup)
         {
             for (int i = 0; i < randomSpawnCount; i++)
@@ -415,6 +415,7 @@ public class Spawner : MonoBehaviour
                 enemy.setLifeIncrement(enemyLifeIncrement);
                 enemy.onSpawn();
                 onScreenEnemys.Add(enemy);
+                NotificationCenter.DefaultCenter.PostNotification(this, "EnemyCreated");
             }
             else
             {

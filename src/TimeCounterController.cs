@@ -60,4 +60,9 @@ public class TimeCounterController : MonoBehaviour
 	{
 		counting = count;
 	}
+
+	private void gameOver()
+	{
+		setCounting(false);
+	}
 }
