@@ -30,6 +30,7 @@ public static partial class Scenes
     static void Copyright()
     {
         Build.SavedData();
+        Build.Object("PersistentData").Add<PersistentData>();
         GameObject canvas = Build.UI("Canvas");
         canvas.Add<Canvas>();
         Build.Object("CopyrightScreen").Add<CopyrightScreenController>(c => c.coverBackground = Build.Image("CoverBackground", canvas.transform, false));

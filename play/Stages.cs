@@ -1,0 +1,73 @@
+// The stage trees at "Prefabs/Stages": four regular stages of one path of five levels, each level
+// a spawner with its objective, and the final stage's root with its three phases. All start
+// inactive: StageManager activates each stage, path and level in turn.
+using UnityEngine;
+
+public static partial class Scenes
+{
+    static partial void RegisterStages()
+    {
+        Host.RegisterResource("Prefabs/Stages/CubeBossStage", () => RegularStage("CubeBossStage", StageIDEnum.CubeBossLevel, true, new Color(0.1f, 0.3f, 0.9f)));
+        Host.RegisterResource("Prefabs/Stages/MachineGunBossStage", () => RegularStage("MachineGunBossStage", StageIDEnum.MachineGunBossLevel, false, new Color(0.1f, 0.8f, 0.3f)));
+        Host.RegisterResource("Prefabs/Stages/TrickyCheaterBossStage", () => RegularStage("TrickyCheaterBossStage", StageIDEnum.TrickyCheaterBossLevel, false, new Color(0.6f, 0.1f, 0.9f)));
+        Host.RegisterResource("Prefabs/Stages/RamielBossStage", () => RegularStage("RamielBossStage", StageIDEnum.RamielBossLevel, false, new Color(0.9f, 0.1f, 0.2f)));
+        Host.RegisterResource("Prefabs/Stages/FinalStage", FinalStageRoot);
+    }
+
+    /// <summary>Five levels whose colours darken level by level; each level's spawner ends after
+    /// its kills or its total; the last level kills what is left.</summary>
+    static GameObject RegularStage(string name, StageIDEnum id, bool first, Color color)
+    {
+        GameObject stage = Build.Object(name, null, false);
+        stage.Add<Stage>(s => { s.stageID = id; s.canBeFirstStage = first; s.stageLoot = new Spawner.Loot[0]; });
+        Transform path = Build.Object("Path1", stage.transform, false).transform;
+        for (int i = 1; i <= 5; i++)
+        {
+            GameObject level = Build.Object("Level" + i, path, false);
+            Level.ColorPulse pulse = new Level.ColorPulse {
+                colorBase = Color.Lerp(color, Color.black, (i - 1) * 0.15f),
+                colorChips = Color.Lerp(color, Color.white, 0.5f),
+                stayDuration = 2f,
+                transitionDuration = 1f
+            };
+            bool last = i == 5;
+            level.Add<Level>(l => { l.backgroundColors = new[] { pulse }; l.completeAllSpawners = true; l.killAllEnemiesOnFinish = last; });
+            Build.Object("Spawner", level.transform).Add<Spawner>(s => {
+                s.spawnerType = Spawner.SpawnerType.EnemyThreatTracker;
+                s.loot = new Spawner.Loot[0];
+                s.killObjective = 5;
+                s.maxPerRound = 8;
+                s.maxEnemysSimultaneous = 3;
+                s.minSpawnCount = 1;
+                s.maxSpawnCount = 2;
+                s.initialDelay = 2f;
+                s.minDelayBetweenSpawns = 1f;
+                s.maxDelayBetweenSpawns = 2f;
+                s.failCoolDown = 1f;
+                s.minMoneyGiven = 5;
+                s.maxMoneyGiven = 15;
+                s.lifeIncrement = 1f;
+            });
+        }
+        return stage;
+    }
+
+    /// <summary>The final stage's root and its three phase objects, B and C hidden.</summary>
+    static GameObject FinalStageRoot()
+    {
+        GameObject stage = Build.Object("FinalStage", null, false);
+        GameObject levelA = Build.Object("LevelA", stage.transform);
+        levelA.Add<FinalStageLevelA>();
+        GameObject levelB = Build.Object("LevelB", stage.transform, false);
+        GameObject levelC = Build.Object("LevelC", stage.transform, false);
+        stage.Add<FinalStage>(f => {
+            f.stageID = StageIDEnum.FinalStageLevel;
+            f.stageLoot = new Spawner.Loot[0];
+            f.levelA = levelA;
+            f.levelB = levelB;
+            f.levelC = levelC;
+            f.transitionDurationA = f.transitionDurationB = f.transitionDurationC = 2f;
+        });
+        return stage;
+    }
+}
