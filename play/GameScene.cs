@@ -77,7 +77,7 @@ public static partial class Scenes
     {
         Build.SavedData();
         Build.Object("PersistentData").Add<PersistentData>();
-        Build.Object("AchievementCenter").Add<AchievementCenterController>();
+        MissionCenter();
         Build.Object("BoostCenter").Add<BoostCenterController>();
         Build.Object("AdCenter").Add<AdCenterController>();
         Build.Object("GameState").Add<GameStateController>();
