@@ -8,16 +8,18 @@ using UnityEngine.UI;
 /// <summary>The layers of the project's physics settings.</summary>
 public static class Layers
 {
-    public const int Default = 0, Player = 8, PlayerAmmo = 9, Enemy = 10, Item = 11, PickUpRange = 12;
+    public const int Default = 0, Player = 8, PlayerAmmo = 9, Enemy = 10, Item = 11, PickUpRange = 12, EnemySensor = 13;
 
     /// <summary>The layer pairs that never touch: the pick-up range only meets items, player ammo
-    /// only enemies and walls, and items neither each other nor enemies.</summary>
+    /// only enemies and walls, items neither each other nor enemies, and an enemy's sensors (an
+    /// attract range, a stealth zone, a laser box) only enemies and the player.</summary>
     public static void IgnorePairs()
     {
         for (int layer = 0; layer < 32; layer++)
         {
             if (layer != Item) Physics.IgnoreLayerCollision(PickUpRange, layer);
             if (layer != Enemy && layer != Default) Physics.IgnoreLayerCollision(PlayerAmmo, layer);
+            if (layer != Enemy && layer != Player) Physics.IgnoreLayerCollision(EnemySensor, layer);
         }
         Physics.IgnoreLayerCollision(Item, Item);
         Physics.IgnoreLayerCollision(Item, Enemy);
@@ -116,7 +118,7 @@ public static partial class Scenes
                 Item<EnergyObject>("EnergyObject", PoolableEnum.EnergyObject, "Untagged", e => e.energyRefill = 1f)
             };
         });
-        pools.Add<PoolsController>(c => c.poolList = new List<Pool> { enemies, items });
+        pools.Add<PoolsController>(c => c.poolList = new List<Pool> { enemies, items, EnemyKinds(pools.transform) });
     }
 
     /// <summary>What every enemy prefab holds: tag and layer, a body with a collider, the score,

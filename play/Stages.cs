@@ -1,22 +1,32 @@
 // The stage trees at "Prefabs/Stages": four regular stages of one path of five levels, each level
-// a spawner with its objective, and the final stage's root with its three phases. All start
-// inactive: StageManager activates each stage, path and level in turn.
+// a spawner with its objective for each of its kinds, and the final stage's root with its three
+// phases. All start inactive: StageManager activates each stage, path and level in turn.
 using UnityEngine;
+using Kinds = Spawner.SpawnerType;
 
 public static partial class Scenes
 {
     static partial void RegisterStages()
     {
-        Host.RegisterResource("Prefabs/Stages/CubeBossStage", () => RegularStage("CubeBossStage", StageIDEnum.CubeBossLevel, true, new Color(0.1f, 0.3f, 0.9f)));
-        Host.RegisterResource("Prefabs/Stages/MachineGunBossStage", () => RegularStage("MachineGunBossStage", StageIDEnum.MachineGunBossLevel, false, new Color(0.1f, 0.8f, 0.3f)));
-        Host.RegisterResource("Prefabs/Stages/TrickyCheaterBossStage", () => RegularStage("TrickyCheaterBossStage", StageIDEnum.TrickyCheaterBossLevel, false, new Color(0.6f, 0.1f, 0.9f)));
-        Host.RegisterResource("Prefabs/Stages/RamielBossStage", () => RegularStage("RamielBossStage", StageIDEnum.RamielBossLevel, false, new Color(0.9f, 0.1f, 0.2f)));
+        Host.RegisterResource("Prefabs/Stages/CubeBossStage", () => RegularStage("CubeBossStage", StageIDEnum.CubeBossLevel, true, new Color(0.1f, 0.3f, 0.9f), new[] {
+            new[] { Kinds.EnemyThreatTracker }, new[] { Kinds.EnemyThreatTracker, Kinds.EnemyKamiTracker },
+            new[] { Kinds.EnemyShellTracker, Kinds.EnemyPointer }, new[] { Kinds.EnemyKamiTracker, Kinds.EnemyShellTracker, Kinds.EnemyPointer } }));
+        Host.RegisterResource("Prefabs/Stages/MachineGunBossStage", () => RegularStage("MachineGunBossStage", StageIDEnum.MachineGunBossLevel, false, new Color(0.1f, 0.8f, 0.3f), new[] {
+            new[] { Kinds.EnemyDataGun }, new[] { Kinds.EnemyMovementTracker, Kinds.EnemyCameraTracker },
+            new[] { Kinds.EnemyShieldTracker, Kinds.EnemyCameraTracker }, new[] { Kinds.EnemyDataGun, Kinds.EnemyMovementTracker, Kinds.EnemyShieldTracker } }));
+        Host.RegisterResource("Prefabs/Stages/TrickyCheaterBossStage", () => RegularStage("TrickyCheaterBossStage", StageIDEnum.TrickyCheaterBossLevel, false, new Color(0.6f, 0.1f, 0.9f), new[] {
+            new[] { Kinds.EnemyCheatTracker }, new[] { Kinds.EnemyStealthTracker, Kinds.EnemyStealthMine },
+            new[] { Kinds.EnemyStealthStation, Kinds.EnemyCheatTracker }, new[] { Kinds.EnemyStealthStation, Kinds.EnemyStealthTracker, Kinds.EnemyStealthMine } }));
+        Host.RegisterResource("Prefabs/Stages/RamielBossStage", () => RegularStage("RamielBossStage", StageIDEnum.RamielBossLevel, false, new Color(0.9f, 0.1f, 0.2f), new[] {
+            new[] { Kinds.EnemyLaserTracker }, new[] { Kinds.EnemyLaserTracker, Kinds.EnemyCristalLaserAmplifier },
+            new[] { Kinds.EnemyDualLaserOrbit, Kinds.EnemyCameraBoxSpawner }, new[] { Kinds.EnemyCristalLaserShooter, Kinds.EnemyLaserTracker, Kinds.EnemyCameraBoxSpawner } }));
         Host.RegisterResource("Prefabs/Stages/FinalStage", FinalStageRoot);
     }
 
-    /// <summary>Five levels whose colours darken level by level; each level's spawner ends after
-    /// its kills or its total; the last level kills what is left.</summary>
-    static GameObject RegularStage(string name, StageIDEnum id, bool first, Color color)
+    /// <summary>Five levels whose colours darken level by level; levels 1 to 4 bring the stage's
+    /// kinds, one spawner a kind, with a chance of an energy refill; each spawner ends after its
+    /// kills or its total; the last level kills what is left.</summary>
+    static GameObject RegularStage(string name, StageIDEnum id, bool first, Color color, Kinds[][] kinds)
     {
         GameObject stage = Build.Object(name, null, false);
         stage.Add<Stage>(s => { s.stageID = id; s.canBeFirstStage = first; s.stageLoot = new Spawner.Loot[0]; });
@@ -32,24 +42,32 @@ public static partial class Scenes
             };
             bool last = i == 5;
             level.Add<Level>(l => { l.backgroundColors = new[] { pulse }; l.completeAllSpawners = true; l.killAllEnemiesOnFinish = last; });
-            Build.Object("Spawner", level.transform).Add<Spawner>(s => {
-                s.spawnerType = Spawner.SpawnerType.EnemyThreatTracker;
-                s.loot = new Spawner.Loot[0];
-                s.killObjective = 5;
-                s.maxPerRound = 8;
-                s.maxEnemysSimultaneous = 3;
-                s.minSpawnCount = 1;
-                s.maxSpawnCount = 2;
-                s.initialDelay = 2f;
-                s.minDelayBetweenSpawns = 1f;
-                s.maxDelayBetweenSpawns = 2f;
-                s.failCoolDown = 1f;
-                s.minMoneyGiven = 5;
-                s.maxMoneyGiven = 15;
-                s.lifeIncrement = 1f;
-            });
+            if (last) LevelSpawner(level, Kinds.EnemyThreatTracker, new Spawner.Loot[0]);
+            else foreach (Kinds kind in kinds[i - 1]) LevelSpawner(level, kind, new[] { new Spawner.Loot { loot = PoolableEnum.EnergyObject, probability = 0.15f } });
         }
         return stage;
+    }
+
+    /// <summary>Mines are laid in view, where they are not despawned at once.</summary>
+    static void LevelSpawner(GameObject level, Kinds kind, Spawner.Loot[] loot)
+    {
+        Build.Object("Spawner", level.transform).Add<Spawner>(s => {
+            s.spawnerType = kind;
+            s.loot = loot;
+            if (kind == Kinds.EnemyStealthMine) { s.minSpawnDistance = new Vector2(6, 4); s.maxSpawnDistance = new Vector2(16, 10); }
+            s.killObjective = 5;
+            s.maxPerRound = 8;
+            s.maxEnemysSimultaneous = 3;
+            s.minSpawnCount = 1;
+            s.maxSpawnCount = 2;
+            s.initialDelay = 2f;
+            s.minDelayBetweenSpawns = 1f;
+            s.maxDelayBetweenSpawns = 2f;
+            s.failCoolDown = 1f;
+            s.minMoneyGiven = 5;
+            s.maxMoneyGiven = 15;
+            s.lifeIncrement = 1f;
+        });
     }
 
     /// <summary>The final stage's root and its three phase objects, B and C hidden.</summary>

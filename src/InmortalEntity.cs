@@ -23,11 +23,7 @@ public class InmortalEntity : MonoBehaviour {
 
 	void OnCollisionStay (Collision collision){}
 
-	/// <summary>
-	/// Unity only calls OnTriggerEnter with that exact casing, so as spelled this method never runs
-	/// and trigger hits are not handled here.
-	/// </summary>
-	void OntriggerEnter (Collider other)
+	void OnTriggerEnter (Collider other)
 	{
 		if (other.gameObject.tag.Equals("PlayerAmmo"))
 		{

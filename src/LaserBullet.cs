@@ -24,14 +24,14 @@ public class LaserBullet : EnemyController {
 	}
 
 	/// <summary>
-	/// Pooled objects are reused, so the state is reset on every enable. timeAlive is not reset
-	/// here.
+	/// Pooled objects are reused, so the state is reset on every enable.
 	/// </summary>
 	void OnEnable(){
 		this.damageOnCollision = true;
 		this.alive = true;
 		rigidBody.velocity = Vector3.zero;
 		offScreenTimer = 0f;
+		timeAlive = 0f;
 		hasBeenRendered = false;
 	}
 
@@ -62,10 +62,9 @@ public class LaserBullet : EnemyController {
 	
 	protected override void calculateIA ()
 	{
+		timeAlive += Time.fixedDeltaTime * Time.timeScale;
 		if (spriteRenderer.isVisible) {
-			// Lifetime counts only while visible. A laser that has been seen dies after more than
-			// 1 s off screen.
-			timeAlive += Time.fixedDeltaTime * Time.timeScale;
+			// A laser that has been seen dies after more than 1 s off screen.
 			hasBeenRendered = true;
 		} else if (hasBeenRendered && !spriteRenderer.isVisible) {
 			offScreenTimer+=Time.fixedDeltaTime;

@@ -152,7 +152,7 @@ public class LaserTracker : EnemyTrakerController {
             StartCoroutine(dieCorutine(0.5f));
             // Knocked back along the death direction at a fixed speed of 4.
             rigidBody.velocity = dieSpeed.normalized * 4;
-            dieParticle.transform.LookAt(dieSpeed, Vector3.up);
+            dieParticle.transform.LookAt(dieParticle.transform.position + dieSpeed, Vector3.up);
             fxController.playClip("laserTracker_die");
         }
     }

@@ -125,7 +125,7 @@ public class LaserTrackerMinion : EnemyTrakerController
             StartCoroutine(dieCorutine(0.5f));
 
             rigidBody.velocity = dieSpeed.normalized * 4.0f;
-            dieParticle.transform.LookAt(dieSpeed, Vector3.up);
+            dieParticle.transform.LookAt(dieParticle.transform.position + dieSpeed, Vector3.up);
         }
     }
 

@@ -36,6 +36,7 @@ public class Pointer : EnemyTrakerController {
     {
         base.resetStats();
         isCharging = false;
+        isLaunching = false;
         alive = true;
         damageOnCollision = true;
         speed = 0;
