@@ -48,7 +48,8 @@ public static partial class Scenes
         return stage;
     }
 
-    /// <summary>Mines are laid in view, where they are not despawned at once.</summary>
+    /// <summary>Mines are laid in view, where they are not despawned at once; dual lasers come one
+    /// at a time.</summary>
     static void LevelSpawner(GameObject level, Kinds kind, Spawner.Loot[] loot)
     {
         Build.Object("Spawner", level.transform).Add<Spawner>(s => {
@@ -57,9 +58,9 @@ public static partial class Scenes
             if (kind == Kinds.EnemyStealthMine) { s.minSpawnDistance = new Vector2(6, 4); s.maxSpawnDistance = new Vector2(16, 10); }
             s.killObjective = 5;
             s.maxPerRound = 8;
-            s.maxEnemysSimultaneous = 3;
+            s.maxEnemysSimultaneous = kind == Kinds.EnemyDualLaserOrbit ? 1 : 3;
             s.minSpawnCount = 1;
-            s.maxSpawnCount = 2;
+            s.maxSpawnCount = kind == Kinds.EnemyDualLaserOrbit ? 1 : 2;
             s.initialDelay = 2f;
             s.minDelayBetweenSpawns = 1f;
             s.maxDelayBetweenSpawns = 2f;

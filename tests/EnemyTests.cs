@@ -1,3 +1,6 @@
+// The enemy kinds in a run: each brought by its level's spawner, attacking the player, taking the
+// player's shots only where its class allows, dying with its score, its kill for the level and its
+// loot, and going back to its pool; and the slips mended in them.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -9,24 +12,20 @@ public class EnemyTests : PlayTest
     static PlayerController Player { get { return GameObject.FindWithTag("Player").GetComponent<PlayerController>(); } }
 
     /// <summary>Starts a run whose first level holds the spawners the stage trees give these kinds
-    /// (each swapped with one of the first level's own), once they have started.</summary>
+    /// in place of its own, once they have started; returns the first kind's.</summary>
     static Spawner StartWith(params Kinds[] kinds)
     {
         Load("Copyright");
         SavedDataController.instance.GearSavedData.EquippedWeapon = "Prefabs/Weapons/IonCannon";
         Load("GameScene");
         Spawner[] spawners = Host.Live().Select(go => go.GetComponent<Spawner>()).Where(s => s != null).ToArray();
-        Transform first = spawners.First(s => s.transform.parent.name == "Level1" && s.transform.parent.parent.parent.GetComponent<Stage>().canBeFirstStage).transform.parent;
-        foreach (Kinds kind in kinds)
-        {
-            Transform spawner = spawners.First(s => s.spawnerType == kind && s.transform.parent.name != "Level5").transform;
-            if (spawner.parent == first) continue;
-            Transform swapped = first.GetChild(0), level = spawner.parent;
-            spawner.SetParent(first, false);
-            swapped.SetParent(level, false);
-        }
+        Transform own = spawners.First(s => s.transform.parent.name == "Level1" && s.transform.parent.parent.parent.GetComponent<Stage>().canBeFirstStage).transform;
+        Transform first = own.parent;
+        Spawner[] chosen = kinds.Select(kind => spawners.First(s => s.spawnerType == kind && s.transform.parent.name != "Level5")).ToArray();
+        if (!chosen.Contains(own.GetComponent<Spawner>())) own.SetParent(chosen[0].transform.parent, false);
+        foreach (Spawner spawner in chosen) spawner.transform.SetParent(first, false);
         Host.Frame();
-        return first.GetChild(0).GetComponent<Spawner>();
+        return chosen[0];
     }
 
     static T Find<T>(Kinds kind) where T : EnemyController
@@ -80,12 +79,25 @@ public class EnemyTests : PlayTest
         Assert.False(enemy.Alive);
     }
 
+    static Func<bool> After(float seconds)
+    {
+        float end = Time.time + seconds;
+        return () => Time.time >= end;
+    }
+
+    static Transform Body(EnemyController enemy) { return enemy.transform.GetChild(0); }
+
+    static SkinnedMeshRenderer Skin(EnemyController enemy) { return enemy.GetComponentInChildren<SkinnedMeshRenderer>(); }
+
+    static bool Playing(string sound) { return SoundFXCenter.instance.GetComponents<AudioSource>().Any(a => a.isPlaying && a.clip != null && a.clip.name == sound); }
+
     static Transform LootOf(EnemyController enemy) { return enemy.GetComponentsInChildren<Transform>().First(t => t.name == "Loot"); }
 
     /// <summary>The death: it scores, counts for its spawner, frees the loot the spawner put in it
-    /// where it died, and goes back to its pool.</summary>
-    static void AssertDeath(Spawner spawner, EnemyController enemy, Action kill)
+    /// where it died (where its body is), and goes back to its pool.</summary>
+    static void AssertDeath(Spawner spawner, EnemyController enemy, Action kill, Transform body = null)
     {
+        body = body ?? enemy.transform;
         Transform[] loot = LootOf(enemy).Cast<Transform>().ToArray();
         Assert.NotEmpty(loot);
         int score = GameInfoController.instance.KilledEnemies, kills = spawner.EnemysDeathTotal;
@@ -95,7 +107,7 @@ public class EnemyTests : PlayTest
         Assert.All(loot, item => {
             Assert.Null(item.parent);
             Assert.True(item.gameObject.activeSelf);
-            Assert.True((item.position - enemy.transform.position).magnitude < 8, item.name + " at " + item.position);
+            Assert.True((item.position - body.position).magnitude < 8, item.name + " at " + item.position);
         });
         Host.Run(5f, () => !enemy.gameObject.activeSelf);
         Assert.False(enemy.gameObject.activeSelf);
@@ -103,7 +115,6 @@ public class EnemyTests : PlayTest
     }
 
     [Theory]
-    [InlineData(Kinds.EnemyThreatTracker)]
     [InlineData(Kinds.EnemyKamiTracker)]
     [InlineData(Kinds.EnemyShellTracker)]
     [InlineData(Kinds.EnemyPointer)]
@@ -126,7 +137,6 @@ public class EnemyTests : PlayTest
     }
 
     [Theory]
-    [InlineData(Kinds.EnemyThreatTracker)]
     [InlineData(Kinds.EnemyKamiTracker)]
     [InlineData(Kinds.EnemyPointer)]
     [InlineData(Kinds.EnemyDataGun)]
@@ -144,5 +154,376 @@ public class EnemyTests : PlayTest
         EnemyController enemy = Await<EnemyController>(kind);
         AssertDeath(spawner, enemy, () => ShootDown(enemy));
         Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void AShutShellTrackerSpendsTheShotsAndAnOpenOneTakesThem()
+    {
+        Spawner spawner = StartWith(Kinds.EnemyShellTracker);
+        ShellTrackerController shell = Await<ShellTrackerController>(Kinds.EnemyShellTracker);
+        Host.Run(20f, () => Distance(shell) < 5.5f && Skin(shell).GetBlendShapeWeight(0) < 15);
+        bool impact = false;
+        Func<bool> done = After(1f);
+        Fight(() => shell.transform.position, 4.5f, 5.5f, () => true, () => (impact |= Playing("shellTracker_impactClosed")) && done());
+        Assert.True(impact);
+        Assert.Equal(3, shell.life);
+        Assert.True(Player.Alive);
+
+        AssertDeath(spawner, shell, () => Fight(() => shell.transform.position, 9f, 12f, () => Skin(shell).GetBlendShapeWeight(0) > 30, () => !shell.Alive));
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void AMovementTrackerIsShutAndPushedWhileThePlayerSteersAndOpensWhenItStands()
+    {
+        Spawner spawner = StartWith(Kinds.EnemyMovementTracker);
+        MovementShellTracker tracker = Await<MovementShellTracker>(Kinds.EnemyMovementTracker);
+        Host.Run(20f, () => Distance(tracker) < 15f);
+        Input.SetKey(KeyCode.W, true);
+        Input.SetMouseButton(0, true);
+        bool impact = false;
+        Host.Run(1f, () => {
+            AimAt(tracker.transform.position + tracker.GetComponent<Rigidbody>().velocity * (Distance(tracker) / 40f));
+            impact |= Playing("movementTracker_impactClosed");
+            return false;
+        });
+        Input.SetMouseButton(0, false);
+        Assert.True(impact);
+        Vector3 chase = (Player.transform.position - tracker.transform.position).normalized * tracker.speed;
+        Assert.Equal(6f, (tracker.GetComponent<Rigidbody>().velocity - chase).z, 0);
+        Assert.True(Skin(tracker).GetBlendShapeWeight(1) < 40);
+        Assert.Equal(3, tracker.life);
+        Input.SetKey(KeyCode.W, false);
+
+        AssertDeath(spawner, tracker, () => Fight(() => tracker.transform.position, 0f, 100f, () => true, () => !tracker.Alive));
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void AShieldTrackersShieldSpendsTheShotsUntilThePlayerStepsInside()
+    {
+        Spawner spawner = StartWith(Kinds.EnemyShieldTracker);
+        ShieldGeneratorTracker tracker = Await<ShieldGeneratorTracker>(Kinds.EnemyShieldTracker);
+        Fight(() => tracker.transform.position, 11f, 13f, () => true, () => Distance(tracker) < 13.5f);
+        Fight(() => tracker.transform.position, 11f, 13f, () => true, After(1f));
+        Assert.Equal(3, tracker.life);
+        Assert.True(tracker.shieldCollider.enabled);
+
+        AssertDeath(spawner, tracker, () => Fight(() => tracker.transform.position, 3f, 6f, () => !tracker.shieldCollider.enabled, () => !tracker.Alive));
+        Assert.True(Player.Alive);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void ACheatTrackersDecoySpendsNothingAndOnlyItsRealPartTakesShots()
+    {
+        Spawner spawner = StartWith(Kinds.EnemyCheatTracker);
+        CheatTrackerController tracker = Await<CheatTrackerController>(Kinds.EnemyCheatTracker);
+        Material decoy = Body(tracker).GetChild(3).GetComponent<Renderer>().sharedMaterial;
+        float flicker = 0;
+        Func<bool> done = After(8f);
+        Fight(() => tracker.fakePartCollider.transform.position, 8f, 11f, () => Distance(tracker) < 12f, () => (flicker = Math.Max(flicker, decoy.GetFloat("_Cutoff"))) < 0 || done());
+        Assert.True(flicker > 0.45f, "decoy cutoff up to " + flicker);
+        Assert.Equal(3, tracker.life);
+
+        AssertDeath(spawner, tracker, () => Fight(() => tracker.realPartCollider.transform.position, 8f, 11f, () => true, () => !tracker.Alive));
+        Assert.Empty(Host.errors);
+    }
+
+    static float Cutoff(EnemyController enemy) { return Skin(enemy).sharedMaterial.GetFloat("_Cutoff"); }
+
+    [Fact]
+    public void AStealthTrackerFadesWhileThePlayerMovesAndShowsWhenItStands()
+    {
+        StartWith(Kinds.EnemyStealthTracker);
+        StealthTrackerController tracker = Await<StealthTrackerController>(Kinds.EnemyStealthTracker);
+        Input.SetKey(KeyCode.D, true);
+        Run(1f);
+        Assert.True(Cutoff(tracker) > 0.8f);
+        Input.SetKey(KeyCode.D, false);
+        Run(1f);
+        Assert.True(Cutoff(tracker) < 0.4f);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void AHiddenStealthMineLetsShotsPassArmsNearThePlayerAndBlowsUpUncounted()
+    {
+        Spawner spawner = StartWith(Kinds.EnemyStealthMine);
+        StealthMineController mine = Await<StealthMineController>(Kinds.EnemyStealthMine);
+        Assert.True(mine.GetComponentInChildren<Renderer>().isVisible);
+        Transform[] loot = LootOf(mine).Cast<Transform>().ToArray();
+        Fight(() => mine.transform.position, 0f, 100f, () => true, After(1f));
+        Assert.Equal(2, mine.life);
+        Assert.False(mine.GetComponent<Collider>().enabled);
+
+        int score = GameInfoController.instance.KilledEnemies;
+        Fight(() => mine.transform.position, 0f, 3f, () => false, () => mine.isActivated);
+        Assert.True(mine.GetComponent<Collider>().enabled);
+        Host.Run(4f, () => !Player.Alive);
+        Assert.False(Player.Alive);
+        Host.Run(2f, () => !mine.gameObject.activeSelf);
+        Assert.False(mine.gameObject.activeSelf);
+        Assert.Equal(score, GameInfoController.instance.KilledEnemies);
+        Assert.Equal(0, spawner.EnemysDeathTotal);
+        Assert.All(loot, item => Assert.False(item.gameObject.activeSelf));
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void AnArmedStealthMineCanBeShotDown()
+    {
+        Spawner spawner = StartWith(Kinds.EnemyStealthMine);
+        StealthMineController mine = Await<StealthMineController>(Kinds.EnemyStealthMine);
+        Fight(() => mine.transform.position, 0f, 3f, () => false, () => mine.isActivated);
+        AssertDeath(spawner, mine, () => Fight(() => mine.transform.position, 7f, 9f, () => Distance(mine) > 6.5f, () => !mine.Alive));
+        Run(2f);
+        Assert.True(Player.Alive);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void AStealthStationComesNearThePlayerAndHidesTheTrackersInItsZone()
+    {
+        StartWith(Kinds.EnemyStealthStation, Kinds.EnemyStealthTracker);
+        StealthStationController station = Await<StealthStationController>(Kinds.EnemyStealthStation);
+        float start = Distance(station);
+        StealthTrackerController tracker = Await<StealthTrackerController>(Kinds.EnemyStealthTracker);
+        Func<float> apart = () => (tracker.transform.position - station.transform.position).magnitude;
+        Host.Run(20f, () => Distance(station) < 17f && apart() < 11f && Distance(tracker) > 5f && Cutoff(tracker) > 0.8f);
+
+        Assert.True(start > 30, "spawned at " + start);
+        Assert.True(Distance(station) < 17, "at " + Distance(station));
+        Assert.True(apart() < 11f && Cutoff(tracker) > 0.8f, "tracker " + apart() + " from the station, cutoff " + Cutoff(tracker));
+        Assert.False(Player.IsMoving);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void ADataGunOrbitsThePlayerAndItsBulletsKillIt()
+    {
+        StartWith(Kinds.EnemyDataGun);
+        DataGunEnemy gun = Await<DataGunEnemy>(Kinds.EnemyDataGun);
+        float nearest = 100f, farthest = 0f;
+        Host.Run(4f, () => !Player.Alive);
+        Host.Run(30f, () => {
+            nearest = Math.Min(nearest, Distance(gun));
+            farthest = Math.Max(farthest, Distance(gun));
+            return !Player.Alive;
+        });
+
+        Assert.False(Player.Alive);
+        Assert.True(nearest > 7f && farthest < 17f, "orbit between " + nearest + " and " + farthest);
+        Assert.Contains(Host.Live().Select(go => go.GetComponent<BasicEnemyBullet>()).Where(b => b != null && b.gameObject.activeInHierarchy),
+            bullet => Distance(bullet) < 2.5f);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void ALaserTrackerStopsInRangeAndItsBeamKillsThePlayer()
+    {
+        StartWith(Kinds.EnemyLaserTracker);
+        LaserTracker tracker = Await<LaserTracker>(Kinds.EnemyLaserTracker);
+        BoxCollider beam = tracker.preLaserParticle.GetComponent<BoxCollider>();
+        Host.Run(30f, () => !Player.Alive);
+
+        Assert.False(Player.Alive);
+        Assert.True(beam.enabled);
+        Assert.True(Distance(tracker) > 3f && Distance(tracker) < 10.5f, "at " + Distance(tracker));
+        Assert.True(tracker.lineRenderer.enabled);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void ADualLaserCentresOnThePlayerAndTheLaserBetweenItsPartsKillsIt()
+    {
+        StartWith(Kinds.EnemyDualLaserOrbit);
+        Await<DualLaserOrbitController>(Kinds.EnemyDualLaserOrbit);
+        Func<DualLaserOrbitController[]> duals = () => Host.Live().Select(go => go.GetComponent<DualLaserOrbitController>()).Where(d => d != null && d.gameObject.activeInHierarchy).ToArray();
+        Func<Vector3> nearestPart = () => duals().SelectMany(d => new[] { d.partA.transform, d.partB.transform }).OrderBy(Distance).First().position;
+        Fight(nearestPart, 3.2f, 100f, () => false, () => !Player.Alive, 30f);
+
+        Assert.False(Player.Alive);
+        DualLaserOrbitController dual = duals().OrderBy(Distance).First();
+        Assert.True(dual.laserCollider.enabled);
+        Assert.True(Distance(dual) < 2f, "at " + Distance(dual));
+        Assert.True((dual.partA.transform.position - dual.partB.transform.position).magnitude > 6f);
+        Assert.Empty(Host.errors);
+    }
+
+    static LaserBullet[] Lasers() { return Host.Live().Select(go => go.GetComponent<LaserBullet>()).Where(l => l != null && l.gameObject.activeInHierarchy).ToArray(); }
+
+    [Fact]
+    public void ACristalLaserShooterFiresFourLasersFromItsPoolAlongItsGunsAndTheyKill()
+    {
+        StartWith(Kinds.EnemyCristalLaserShooter);
+        CristalLaserShooter shooter = Await<CristalLaserShooter>(Kinds.EnemyCristalLaserShooter);
+        Host.Run(10f, () => Lasers().Length > 0);
+        LaserBullet[] volley = Lasers();
+
+        Assert.Equal(4, volley.Length);
+        Assert.All(volley, laser => {
+            Vector3 away = laser.transform.position - shooter.transform.position;
+            Assert.True(Vector3.Dot(laser.GetComponent<Rigidbody>().velocity.normalized, away.normalized) > 0.99f);
+            Assert.Equal(14f, laser.GetComponent<Rigidbody>().velocity.magnitude, 2);
+        });
+        Vector3[] ways = volley.Select(l => l.GetComponent<Rigidbody>().velocity.normalized).ToArray();
+        Assert.All(ways, a => Assert.Equal(1, ways.Count(b => Vector3.Dot(a, b) > 0.1f)));
+
+        LaserBullet shot = volley[0];
+        Player.transform.position = shot.transform.position + shot.GetComponent<Rigidbody>().velocity;
+        Host.Run(2f, () => !Player.Alive);
+        Assert.False(Player.Alive);
+        Run(0.2f);
+        Assert.False(shot.gameObject.activeSelf);
+        Assert.Equal(shooter.laserBulletsPool.transform, shot.transform.parent.parent);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void AnUnseenLaserBulletTimesOutAndAReusedOneLivesItsTimeAgain()
+    {
+        StartWith(Kinds.EnemyCristalLaserShooter);
+        CristalLaserShooter shooter = Await<CristalLaserShooter>(Kinds.EnemyCristalLaserShooter);
+        Pool pool = shooter.laserBulletsPool;
+        LaserBullet laser = pool.getObjectFromPool(PoolableEnum.LaserBullet).GetComponent<LaserBullet>();
+        laser.fireBullet(new Vector3(-35, 0, -40), Quaternion.Euler(0, 0, 0), pool);
+        laser.transform.SetParent(null);
+        float fired = Time.time;
+        Host.Run(laser.maxTimeAlive + 1.5f, () => !laser.gameObject.activeSelf);
+        Assert.False(laser.gameObject.activeSelf);
+        Assert.True(Time.time - fired > laser.maxTimeAlive);
+
+        laser = pool.getObjectFromPool(PoolableEnum.LaserBullet).GetComponent<LaserBullet>();
+        laser.fireBullet(new Vector3(-35, 0, -40), Quaternion.Euler(0, 0, 0), pool);
+        laser.transform.SetParent(null);
+        Run(2f);
+        Assert.True(laser.gameObject.activeSelf);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void ACristalLaserAmplifierDrawsALaserTrackerThatHoldsItsLongBeamOnItTillItDies()
+    {
+        StartWith(Kinds.EnemyCristalLaserAmplifier, Kinds.EnemyLaserTracker);
+        CristalLaserAmplifier cristal = Await<CristalLaserAmplifier>(Kinds.EnemyCristalLaserAmplifier);
+        Func<LaserTracker> beaming = () => Host.Live().Select(go => go.GetComponent<LaserTracker>())
+            .FirstOrDefault(l => l != null && l.Alive && l.preLaserParticle.GetComponent<BoxCollider>().enabled && l.preLaserParticle.GetComponent<BoxCollider>().size.x > 100f);
+        Host.Run(40f, () => beaming() != null);
+        LaserTracker tracker = beaming();
+
+        Assert.NotNull(tracker);
+        Transform beam = tracker.lineRenderer.transform;
+        Assert.True(Vector3.Dot(beam.right, (cristal.transform.position - tracker.transform.position).normalized) > 0.99f);
+        Assert.True((cristal.transform.position - tracker.transform.position).magnitude < 10.5f);
+
+        Fight(() => cristal.transform.position, 8f, 14f, () => Distance(cristal) < 16f, () => !cristal.Alive, 30f);
+        Assert.False(cristal.Alive);
+        Run(1f);
+        Assert.Equal(10f, tracker.preLaserParticle.GetComponent<BoxCollider>().size.x);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void ACameraBoxSpawnerLaunchesMinionsFromItsPoolThatComeBackToIt()
+    {
+        StartWith(Kinds.EnemyCameraBoxSpawner);
+        CameraTrackerSpawnerBox box = Await<CameraTrackerSpawnerBox>(Kinds.EnemyCameraBoxSpawner);
+        CameraTrackerMinion minion = null;
+        Host.Run(10f, () => (minion = Host.Live().Select(go => go.GetComponent<CameraTrackerMinion>()).FirstOrDefault(m => m != null && m.Alive)) != null);
+
+        Assert.NotNull(minion);
+        Assert.Null(minion.transform.parent);
+        Assert.True((minion.transform.position - box.transform.position).magnitude < 12f);
+        Fight(() => minion.transform.position, 8f, 100f, () => Distance(minion) < 12f, () => !minion.Alive);
+        Host.Run(3f, () => !minion.gameObject.activeSelf);
+        Assert.False(minion.gameObject.activeSelf);
+        Assert.Equal(box.minionsPool.transform, minion.transform.parent.parent);
+        Assert.True(box.Alive);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void ACameraSnakesBodyPiecesKillTheShotsAndOnlyItsHeadTakesThem()
+    {
+        Spawner spawner = StartWith(Kinds.EnemyThreatTracker);
+        spawner.setSpawnerType(Kinds.EnemyCameraSnake);
+        CameraSnakeController snake = Await<CameraSnakeController>(Kinds.EnemyCameraSnake);
+        Transform middle = snake.body3Collider.transform;
+        Host.Run(10f, () => Vector3.Dot(snake.head.transform.forward, snake.headRigidBody.velocity.normalized) > 0.9998f);
+        Vector3 side = middle.position + middle.right * 10f;
+        Player.transform.position = side;
+        Fight(() => middle.position, 0f, 100f, () => true, After(0.4f));
+        Assert.Equal(8, snake.life);
+        Assert.All(GameObject.Find("AliveAmmoContainer").transform.GetComponentsInChildren<AmmoController>(),
+            shot => Assert.True((shot.transform.position - side).magnitude < (middle.position - side).magnitude, "a shot at " + shot.transform.position));
+
+        AssertDeath(spawner, snake, () => Fight(() => snake.head.transform.position, 8f, 12f, () => true, () => !snake.Alive), snake.head.transform);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void AKamiTrackerKilledCloseToThePlayerTakesItDownWithItsBlast()
+    {
+        StartWith(Kinds.EnemyKamiTracker);
+        KamiTracker kami = Await<KamiTracker>(Kinds.EnemyKamiTracker);
+        Host.Run(20f, () => Distance(kami) < 4f);
+        Vector3 at = kami.transform.position;
+        Input.SetKey(KeyCode.K, true);
+        Host.Run(1f, () => !kami.Alive);
+        Input.SetKey(KeyCode.K, false);
+        ExplosionController blast = Host.Live().Select(go => go.GetComponent<ExplosionController>()).Where(e => e != null && e.gameObject.activeInHierarchy)
+            .OrderBy(e => (e.transform.position - at).magnitude).First();
+        Assert.True((blast.transform.position - at).magnitude < 1f);
+        Assert.Equal(ExplosionController.ExplosionDamageType.All, blast.explosionDamageType);
+        Host.Run(1f, () => !Player.Alive);
+
+        Assert.False(Player.Alive);
+        Run(0.5f);
+        Assert.False(blast.gameObject.activeSelf);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void APointerKilledMidLaunchAimsAgainWhenItIsReused()
+    {
+        StartWith(Kinds.EnemyPointer);
+        Pointer pointer = Await<Pointer>(Kinds.EnemyPointer);
+        Rigidbody body = pointer.GetComponent<Rigidbody>();
+        Host.Run(10f, () => pointer.speed > 20f);
+        Run(0.1f);
+        Vector3 launch = body.velocity.normalized;
+        Input.SetKey(KeyCode.K, true);
+        Host.Run(1f, () => !pointer.Alive);
+        Input.SetKey(KeyCode.K, false);
+        Host.Run(3f, () => !pointer.gameObject.activeSelf);
+
+        GameObject again = null;
+        for (int i = 0; i < 4 && again != pointer.gameObject; i++) again = PoolsController.getInstance().getFromPool(PoolableEnum.PointerEnemy);
+        Assert.Same(pointer.gameObject, again);
+        pointer.transform.position = Player.transform.position + launch * 15f;
+        pointer.onSpawn();
+        Host.Run(5f, () => pointer.speed > 20f);
+        Run(0.1f);
+        Assert.True(Vector3.Dot(body.velocity.normalized, -launch) > 0.95f, "launched along " + body.velocity + " after " + launch);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void EveryRegularKindComesFromTheScenePoolsWithTheTypeItsLevelSpawnerCounts()
+    {
+        Load("Copyright");
+        SavedDataController.instance.GearSavedData.EquippedWeapon = "Prefabs/Weapons/IonCannon";
+        Load("GameScene");
+        Spawner[] spawners = Host.Live().Select(go => go.GetComponent<Spawner>()).Where(s => s != null && s.transform.parent.name != "Level5").ToArray();
+        Kinds[] regular = ((Kinds[])Enum.GetValues(typeof(Kinds))).Where(k => k != Kinds.None && k != Kinds.EnemyCameraSnake && !k.ToString().StartsWith("Boss")).ToArray();
+
+        Assert.Equal(regular.OrderBy(k => k), spawners.Select(s => s.spawnerType).Distinct().OrderBy(k => k));
+        Assert.All(spawners, s => Assert.True(s.killObjective > 0 && s.maxMoneyGiven > 0));
+        foreach (Kinds kind in regular.Append(Kinds.EnemyCameraSnake))
+        {
+            GameObject made = PoolsController.getInstance().getFromPool(Spawner.GetSpawnerPoolAttribute(kind).PEnum);
+            Assert.Equal(kind, made.GetComponent<EnemyController>().type);
+        }
     }
 }

@@ -257,11 +257,10 @@ namespace UnityEngine
             clipEvents.Add(new ClipEvent { start = start, time = time, childToActivate = child });
         }
 
-        /// <summary>A clip already playing is not restarted by its trigger set again.</summary>
         void Begin(string start)
         {
             foreach (ClipEvent e in clipEvents)
-                if (e.start == start && !pending.Exists(p => p.what == e)) pending.Add((Time.time + e.time / (speed > 0 ? speed : 1f), e));
+                if (e.start == start) pending.Add((Time.time + e.time / (speed > 0 ? speed : 1f), e));
         }
 
         public float GetFloat(string name)
