@@ -71,9 +71,9 @@ public class GearShieldItem : MonoBehaviour
 
     void OnEnable()
     {
-        // Can run before Start has loaded the level, and indexes prices[level] with no max-level
-        // check, so prices needs an entry at every reachable level.
-        if (SavedDataController.instance != null && SavedDataController.instance.ScoreSavedData.Money < prices[level])
+        // Can run before Start has loaded the level; at max level there is no next price and the
+        // base color is kept.
+        if (SavedDataController.instance != null && level < ShieldMaxLevel && SavedDataController.instance.ScoreSavedData.Money < prices[level])
         {
             currentPriceText.color = new Color(1, 0, 0);
         }

@@ -64,9 +64,8 @@ public class GearSkillItem : MonoBehaviour
 
     void OnEnable()
     {
-        // prices[level] is read here without a max-level check, so prices needs an entry at every
-        // reachable level.
-        if (SavedDataController.instance != null && SavedDataController.instance.ScoreSavedData.Money < prices[level])
+        // At max level there is no next price, so the base color is kept.
+        if (SavedDataController.instance != null && level < SkillMaxLevel && SavedDataController.instance.ScoreSavedData.Money < prices[level])
         {
             currentPriceText.color = new Color(1, 0, 0);
         }

@@ -79,14 +79,13 @@ public class GearWeaponItem : MonoBehaviour {
 
 	/// <summary>
 	/// This runs before Start, so level still holds its serialized value rather than the saved one.
-	/// A max-level weapon whose prices array is not longer than its level would index out of range
-	/// here.
+	/// At max level there is no next price, so the base colour is kept.
 	/// </summary>
 	void OnEnable ()
 	{
 
 		// Si existe el controlador de datos y no se tiene suficiente dinero para comprar el item se muestra el precio en rojo, en otro caso con su color base.
-		if (SavedDataController.instance != null && SavedDataController.instance.ScoreSavedData.Money < prices [level]) {
+		if (SavedDataController.instance != null && level < WeaponMaxLevel && SavedDataController.instance.ScoreSavedData.Money < prices [level]) {
 			// Red marks a price the player cannot afford.
 			currentPriceText.color = new Color (1f, 0f, 0f);
 		} else {

@@ -193,7 +193,7 @@ public class SkinModalWindow : MonoBehaviour {
 			gearSkinItem.equipSkin();
 
 			// Ownership is read from the save at the moment of equipping.
-			string titleString = "Weapon equipped";
+			string titleString = "Skin equipped";
 			string bodyString = skinNameString + " equipped!";
 
 			equippedIcon.SetActive (true);
