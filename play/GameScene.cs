@@ -78,7 +78,7 @@ public static partial class Scenes
         Build.SavedData();
         Build.Object("PersistentData").Add<PersistentData>();
         MissionCenter();
-        Build.Object("BoostCenter").Add<BoostCenterController>();
+        BoostCenter();
         Build.Object("AdCenter").Add<AdCenterController>();
         Build.Object("GameState").Add<GameStateController>();
         Build.Object("GameInfo").Add<GameInfoController>();
@@ -115,8 +115,10 @@ public static partial class Scenes
                 Item<Coin>("Coin", PoolableEnum.Coin, "Coin", c => c.value = 1),
                 Item<EnergyObject>("EnergyObject", PoolableEnum.EnergyObject, "Untagged", e => e.energyRefill = 1f)
             };
+            p.prefabs.AddRange(Collectables());
         });
         pools.Add<PoolsController>(c => c.poolList = new List<Pool> { enemies, items });
+        ExplosionPool(pools);
     }
 
     /// <summary>What every enemy prefab holds: tag and layer, a body with a collider, the score,
@@ -337,6 +339,7 @@ public static partial class Scenes
             g.chipsText = Build.Text("ChipsText", over.transform);
             g.boostRewardbutton = boost;
             g.blackBG = Build.Image("BlackBG", over.transform, false);
+            g.boostPanel = BoostsPanel(over.transform);
         });
         ButtonPassingItself(over.transform, overController, "restartGame");
         ButtonPassingItself(over.transform, overController, "mainMenu");
@@ -358,6 +361,7 @@ public static partial class Scenes
         Placeholders.Sounds(modal, "buttonClick");
         Build.Button(modal.transform, window, "yesButtonPressed");
         Build.Button(modal.transform, window, "noButtonPressed");
+        GameMessages(canvas, window);
 
         GameObject android = AndroidControls(canvas.transform, canvasComponent, player);
         GameObject debug = Build.UI("DebugUI", canvas.transform);

@@ -14,7 +14,7 @@ public static partial class Scenes
         Build.Object("BetaCenter").Add<BetaCenterController>();
         Build.SavedData();
         MissionCenter();
-        Build.Object("BoostCenter").Add<BoostCenterController>();
+        BoostCenter();
         Build.Object("AdCenter").Add<AdCenterController>();
         Build.Object("SoundFXCenter").Add<SoundFXCenter>(s => { s.startAudioSources = 10; s.maxAudioSources = 20; });
         MenuMusic();

@@ -19,7 +19,7 @@ public static partial class Scenes
     static GameObject RegularStage(string name, StageIDEnum id, bool first, Color color)
     {
         GameObject stage = Build.Object(name, null, false);
-        stage.Add<Stage>(s => { s.stageID = id; s.canBeFirstStage = first; s.stageLoot = new Spawner.Loot[0]; });
+        stage.Add<Stage>(s => { s.stageID = id; s.canBeFirstStage = first; s.stageLoot = StageLoot(); });
         Transform path = Build.Object("Path1", stage.transform, false).transform;
         for (int i = 1; i <= 5; i++)
         {
