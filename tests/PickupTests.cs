@@ -295,4 +295,30 @@ public class PickupTests : PlayTest
         Restart("Copyright");
         Assert.Null(SavedDataController.instance.GearSavedData.BoostID);
     }
+
+    static float Boosted(string id)
+    {
+        switch (id)
+        {
+            case "boostBits": return GameInfoController.instance.BoostMoneyMultiplier;
+            case "boostDashCooldown": return Player.dashCoolDown;
+            default: return Player.Weapon.UpgradeLevel;
+        }
+    }
+
+    [Theory]
+    [InlineData("boostBits", 0f, 0.2f)]
+    [InlineData("boostDashCooldown", 1f, 0.7f)]
+    [InlineData("boostUpgradeObject", 1f, 2f)]
+    public void APendingBoostTakesEffectOneAndAHalfSecondsIntoTheRun(string id, float before, float after)
+    {
+        StartRun(s => { s.GearSavedData.BoostID = id; s.GearSavedData.WeaponLevel = 2; });
+        Run(1.4f);
+        Assert.Equal(before, Boosted(id), 3);
+        Assert.Equal(id, SavedDataController.instance.GearSavedData.BoostID);
+        Run(0.2f);
+        Assert.Equal(after, Boosted(id), 3);
+        Assert.Null(SavedDataController.instance.GearSavedData.BoostID);
+        Assert.Empty(Host.errors);
+    }
 }
