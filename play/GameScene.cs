@@ -358,6 +358,7 @@ public static partial class Scenes
         Placeholders.Sounds(modal, "buttonClick");
         Build.Button(modal.transform, window, "yesButtonPressed");
         Build.Button(modal.transform, window, "noButtonPressed");
+        PopUpBar(canvas.transform);
 
         GameObject android = AndroidControls(canvas.transform, canvasComponent, player);
         GameObject debug = Build.UI("DebugUI", canvas.transform);

@@ -99,10 +99,7 @@ public static partial class Scenes
         Build.Button(missions.transform, missionsMenu, "backMainMenu", "backMainMenu_Missions");
         MissionsMenu(menu, missions.transform);
 
-        GameObject popUp = Build.UI("PopUpNotification", canvas);
-        popUp.Sounds("notificationPopUp");
-        Image frame = Build.Image("Frame", popUp.transform);
-        popUp.Add<PopUpNotificationController>(p => { p.notificationTransform = frame.rectTransform; p.notificationText = Build.Text("Text", frame.transform); });
+        PopUpBar(canvas);
     }
 
     /// <summary>The music centre with the menu loop (id 1): one looping layer.</summary>

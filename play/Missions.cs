@@ -16,9 +16,11 @@ public static partial class Scenes
         PlayGameAchievement games = Mission<PlayGameAchievement>(center, "PlayGames", true, new[] { 1, 5, 15 }, new[] { 100, 250, 500 }, new[] { 0, 1, 2 },
             new[] { "Rookie", "Regular", "Addict" },
             new[] { "Play a game of over 20 seconds", "Play 5 games of over 20 seconds", "Play 15 games of over 20 seconds" });
-        Mission<KillEnemyAchievement>(center, "killThreatTrackers", true, new[] { 10, 50, 200 }, new[] { 100, 300, 600 }, new[] { 0, 0, 1 },
+        KillEnemyAchievement trackers = Mission<KillEnemyAchievement>(center, "killThreatTrackers", false, new[] { 10, 50, 200 }, new[] { 100, 300, 600 }, new[] { 0, 0, 1 },
             new[] { "Tracker Hunter", "Tracker Slayer", "Tracker Nightmare" },
-            new[] { "Destroy 10 Threat Trackers", "Destroy 50 Threat Trackers", "Destroy 200 Threat Trackers" }).type = Spawner.SpawnerType.EnemyThreatTracker;
+            new[] { "Destroy 10 Threat Trackers", "Destroy 50 Threat Trackers", "Destroy 200 Threat Trackers" });
+        trackers.type = Spawner.SpawnerType.EnemyThreatTracker;
+        trackers.gameObject.Add<AchievementConditionDiscoverEnemy>(c => c.enemyType = Spawner.SpawnerType.EnemyThreatTracker);
         Mission<ReachLevelAchievement>(center, "reachLevel", true, new[] { 5, 10, 20 }, new[] { 150, 300, 600 }, new[] { 0, 1, 1 },
             new[] { "Intruder", "Infiltrator", "Deep Access" },
             new[] { "Reach level 5", "Reach level 10", "Reach level 20" });
@@ -51,6 +53,15 @@ public static partial class Scenes
             a.id = id; a.alwaysUnlocked = alwaysUnlocked; a.levelObjectives = objectives;
             a.bitRewardPerLevel = bits; a.chipRewardPerLevel = chips; a.nameAchievement = names; a.description = descriptions;
         });
+    }
+
+    /// <summary>The pop-up bar of a scene's canvas, where missions, videos and boosts post.</summary>
+    static void PopUpBar(Transform canvas)
+    {
+        GameObject popUp = Build.UI("PopUpNotification", canvas);
+        popUp.Sounds("notificationPopUp");
+        Image frame = Build.Image("Frame", popUp.transform);
+        popUp.Add<PopUpNotificationController>(p => { p.notificationTransform = frame.rectTransform; p.notificationText = Build.Text("Text", frame.transform); });
     }
 
     /// <summary>The missions section's list, the star on the main menu's missions button and the

@@ -37,18 +37,52 @@ public class MissionsTests : PlayTest
 
     static float Y(AchievementUI row) { return row.transform.localPosition.y; }
 
+    /// <summary>Play pressed in the menu; the equipped weapon's path is set as the gear item in
+    /// the menu sets it.</summary>
+    static void Play()
+    {
+        SavedDataController.instance.GearSavedData.EquippedWeapon = "Prefabs/Weapons/IonCannon";
+        ScriptRunner.Click("StartGame");
+        Host.Run(5f, () => Host.activeScene == "GameScene");
+    }
+
+    /// <summary>Escape, then a pause-menu button and yes.</summary>
+    static void Leave(string button)
+    {
+        Input.SetKey(KeyCode.Escape, true);
+        Host.Frame();
+        Input.SetKey(KeyCode.Escape, false);
+        Host.Frame();
+        ScriptRunner.Click(button);
+        ScriptRunner.Click("yesButtonPressed");
+    }
+
+    /// <summary>Runs until MainMenu is built, and stops there behind the expiry check.</summary>
+    static void BackInMenu()
+    {
+        Host.Run(3f, () => { GameObject beta = GameObject.Find("BetaCenter"); if (beta != null) beta.SetActive(false); return beta != null; });
+    }
+
+    /// <summary>The Threat Trackers killed in this run.</summary>
+    static int TrackersKilled()
+    {
+        int kills;
+        AchievementCenterController.instance.EnemiesKilledThisGame.TryGetValue(Spawner.SpawnerType.EnemyThreatTracker, out kills);
+        return kills;
+    }
+
     [Fact]
     public void TheListShowsTheMissionsInProgressAndARowExpandsAndClosesMovingTheRowsBelow()
     {
         Menu();
         Run(0.5f);
-        Assert.Equal(new[] { "PlayGames", "killThreatTrackers", "reachLevel", "buyWeapons" }, Rows().Select(ui => ui.Achievement.id));
+        Assert.Equal(new[] { "PlayGames", "reachLevel", "buyWeapons" }, Rows().Select(ui => ui.Achievement.id));
         Assert.True(Shows(Row + "Name: Rookie"));
         Assert.True(Shows(Row + "Description: Play a game of over 20 seconds"));
         Assert.True(Shows(Row + "BitReward: 100"));
         Assert.True(Shows(Row + "ProgressBar/Progress: 1/2"));
         Assert.DoesNotContain(ScreenPrinter.Texts(), line => line.Contains("ChipReward"));
-        AchievementUI first = Mission("PlayGames"), second = Mission("killThreatTrackers");
+        AchievementUI first = Mission("PlayGames"), second = Mission("reachLevel");
         Assert.Equal(-70f, Y(second));
 
         Press(first, "framePressed");
@@ -70,7 +104,7 @@ public class MissionsTests : PlayTest
         saved.AchievementsSavedData.GamesPlayed = 15;
         Run(0.5f);
         Assert.True(Shows("Canvas/PopUpNotification/Frame/Text: Mission \"Rookie\" completed!"));
-        AchievementUI games = Mission("PlayGames"), next = Mission("killThreatTrackers");
+        AchievementUI games = Mission("PlayGames"), next = Mission("reachLevel");
         Press(games, "framePressed");
         Run(0.3f);
         Press(games, "getPaidButtonPressed");
@@ -91,7 +125,7 @@ public class MissionsTests : PlayTest
 
         saved = Menu();
         Run(0.5f);
-        Assert.Equal(new[] { "killThreatTrackers", "reachLevel", "buyWeapons", "finishGames" }, Rows().Select(ui => ui.Achievement.id));
+        Assert.Equal(new[] { "reachLevel", "buyWeapons", "finishGames" }, Rows().Select(ui => ui.Achievement.id));
         Assert.Equal(850, saved.ScoreSavedData.Money);
         Assert.Empty(Host.errors);
     }
@@ -170,6 +204,62 @@ public class MissionsTests : PlayTest
         Assert.Equal(new[] { "chipAdVideoSeen" }, Analytics.events);
         Run(0.1f);
         Assert.True(Shows("Canvas/Main/showChipAdReward/Time: 01:59:59"));
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void MetTrackersUnlockTheirKillMissionInARunUnder20SecondsThatIsNoGameAndTheNextRunsKillsCompleteItForTheCollect()
+    {
+        SavedDataController saved = Menu();
+        Run(0.5f);
+        Assert.DoesNotContain("killThreatTrackers", Rows().Select(ui => ui.Achievement.id));
+        Play();
+        Run(5f);
+        Leave("restartGameButton");
+        Run(0.3f);
+        Assert.True(Shows("Canvas/PopUpNotification/Frame/Text: New missions unlocked!"));
+        Assert.Equal(0, saved.AchievementsSavedData.GamesPlayed);
+        Assert.Contains(Spawner.SpawnerType.EnemyThreatTracker, saved.AchievementsSavedData.EnemiesDiscovered);
+        int before = AchievementCenterController.instance.getAchievement("killThreatTrackers").CurrentProgress;
+        Assert.True(before < 10);
+
+        Run(1f);
+        Input.SetKey(KeyCode.K, true);
+        Host.Run(30f, () => before + TrackersKilled() >= 10);
+        Input.SetKey(KeyCode.K, false);
+        Leave("mainMenuButton");
+        Run(0.3f);
+        Assert.True(Shows("Canvas/PopUpNotification/Frame/Text: Mission \"Tracker Hunter\" completed!"));
+
+        BackInMenu();
+        Run(0.5f);
+        AchievementUI trackers = Mission("killThreatTrackers");
+        Assert.Equal(Achievement.AchievementState.Completed, trackers.Achievement.State);
+        Press(trackers, "framePressed");
+        Run(0.3f);
+        Press(trackers, "getPaidButtonPressed");
+        Assert.Equal(100, saved.ScoreSavedData.Money);
+        Assert.True(Shows(Row + "Name: Tracker Slayer"));
+        Assert.True(Shows(Row + "ProgressBar/Progress: 0/50"));
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void ARunOver20SecondsIsAGameAtGameOverAndItsHighestLevelCompletesTheLevelMission()
+    {
+        SavedDataController saved = Menu();
+        Run(0.5f);
+        Play();
+        Input.SetKey(KeyCode.K, true);
+        Host.Run(60f, () => GameInfoController.instance.Level == 5);
+        Input.SetKey(KeyCode.K, false);
+        Host.Run(60f, () => GameStateController.instance.CurrentGameState == GameStateController.GameState.GameOver);
+        Assert.True(GameInfoController.instance.TimePlayed > 20f);
+        Run(2f);
+        Assert.Equal(1, saved.AchievementsSavedData.GamesPlayed);
+        Assert.Equal(5, saved.AchievementsSavedData.MaxLevelReached);
+        Assert.True(Shows("Canvas/PopUpNotification/Frame/Text: Mission \"Rookie\" completed!"));
+        Assert.Equal(Achievement.AchievementState.Completed, AchievementCenterController.instance.getAchievement("reachLevel").State);
         Assert.Empty(Host.errors);
     }
 }
