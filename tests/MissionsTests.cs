@@ -261,5 +261,10 @@ public class MissionsTests : PlayTest
         Assert.True(Shows("Canvas/PopUpNotification/Frame/Text: Mission \"Rookie\" completed!"));
         Assert.Equal(Achievement.AchievementState.Completed, AchievementCenterController.instance.getAchievement("reachLevel").State);
         Assert.Empty(Host.errors);
+
+        Restart("Copyright");
+        AchievementCenterSavedData kept = SavedDataController.instance.AchievementsSavedData;
+        Assert.Equal((1, 5), (kept.GamesPlayed, kept.MaxLevelReached));
+        Assert.Equal(Achievement.AchievementState.Completed, kept.Achievements.Single(a => a.AchievementID == "reachLevel").State);
     }
 }
