@@ -361,6 +361,7 @@ public static partial class Scenes
         Placeholders.Sounds(modal, "buttonClick");
         Build.Button(modal.transform, window, "yesButtonPressed");
         Build.Button(modal.transform, window, "noButtonPressed");
+        PopUpBar(canvas.transform);
         GameMessages(canvas, window);
 
         GameObject android = AndroidControls(canvas.transform, canvasComponent, player);

@@ -1,6 +1,6 @@
 // The pick-ups enemies drop (besides the coin and the energy refill in GameScene's item pool), the
-// stages' loot table, the Explosion pool, the boosts under BoostCenter, GameScene's boost panel,
-// its info window for the ads' messages and its pop-up bar.
+// stages' loot table, the Explosion pool, the boosts under BoostCenter, GameScene's boost panel
+// and its info window for the ads' messages.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -118,10 +118,5 @@ public static partial class Scenes
         InfoModalWindow info = infoModal.Add<InfoModalWindow>(w => { w.titleText = Build.Text("Title", infoModal.transform); w.descriptionText = Build.Text("Description", infoModal.transform); });
         Build.Button(infoModal.transform, info, "okButtonPressed");
         canvas.Add<MenuGeneralCanvasController>(c => { c.modalWindow = window; c.infoModalWindow = info; });
-
-        GameObject popUp = Build.UI("PopUpNotification", canvas.transform);
-        Placeholders.Sounds(popUp, "notificationPopUp");
-        Image frame = Build.Image("Frame", popUp.transform);
-        popUp.Add<PopUpNotificationController>(p => { p.notificationTransform = frame.rectTransform; p.notificationText = Build.Text("Text", frame.transform); });
     }
 }
