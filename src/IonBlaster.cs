@@ -208,8 +208,8 @@ public class IonBlaster : BasicShootWeapon
             StopCoroutine(chargeCoroutine);
             chargeCoroutine = null;
         }
-        // This assumes a ball has been pooled at least once; otherwise auxAmmoInfo is null.
-        auxAmmoInfo.kill();
+        // auxAmmoInfo stays null until the first charge takes a ball from the pool.
+        if (auxAmmoInfo != null) auxAmmoInfo.kill();
         isChargingBullet = false;
         isBulletReady = false;
         fxClipController.stopClip(0.0f);

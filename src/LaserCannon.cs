@@ -57,6 +57,11 @@ public class LaserCannon : BasicShootWeapon
 				// On the last shot of a burst the counter resets to 0 and the long cooldown
 				// starts; otherwise the short cooldown between burst shots is used.
 				auxBurstCount ++;
+				if(auxBurstCount == 1)
+					angleDesv = Random.Range(-ammoDesviation, ammoDesviation);
+				else
+					angleDesv = Random.Range(-ammoDesviation * 4, ammoDesviation*3);
+
 				if (auxBurstCount == burst)
 				{
 					timeToCanShoot = fireSpeed;
@@ -64,13 +69,6 @@ public class LaserCannon : BasicShootWeapon
 				}
 				else
 					timeToCanShoot = burstFireSpeed;
-
-				// With a burst of 1 the counter is already 0 here, so this branch only covers the
-				// first shot of longer bursts.
-				if(auxBurstCount == 1)
-					angleDesv = Random.Range(-ammoDesviation, ammoDesviation);
-				else
-					angleDesv = Random.Range(-ammoDesviation * 4, ammoDesviation*3);
 
 	            ammoAux = ammoPool.getObjectFromPool(weaponAmmo);
 	            ammoAux.GetComponent<AmmoController>().ammoPool = ammoPool;

@@ -114,9 +114,7 @@ public class TrojanSustitute : ActiveSkill {
     {
         if (level > 0 && level <= levelMax)
         {
-            // Indexed by level, not level - 1 like the other skills, so level 1 gives 0 uses and
-            // levelMax must be at most 4.
-            uses = usesPerLevel[level];
+            uses = usesPerLevel[level - 1];
         }
     }
 
