@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's 3D physics (not Unity's code): after each FixedUpdate pass the
 // rigidbodies move by their velocity, overlapping sphere and box colliders send the trigger and
-// collision messages as Unity routes them, and dynamic bodies are pushed out of static solid
-// colliders. The layer pairs the host marks as ignored stand for the project's physics settings.
+// collision messages as Unity routes them, and dynamic bodies are pushed out of static and
+// kinematic solid colliders. The layer pairs the host marks as ignored stand for the project's
+// physics settings.
 using System;
 using System.Collections.Generic;
 
@@ -62,7 +63,7 @@ namespace UnityEngine
                     bool trigger = a.collider.isTrigger || b.collider.isTrigger;
                     if (!trigger && !Dynamic(a.body) && !Dynamic(b.body)) continue;
                     if (!Overlap(a, b)) continue;
-                    if (!trigger && (a.body == null || b.body == null)) PushOut(a.body == null ? b : a, a.body == null ? a : b);
+                    if (!trigger && !(Dynamic(a.body) && Dynamic(b.body))) PushOut(Dynamic(a.body) ? a : b, Dynamic(a.body) ? b : a);
                     now[(a.collider, b.collider)] = trigger;
                 }
 
@@ -166,8 +167,8 @@ namespace UnityEngine
             return Math.Abs(Vector3.Dot(axes[0], n)) * half.x + Math.Abs(Vector3.Dot(axes[1], n)) * half.y + Math.Abs(Vector3.Dot(axes[2], n)) * half.z;
         }
 
-        /// <summary>Moves a dynamic body out of a static solid collider and stops its motion into it;
-        /// the body's collider counts as its bounding sphere.</summary>
+        /// <summary>Moves a dynamic body out of a static or kinematic solid collider and stops its
+        /// motion into it; the body's collider counts as its bounding sphere.</summary>
         static void PushOut(Shape moving, Shape solid)
         {
             float radius = moving.sphere ? moving.radius : moving.half.magnitude;
