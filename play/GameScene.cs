@@ -11,7 +11,8 @@ public static class Layers
     public const int Default = 0, Player = 8, PlayerAmmo = 9, Enemy = 10, Item = 11, PickUpRange = 12;
 
     /// <summary>The layer pairs that never touch: the pick-up range only meets items, player ammo
-    /// only enemies and walls, and items neither each other nor enemies.</summary>
+    /// only enemies and walls, items neither each other nor enemies, and the player's shield and
+    /// skill bodies not the player.</summary>
     public static void IgnorePairs()
     {
         for (int layer = 0; layer < 32; layer++)
@@ -21,6 +22,7 @@ public static class Layers
         }
         Physics.IgnoreLayerCollision(Item, Item);
         Physics.IgnoreLayerCollision(Item, Enemy);
+        Physics.IgnoreLayerCollision(Player, Player);
     }
 }
 
@@ -101,7 +103,7 @@ public static partial class Scenes
         Build.Object("StageManager").Add<StageManager>(s => s.textChangeStage = stageText);
     }
 
-    /// <summary>The scene pools: enemies and the items they drop.</summary>
+    /// <summary>The scene pools: enemies, the items they drop and the explosions.</summary>
     static void GamePools()
     {
         GameObject pools = Build.Object("PoolsController");
@@ -116,7 +118,26 @@ public static partial class Scenes
                 Item<EnergyObject>("EnergyObject", PoolableEnum.EnergyObject, "Untagged", e => e.energyRefill = 1f)
             };
         });
-        pools.Add<PoolsController>(c => c.poolList = new List<Pool> { enemies, items });
+        Pool explosions = Build.Object("ExplosionPool", pools.transform).Add<Pool>(p => {
+            p.initObjectsAmount = 5;
+            p.prefabs = new List<Poolable> { Explosion() };
+        });
+        pools.Add<PoolsController>(c => c.poolList = new List<Pool> { enemies, items, explosions });
+    }
+
+    /// <summary>An explosion: a trigger sphere tagged "Explosion" that grows to its range, and its
+    /// ring.</summary>
+    static Poolable Explosion()
+    {
+        return Host.Prefab("Explosion", () => {
+            GameObject go = Build.Object("Explosion");
+            go.tag = "Explosion";
+            SphereCollider sphere = go.Add<SphereCollider>(c => { c.isTrigger = true; c.radius = 0f; });
+            SpriteRenderer ring = Placeholders.Model<SpriteRenderer>(Build.Object("Ring", go.transform), "ExplosionRing");
+            go.Add<Poolable>(p => p.poolableType = PoolableEnum.Explosion);
+            go.Add<ExplosionController>(e => { e.explosionCollider = sphere; e.explosionRing = ring; });
+            return go;
+        }).GetComponent<Poolable>();
     }
 
     /// <summary>What every enemy prefab holds: tag and layer, a body with a collider, the score,
