@@ -16,7 +16,7 @@ public static partial class Scenes
 
     /// <summary>What every weapon holds: its base turn, its model, its sounds and a pool of its
     /// ammo.</summary>
-    static T Weapon<T>(string name, Vector3 turn, Poolable ammo, int amount, params string[] sounds) where T : BasicShootWeapon
+    static T WeaponBase<T>(string name, Vector3 turn, Poolable ammo, int amount, params string[] sounds) where T : BasicShootWeapon
     {
         GameObject go = Build.Object(name);
         go.transform.rotation = Quaternion.Euler(turn);
@@ -37,7 +37,7 @@ public static partial class Scenes
 
     static GameObject IonCannon()
     {
-        IonCannon w = Weapon<IonCannon>("IonCannon", new Vector3(0, 270, 270), IonCannonAmmo(), 20, "ionCannon_shoot");
+        IonCannon w = WeaponBase<IonCannon>("IonCannon", new Vector3(0, 270, 270), IonCannonAmmo(), 20, "ionCannon_shoot");
         w.projectileSpeed = 40f;
         w.turnSmooth = 10f;
         w.playerSpeedReduction = 0.6f;
@@ -48,7 +48,7 @@ public static partial class Scenes
     /// <summary>The flame's sound loops by hand between 0.4 s and 1.8 s of its clip.</summary>
     static GameObject FlameThrower()
     {
-        FlameThrower w = Weapon<FlameThrower>("FlameThrower", new Vector3(0, 270, 180), FlameThrowerAmmo(), 40);
+        FlameThrower w = WeaponBase<FlameThrower>("FlameThrower", new Vector3(0, 270, 180), FlameThrowerAmmo(), 40);
         w.gameObject.Add<AudioSource>(s => { s.clip = Placeholders.Clip("flameThrower_shoot", 2.5f); s.playOnAwake = false; s.volume = 0.8f; });
         w.projectileSpeed = 18f;
         w.playerSpeedReduction = 0.6f;
@@ -60,7 +60,7 @@ public static partial class Scenes
     /// upgrade.</summary>
     static GameObject IonBlaster()
     {
-        IonBlaster w = Weapon<IonBlaster>("IonBlaster", new Vector3(0, 270, 270), IonBlasterAmmo(), 3, "ionBlaster_shoot");
+        IonBlaster w = WeaponBase<IonBlaster>("IonBlaster", new Vector3(0, 270, 270), IonBlasterAmmo(), 3, "ionBlaster_shoot");
         Placeholders.Model<SkinnedMeshRenderer>(Build.Object("Barrel", w.pyhisicalParts.transform), "IonBlasterBarrel");
         Placeholders.Particles("PS_charging", w.transform, 1f);
         Placeholders.FXClip(w.gameObject, "ionBlaster_charge");
@@ -73,7 +73,7 @@ public static partial class Scenes
 
     static GameObject LaserCannon()
     {
-        LaserCannon w = Weapon<LaserCannon>("LaserCannon", new Vector3(0, 270, 270), LaserCannonAmmo(), 15, "laserCannon_shoot");
+        LaserCannon w = WeaponBase<LaserCannon>("LaserCannon", new Vector3(0, 270, 270), LaserCannonAmmo(), 15, "laserCannon_shoot");
         w.projectileSpeed = 50f;
         w.turnSmooth = 10f;
         w.playerSpeedReduction = 0.7f;
@@ -84,7 +84,7 @@ public static partial class Scenes
 
     static GameObject GrenadeLauncher()
     {
-        GrenadeLauncher w = Weapon<GrenadeLauncher>("GrenadeLauncher", new Vector3(0, 270, 270), GrenadeLauncherAmmo(), 10, "grenadeLauncher_shoot");
+        GrenadeLauncher w = WeaponBase<GrenadeLauncher>("GrenadeLauncher", new Vector3(0, 270, 270), GrenadeLauncherAmmo(), 10, "grenadeLauncher_shoot");
         w.projectileSpeed = 25f;
         w.fireSpeed = 0.7f;
         w.turnSmooth = 8f;
