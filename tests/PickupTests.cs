@@ -188,6 +188,29 @@ public class PickupTests : PlayTest
     }
 
     [Fact]
+    public void WithASkillTheEnergyItemsRefillAndRaiseTheMaximum()
+    {
+        StartRun(s => {
+            s.GearSavedData.EquippedSkill = "Prefabs/Skills/ActiveSkills/ShakeWave";
+            s.GearSavedData.SkillLevel = 1;
+        });
+        Run(0.1f);
+        Assert.Equal(3f, Player.EnergyMax);
+        Player.EnergyNow = 1f;
+        Carry(PoolableEnum.EnergyObject);
+        Take<EnergyObject>(1);
+        Assert.True(Player.EnergyNow >= 2f);
+
+        Player.EnergyMax = 5f;
+        Player.EnergyNow = 5f;
+        Carry(PoolableEnum.MaxEnergyAmplifier);
+        Take<MaxEnergyAmplifier>(1);
+        Assert.Equal(6f, Player.EnergyMax);
+        Assert.Equal(6f, Player.EnergyNow);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
     public void AnItemDriftsOnlyInsideThePickUpRangeAndDespawnsOffScreen()
     {
         StartRun();
