@@ -122,13 +122,13 @@ public class TutorialPauseUIController : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs on unscaled time so it animates while paused. The scene load that follows ends it.
+    /// Runs on unscaled time so it animates while paused; it ends after about one second.
     /// </summary>
     IEnumerator fadeInBackground()
     {
         float counter = 0;
         blackBG.gameObject.SetActive(true);
-        while (counter != 1)
+        while (counter < 1)
         {
             auxColor.a = Mathf.Lerp(0, 1, counter);
             blackBG.color = auxColor;
