@@ -89,12 +89,7 @@ public static partial class Scenes
         GamePools();
         Build.Object("SpawnManager").Add<SpawnManager>();
         PlayerController player = Player();
-        GameObject camera = Build.Object("Main Camera");
-        camera.transform.position = new Vector3(0, 28, 0);
-        camera.transform.rotation = Quaternion.Euler(90, 0, 0);
-        GlitchEffect glitch = camera.Add<GlitchEffect>(g => g.enabled = false);
-        camera.Add<CameraController>(c => { c.playerTranform = player.transform; c.movementSmooth = 5f; c.glitchCameraEffect = glitch; });
-        Host.viewCamera = camera.transform;
+        MainCamera(player.transform);
         Walls(player.transform);
         MusicLoops();
         GameObject background = Build.Object("Background");
@@ -233,6 +228,17 @@ public static partial class Scenes
         });
     }
 
+    /// <summary>The camera above the player, which follows it and bounds what is visible.</summary>
+    static void MainCamera(Transform player)
+    {
+        GameObject camera = Build.Object("Main Camera");
+        camera.transform.position = new Vector3(0, 28, 0);
+        camera.transform.rotation = Quaternion.Euler(90, 0, 0);
+        GlitchEffect glitch = camera.Add<GlitchEffect>(g => g.enabled = false);
+        camera.Add<CameraController>(c => { c.playerTranform = player; c.movementSmooth = 5f; c.glitchCameraEffect = glitch; });
+        Host.viewCamera = camera.transform;
+    }
+
     /// <summary>The arena's four walls at ±100, lit as the player comes near.</summary>
     static void Walls(Transform player)
     {
@@ -355,14 +361,7 @@ public static partial class Scenes
         });
         ButtonPassingItself(finished.transform, finishedController, "creditsMenu");
 
-        GameObject modal = Build.UI("ModalWindow", canvas.transform, false);
-        GenericModalWindow window = modal.Add<GenericModalWindow>(w => {
-            w.titleText = Build.Text("Title", modal.transform);
-            w.descriptionText = Build.Text("Description", modal.transform);
-        });
-        Placeholders.Sounds(modal, "buttonClick");
-        Build.Button(modal.transform, window, "yesButtonPressed");
-        Build.Button(modal.transform, window, "noButtonPressed");
+        GenericModalWindow window = ModalWindow(canvas.transform);
         PopUpBar(canvas.transform);
         GameMessages(canvas, window);
 
@@ -391,6 +390,20 @@ public static partial class Scenes
             c.modalWindow = window;
         });
         return stageText;
+    }
+
+    /// <summary>The yes/no window, hidden until a question is asked.</summary>
+    static GenericModalWindow ModalWindow(Transform canvas)
+    {
+        GameObject modal = Build.UI("ModalWindow", canvas, false);
+        GenericModalWindow window = modal.Add<GenericModalWindow>(w => {
+            w.titleText = Build.Text("Title", modal.transform);
+            w.descriptionText = Build.Text("Description", modal.transform);
+        });
+        Placeholders.Sounds(modal, "buttonClick");
+        Build.Button(modal.transform, window, "yesButtonPressed");
+        Build.Button(modal.transform, window, "noButtonPressed");
+        return window;
     }
 
     /// <summary>A button that passes its own object to the method and plays its own clip.</summary>

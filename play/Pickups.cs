@@ -113,10 +113,17 @@ public static partial class Scenes
     /// info window, for the ads' messages.</summary>
     static void GameMessages(GameObject canvas, GenericModalWindow window)
     {
-        GameObject infoModal = Build.UI("InfoModalWindow", canvas.transform, false);
+        InfoModalWindow info = InfoWindow(canvas.transform);
+        canvas.Add<MenuGeneralCanvasController>(c => { c.modalWindow = window; c.infoModalWindow = info; });
+    }
+
+    /// <summary>The one-button info window, hidden until a message is shown.</summary>
+    static InfoModalWindow InfoWindow(Transform canvas)
+    {
+        GameObject infoModal = Build.UI("InfoModalWindow", canvas, false);
         Placeholders.Sounds(infoModal, "buttonClick");
         InfoModalWindow info = infoModal.Add<InfoModalWindow>(w => { w.titleText = Build.Text("Title", infoModal.transform); w.descriptionText = Build.Text("Description", infoModal.transform); });
         Build.Button(infoModal.transform, info, "okButtonPressed");
-        canvas.Add<MenuGeneralCanvasController>(c => { c.modalWindow = window; c.infoModalWindow = info; });
+        return info;
     }
 }
