@@ -37,7 +37,6 @@ public class MainMenuTests : PlayTest
     [Fact]
     public void TheExpiredAlphaShowsItsWindowOkQuitsAndTheFlagIsSaved()
     {
-        Host.RegisterScene("Tutorial", () => { });
         Load("MainMenu");
         Run(0.5f);
         Assert.True(Shows("Canvas/InfoModalWindow/Title: Alpha Expired"));
@@ -56,7 +55,6 @@ public class MainMenuTests : PlayTest
     [Fact]
     public void AFirstRunGoesToTheTutorialAndLaterTheGearHintShowsOnce()
     {
-        Host.RegisterScene("Tutorial", () => { });
         Menu(tutorialDone: false);
         Run(0.1f);
         Assert.Equal("Tutorial", Host.activeScene);
@@ -185,7 +183,6 @@ public class MainMenuTests : PlayTest
     [Fact]
     public void TheGenericWindowRunsItsYesAndNoCallbacksAndTheTutorialReplaysOnYes()
     {
-        Host.RegisterScene("Tutorial", () => { });
         Menu();
         Run(0.1f);
         GameObject window = GameObject.Find("Canvas").transform.FindChild("ModalWindow").gameObject;
