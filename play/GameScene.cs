@@ -11,7 +11,8 @@ public static class Layers
     public const int Default = 0, Player = 8, PlayerAmmo = 9, Enemy = 10, Item = 11, PickUpRange = 12;
 
     /// <summary>The layer pairs that never touch: the pick-up range only meets items, player ammo
-    /// only enemies and walls, and items neither each other nor enemies.</summary>
+    /// only enemies and walls, items neither each other nor enemies, and the player's shield and
+    /// skill bodies not the player.</summary>
     public static void IgnorePairs()
     {
         for (int layer = 0; layer < 32; layer++)
@@ -21,6 +22,7 @@ public static class Layers
         }
         Physics.IgnoreLayerCollision(Item, Item);
         Physics.IgnoreLayerCollision(Item, Enemy);
+        Physics.IgnoreLayerCollision(Player, Player);
     }
 }
 
@@ -78,7 +80,7 @@ public static partial class Scenes
         Build.SavedData();
         Build.Object("PersistentData").Add<PersistentData>();
         MissionCenter();
-        Build.Object("BoostCenter").Add<BoostCenterController>();
+        BoostCenter();
         Build.Object("AdCenter").Add<AdCenterController>();
         Build.Object("GameState").Add<GameStateController>();
         Build.Object("GameInfo").Add<GameInfoController>();
@@ -87,12 +89,7 @@ public static partial class Scenes
         GamePools();
         Build.Object("SpawnManager").Add<SpawnManager>();
         PlayerController player = Player();
-        GameObject camera = Build.Object("Main Camera");
-        camera.transform.position = new Vector3(0, 28, 0);
-        camera.transform.rotation = Quaternion.Euler(90, 0, 0);
-        GlitchEffect glitch = camera.Add<GlitchEffect>(g => g.enabled = false);
-        camera.Add<CameraController>(c => { c.playerTranform = player.transform; c.movementSmooth = 5f; c.glitchCameraEffect = glitch; });
-        Host.viewCamera = camera.transform;
+        MainCamera(player.transform);
         Walls(player.transform);
         MusicLoops();
         GameObject background = Build.Object("Background");
@@ -101,7 +98,7 @@ public static partial class Scenes
         Build.Object("StageManager").Add<StageManager>(s => s.textChangeStage = stageText);
     }
 
-    /// <summary>The scene pools: enemies and the items they drop.</summary>
+    /// <summary>The scene pools: enemies, the items they drop and the explosions.</summary>
     static void GamePools()
     {
         GameObject pools = Build.Object("PoolsController");
@@ -115,8 +112,10 @@ public static partial class Scenes
                 Item<Coin>("Coin", PoolableEnum.Coin, "Coin", c => c.value = 1),
                 Item<EnergyObject>("EnergyObject", PoolableEnum.EnergyObject, "Untagged", e => e.energyRefill = 1f)
             };
+            p.prefabs.AddRange(Collectables());
         });
         pools.Add<PoolsController>(c => c.poolList = new List<Pool> { enemies, items });
+        ExplosionPool(pools);
     }
 
     /// <summary>What every enemy prefab holds: tag and layer, a body with a collider, the score,
@@ -229,6 +228,17 @@ public static partial class Scenes
         });
     }
 
+    /// <summary>The camera above the player, which follows it and bounds what is visible.</summary>
+    static void MainCamera(Transform player)
+    {
+        GameObject camera = Build.Object("Main Camera");
+        camera.transform.position = new Vector3(0, 28, 0);
+        camera.transform.rotation = Quaternion.Euler(90, 0, 0);
+        GlitchEffect glitch = camera.Add<GlitchEffect>(g => g.enabled = false);
+        camera.Add<CameraController>(c => { c.playerTranform = player; c.movementSmooth = 5f; c.glitchCameraEffect = glitch; });
+        Host.viewCamera = camera.transform;
+    }
+
     /// <summary>The arena's four walls at ±100, lit as the player comes near.</summary>
     static void Walls(Transform player)
     {
@@ -337,6 +347,7 @@ public static partial class Scenes
             g.chipsText = Build.Text("ChipsText", over.transform);
             g.boostRewardbutton = boost;
             g.blackBG = Build.Image("BlackBG", over.transform, false);
+            g.boostPanel = BoostsPanel(over.transform);
         });
         ButtonPassingItself(over.transform, overController, "restartGame");
         ButtonPassingItself(over.transform, overController, "mainMenu");
@@ -350,14 +361,9 @@ public static partial class Scenes
         });
         ButtonPassingItself(finished.transform, finishedController, "creditsMenu");
 
-        GameObject modal = Build.UI("ModalWindow", canvas.transform, false);
-        GenericModalWindow window = modal.Add<GenericModalWindow>(w => {
-            w.titleText = Build.Text("Title", modal.transform);
-            w.descriptionText = Build.Text("Description", modal.transform);
-        });
-        Placeholders.Sounds(modal, "buttonClick");
-        Build.Button(modal.transform, window, "yesButtonPressed");
-        Build.Button(modal.transform, window, "noButtonPressed");
+        GenericModalWindow window = ModalWindow(canvas.transform);
+        PopUpBar(canvas.transform);
+        GameMessages(canvas, window);
 
         GameObject android = AndroidControls(canvas.transform, canvasComponent, player);
         GameObject debug = Build.UI("DebugUI", canvas.transform);
@@ -384,6 +390,20 @@ public static partial class Scenes
             c.modalWindow = window;
         });
         return stageText;
+    }
+
+    /// <summary>The yes/no window, hidden until a question is asked.</summary>
+    static GenericModalWindow ModalWindow(Transform canvas)
+    {
+        GameObject modal = Build.UI("ModalWindow", canvas, false);
+        GenericModalWindow window = modal.Add<GenericModalWindow>(w => {
+            w.titleText = Build.Text("Title", modal.transform);
+            w.descriptionText = Build.Text("Description", modal.transform);
+        });
+        Placeholders.Sounds(modal, "buttonClick");
+        Build.Button(modal.transform, window, "yesButtonPressed");
+        Build.Button(modal.transform, window, "noButtonPressed");
+        return window;
     }
 
     /// <summary>A button that passes its own object to the method and plays its own clip.</summary>
