@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    static partial void RegisterMainMenu() { Host.RegisterScene("MainMenu", MainMenu); }
+    static partial void RegisterMainMenu() { Host.RegisterScene("MainMenu", MainMenu); RegisterSkins(); }
 
     static void MainMenu()
     {
@@ -59,6 +59,7 @@ public static partial class Scenes
         });
         foreach (string method in new[] { "StartGame", "setSettingsMenu", "setGearMenu", "setAchievementsMenu", "ExitGame" })
             Build.Button(menu.buttonsAnimator.transform, menu, method);
+        Build.Button(main.transform, virus, "playRandomAnimation");
         GameObject money = Build.UI("Money", canvas);
         money.Add<MoneyUIController>(m => { m.bitsCounter = Counter("Bits", money.transform); m.chipsCounter = Counter("Chips", money.transform); });
 
@@ -92,6 +93,7 @@ public static partial class Scenes
         gearMenu.skillsButton = Tab(gear.transform, gearMenu, "setSkillsList");
         gearMenu.skinsButton = Tab(gear.transform, gearMenu, "setSkinsList");
         Build.Button(gear.transform, gearMenu, "backMainMenu", "backMainMenu_Gear");
+        GearShop(gearMenu);
 
         GameObject missions = Build.UI("Missions", canvas);
         missions.Sounds("buttonClick");
