@@ -6,12 +6,14 @@ using Xunit;
 
 public class GameSceneTests : PlayTest
 {
-    /// <summary>Comes to GameScene as a player does. MainMenu's gear item sets the equipped weapon's
-    /// path; until MainMenu is in this branch, the path is set here as that item sets it.</summary>
+    /// <summary>Comes to GameScene as a player does: MainMenu runs once (behind the expiry check) and
+    /// its gear items set the equipped gear's paths.</summary>
     static void StartRun(Action<SavedDataController> saved = null)
     {
-        Load("Copyright");
-        SavedDataController.instance.GearSavedData.EquippedWeapon = "Prefabs/Weapons/IonCannon";
+        Load("MainMenu");
+        GameObject.Find("BetaCenter").SetActive(false);
+        SavedDataController.instance.SettingsSavedData.TutorialDone = true;
+        Host.Frame();
         saved?.Invoke(SavedDataController.instance);
         Load("GameScene");
     }
