@@ -1,13 +1,12 @@
 // The enemy kinds the stages' spawners take from the scene's pools, after the ThreatTracker: each
 // on the common body (EnemyBase) or a bare root, with the children, tags and layers its class
-// reads, its inspector values and the clip events its animations held; and the explosion that
-// kamikazes and mines leave.
+// reads, its inspector values and the clip events its animations held.
 using System.Collections.Generic;
 using UnityEngine;
 
 public static partial class Scenes
 {
-    /// <summary>The pool of the other regular kinds and of the explosions.</summary>
+    /// <summary>The pool of the other regular kinds.</summary>
     static Pool EnemyKinds(Transform pools)
     {
         return Build.Object("EnemyKindsPool", pools).Add<Pool>(p => {
@@ -16,7 +15,7 @@ public static partial class Scenes
                 KamiTracker(), ShellTracker(), Pointer(), DataGun(), MovementTracker(), ShieldTracker(),
                 CheatTracker(), StealthTracker(), StealthMine(), StealthStation(),
                 LaserTracker(), DualLaserOrbit(), CristalLaserAmplifier(), CristalLaserShooter(),
-                CameraTracker(), CameraBoxSpawner(), CameraSnake(), Explosion()
+                CameraTracker(), CameraBoxSpawner(), CameraSnake()
             };
         });
     }
@@ -458,8 +457,8 @@ public static partial class Scenes
     }
 
     /// <summary>The head moves on its own body; the five pieces, each on a kinematic body that
-    /// keeps its hits to itself, hang one behind the other from it, as the joints held them, and
-    /// kill the ammo that touches them.</summary>
+    /// keeps its hits to itself, hang one behind the other from it, clear of the head as the
+    /// joints held them, and kill the ammo that touches them.</summary>
     static Poolable CameraSnake()
     {
         return Host.Prefab("CameraSnake", () => {
@@ -477,10 +476,10 @@ public static partial class Scenes
             Transform previous = head.transform;
             for (int i = 0; i < 5; i++)
             {
-                GameObject piece = Child("Body" + (i + 1), previous, new Vector3(0, 0, -1.6f)).gameObject;
+                GameObject piece = Child("Body" + (i + 1), previous, new Vector3(0, 0, -1.8f)).gameObject;
                 piece.layer = Layers.Enemy;
                 piece.Add<Rigidbody>(r => r.isKinematic = true);
-                colliders[i] = piece.Add<SphereCollider>(c => c.radius = 0.8f);
+                colliders[i] = piece.Add<SphereCollider>(c => c.radius = 0.7f);
                 renderers[i] = Placeholders.Model<MeshRenderer>(piece, "CameraSnakeBody");
                 piece.Add<InmortalEntity>();
                 deaths[i] = Placeholders.Particles("ParticleDeath", piece.transform);
@@ -503,21 +502,6 @@ public static partial class Scenes
                 s.dieTimeOfPiece = 0.3f;
             });
             head.Add<CameraSnakeHeadController>(h => h.snakeController = snake);
-            return go;
-        }).GetComponent<Poolable>();
-    }
-
-    /// <summary>A trigger sphere tagged Explosion on the pool's object, grown by its controller,
-    /// and its ring.</summary>
-    static Poolable Explosion()
-    {
-        return Host.Prefab("Explosion", () => {
-            GameObject go = Build.Object("Explosion");
-            go.tag = "Explosion";
-            SphereCollider range = go.Add<SphereCollider>(c => { c.isTrigger = true; c.radius = 0f; });
-            SpriteRenderer ring = Placeholders.Model<SpriteRenderer>(Build.Object("Ring", go.transform), "ExplosionRing");
-            go.Add<Poolable>(p => p.poolableType = PoolableEnum.Explosion);
-            go.Add<ExplosionController>(e => { e.explosionCollider = range; e.explosionRing = ring; });
             return go;
         }).GetComponent<Poolable>();
     }

@@ -7,14 +7,14 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    static partial void RegisterMainMenu() { Host.RegisterScene("MainMenu", MainMenu); }
+    static partial void RegisterMainMenu() { Host.RegisterScene("MainMenu", MainMenu); RegisterSkins(); }
 
     static void MainMenu()
     {
         Build.Object("BetaCenter").Add<BetaCenterController>();
         Build.SavedData();
         MissionCenter();
-        Build.Object("BoostCenter").Add<BoostCenterController>();
+        BoostCenter();
         Build.Object("AdCenter").Add<AdCenterController>();
         Build.Object("SoundFXCenter").Add<SoundFXCenter>(s => { s.startAudioSources = 10; s.maxAudioSources = 20; });
         MenuMusic();
@@ -59,6 +59,7 @@ public static partial class Scenes
         });
         foreach (string method in new[] { "StartGame", "setSettingsMenu", "setGearMenu", "setAchievementsMenu", "ExitGame" })
             Build.Button(menu.buttonsAnimator.transform, menu, method);
+        Build.Button(main.transform, virus, "playRandomAnimation");
         GameObject money = Build.UI("Money", canvas);
         money.Add<MoneyUIController>(m => { m.bitsCounter = Counter("Bits", money.transform); m.chipsCounter = Counter("Chips", money.transform); });
 
@@ -92,6 +93,7 @@ public static partial class Scenes
         gearMenu.skillsButton = Tab(gear.transform, gearMenu, "setSkillsList");
         gearMenu.skinsButton = Tab(gear.transform, gearMenu, "setSkinsList");
         Build.Button(gear.transform, gearMenu, "backMainMenu", "backMainMenu_Gear");
+        GearShop(gearMenu);
 
         GameObject missions = Build.UI("Missions", canvas);
         missions.Sounds("buttonClick");
@@ -99,10 +101,7 @@ public static partial class Scenes
         Build.Button(missions.transform, missionsMenu, "backMainMenu", "backMainMenu_Missions");
         MissionsMenu(menu, missions.transform);
 
-        GameObject popUp = Build.UI("PopUpNotification", canvas);
-        popUp.Sounds("notificationPopUp");
-        Image frame = Build.Image("Frame", popUp.transform);
-        popUp.Add<PopUpNotificationController>(p => { p.notificationTransform = frame.rectTransform; p.notificationText = Build.Text("Text", frame.transform); });
+        PopUpBar(canvas);
     }
 
     /// <summary>The music centre with the menu loop (id 1): one looping layer.</summary>

@@ -24,12 +24,12 @@ public static partial class Scenes
     }
 
     /// <summary>Five levels whose colours darken level by level; levels 1 to 4 bring the stage's
-    /// kinds, one spawner a kind, with a chance of an energy refill; each spawner ends after its
-    /// kills or its total; the last level kills what is left.</summary>
+    /// kinds, one spawner a kind; each spawner ends after its kills or its total; the last level
+    /// kills what is left.</summary>
     static GameObject RegularStage(string name, StageIDEnum id, bool first, Color color, Kinds[][] kinds)
     {
         GameObject stage = Build.Object(name, null, false);
-        stage.Add<Stage>(s => { s.stageID = id; s.canBeFirstStage = first; s.stageLoot = new Spawner.Loot[0]; });
+        stage.Add<Stage>(s => { s.stageID = id; s.canBeFirstStage = first; s.stageLoot = StageLoot(); });
         Transform path = Build.Object("Path1", stage.transform, false).transform;
         for (int i = 1; i <= 5; i++)
         {
@@ -42,19 +42,18 @@ public static partial class Scenes
             };
             bool last = i == 5;
             level.Add<Level>(l => { l.backgroundColors = new[] { pulse }; l.completeAllSpawners = true; l.killAllEnemiesOnFinish = last; });
-            if (last) LevelSpawner(level, Kinds.EnemyThreatTracker, new Spawner.Loot[0]);
-            else foreach (Kinds kind in kinds[i - 1]) LevelSpawner(level, kind, new[] { new Spawner.Loot { loot = PoolableEnum.EnergyObject, probability = 0.15f } });
+            foreach (Kinds kind in last ? new[] { Kinds.EnemyThreatTracker } : kinds[i - 1]) LevelSpawner(level, kind);
         }
         return stage;
     }
 
     /// <summary>Mines are laid in view, where they are not despawned at once; dual lasers come one
     /// at a time.</summary>
-    static void LevelSpawner(GameObject level, Kinds kind, Spawner.Loot[] loot)
+    static void LevelSpawner(GameObject level, Kinds kind)
     {
         Build.Object("Spawner", level.transform).Add<Spawner>(s => {
             s.spawnerType = kind;
-            s.loot = loot;
+            s.loot = new Spawner.Loot[0];
             if (kind == Kinds.EnemyStealthMine) { s.minSpawnDistance = new Vector2(6, 4); s.maxSpawnDistance = new Vector2(16, 10); }
             s.killObjective = 5;
             s.maxPerRound = 8;

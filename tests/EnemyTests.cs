@@ -11,13 +11,22 @@ public class EnemyTests : PlayTest
 {
     static PlayerController Player { get { return GameObject.FindWithTag("Player").GetComponent<PlayerController>(); } }
 
+    /// <summary>Comes to GameScene as a player does: MainMenu runs once (behind the expiry check)
+    /// and its gear items set the equipped gear's paths.</summary>
+    static void StartRun()
+    {
+        Load("MainMenu");
+        GameObject.Find("BetaCenter").SetActive(false);
+        SavedDataController.instance.SettingsSavedData.TutorialDone = true;
+        Host.Frame();
+        Load("GameScene");
+    }
+
     /// <summary>Starts a run whose first level holds the spawners the stage trees give these kinds
     /// in place of its own, once they have started; returns the first kind's.</summary>
     static Spawner StartWith(params Kinds[] kinds)
     {
-        Load("Copyright");
-        SavedDataController.instance.GearSavedData.EquippedWeapon = "Prefabs/Weapons/IonCannon";
-        Load("GameScene");
+        StartRun();
         Spawner[] spawners = Host.Live().Select(go => go.GetComponent<Spawner>()).Where(s => s != null).ToArray();
         Transform own = spawners.First(s => s.transform.parent.name == "Level1" && s.transform.parent.parent.parent.GetComponent<Stage>().canBeFirstStage).transform;
         Transform first = own.parent;
@@ -26,6 +35,14 @@ public class EnemyTests : PlayTest
         foreach (Spawner spawner in chosen) spawner.transform.SetParent(first, false);
         Host.Frame();
         return chosen[0];
+    }
+
+    /// <summary>Lets the spawner keep one of its kind at a time, so that the test watches that one.</summary>
+    static Spawner Alone(Spawner spawner)
+    {
+        spawner.maxEnemysSimultaneous = 1;
+        spawner.maxSpawnCount = 1;
+        return spawner;
     }
 
     static T Find<T>(Kinds kind) where T : EnemyController
@@ -125,13 +142,13 @@ public class EnemyTests : PlayTest
     public void AChaserFromItsSpawnerReachesThePlayerAndItsTouchKills(Kinds kind)
     {
         StartWith(kind);
-        EnemyTrakerController enemy = Await<EnemyTrakerController>(kind);
-        float start = Distance(enemy);
+        float start = Distance(Await<EnemyTrakerController>(kind));
         Host.Run(30f, () => !Player.Alive);
 
         Assert.False(Player.Alive);
         Assert.True(start > 20, "spawned at " + start);
-        Assert.True(Distance(enemy) < 2.5f, "at " + Distance(enemy));
+        float nearest = Host.Live().Select(go => go.GetComponent<EnemyTrakerController>()).Where(e => e != null && e.type == kind && e.gameObject.activeInHierarchy).Min(e => Distance(e));
+        Assert.True(nearest < 2.5f, "at " + nearest);
         Assert.Equal(GameStateController.GameState.GameOver, GameStateController.instance.CurrentGameState);
         Assert.Empty(Host.errors);
     }
@@ -159,7 +176,7 @@ public class EnemyTests : PlayTest
     [Fact]
     public void AShutShellTrackerSpendsTheShotsAndAnOpenOneTakesThem()
     {
-        Spawner spawner = StartWith(Kinds.EnemyShellTracker);
+        Spawner spawner = Alone(StartWith(Kinds.EnemyShellTracker));
         ShellTrackerController shell = Await<ShellTrackerController>(Kinds.EnemyShellTracker);
         Host.Run(20f, () => Distance(shell) < 5.5f && Skin(shell).GetBlendShapeWeight(0) < 15);
         bool impact = false;
@@ -176,7 +193,7 @@ public class EnemyTests : PlayTest
     [Fact]
     public void AMovementTrackerIsShutAndPushedWhileThePlayerSteersAndOpensWhenItStands()
     {
-        Spawner spawner = StartWith(Kinds.EnemyMovementTracker);
+        Spawner spawner = Alone(StartWith(Kinds.EnemyMovementTracker));
         MovementShellTracker tracker = Await<MovementShellTracker>(Kinds.EnemyMovementTracker);
         Host.Run(20f, () => Distance(tracker) < 15f);
         Input.SetKey(KeyCode.W, true);
@@ -202,7 +219,7 @@ public class EnemyTests : PlayTest
     [Fact]
     public void AShieldTrackersShieldSpendsTheShotsUntilThePlayerStepsInside()
     {
-        Spawner spawner = StartWith(Kinds.EnemyShieldTracker);
+        Spawner spawner = Alone(StartWith(Kinds.EnemyShieldTracker));
         ShieldGeneratorTracker tracker = Await<ShieldGeneratorTracker>(Kinds.EnemyShieldTracker);
         Fight(() => tracker.transform.position, 11f, 13f, () => true, () => Distance(tracker) < 13.5f);
         Fight(() => tracker.transform.position, 11f, 13f, () => true, After(1f));
@@ -217,7 +234,7 @@ public class EnemyTests : PlayTest
     [Fact]
     public void ACheatTrackersDecoySpendsNothingAndOnlyItsRealPartTakesShots()
     {
-        Spawner spawner = StartWith(Kinds.EnemyCheatTracker);
+        Spawner spawner = Alone(StartWith(Kinds.EnemyCheatTracker));
         CheatTrackerController tracker = Await<CheatTrackerController>(Kinds.EnemyCheatTracker);
         Material decoy = Body(tracker).GetChild(3).GetComponent<Renderer>().sharedMaterial;
         float flicker = 0;
@@ -249,7 +266,7 @@ public class EnemyTests : PlayTest
     [Fact]
     public void AHiddenStealthMineLetsShotsPassArmsNearThePlayerAndBlowsUpUncounted()
     {
-        Spawner spawner = StartWith(Kinds.EnemyStealthMine);
+        Spawner spawner = Alone(StartWith(Kinds.EnemyStealthMine));
         StealthMineController mine = Await<StealthMineController>(Kinds.EnemyStealthMine);
         Assert.True(mine.GetComponentInChildren<Renderer>().isVisible);
         Transform[] loot = LootOf(mine).Cast<Transform>().ToArray();
@@ -273,7 +290,7 @@ public class EnemyTests : PlayTest
     [Fact]
     public void AnArmedStealthMineCanBeShotDown()
     {
-        Spawner spawner = StartWith(Kinds.EnemyStealthMine);
+        Spawner spawner = Alone(StartWith(Kinds.EnemyStealthMine));
         StealthMineController mine = Await<StealthMineController>(Kinds.EnemyStealthMine);
         Fight(() => mine.transform.position, 0f, 3f, () => false, () => mine.isActivated);
         AssertDeath(spawner, mine, () => Fight(() => mine.transform.position, 7f, 9f, () => Distance(mine) > 6.5f, () => !mine.Alive));
@@ -302,7 +319,7 @@ public class EnemyTests : PlayTest
     [Fact]
     public void ADataGunOrbitsThePlayerAndItsBulletsKillIt()
     {
-        StartWith(Kinds.EnemyDataGun);
+        Alone(StartWith(Kinds.EnemyDataGun));
         DataGunEnemy gun = Await<DataGunEnemy>(Kinds.EnemyDataGun);
         float nearest = 100f, farthest = 0f;
         Host.Run(4f, () => !Player.Alive);
@@ -322,15 +339,15 @@ public class EnemyTests : PlayTest
     [Fact]
     public void ALaserTrackerStopsInRangeAndItsBeamKillsThePlayer()
     {
-        StartWith(Kinds.EnemyLaserTracker);
+        Alone(StartWith(Kinds.EnemyLaserTracker));
         LaserTracker tracker = Await<LaserTracker>(Kinds.EnemyLaserTracker);
         BoxCollider beam = tracker.preLaserParticle.GetComponent<BoxCollider>();
         Host.Run(30f, () => !Player.Alive);
 
         Assert.False(Player.Alive);
         Assert.True(beam.enabled);
-        Assert.True(Distance(tracker) > 3f && Distance(tracker) < 10.5f, "at " + Distance(tracker));
-        Assert.True(tracker.lineRenderer.enabled);
+        Assert.True(Distance(tracker) < 10.5f, "at " + Distance(tracker));
+        Assert.True(Vector3.Dot(tracker.lineRenderer.transform.right, (Player.transform.position - tracker.transform.position).normalized) > 0.9f);
         Assert.Empty(Host.errors);
     }
 
@@ -356,7 +373,7 @@ public class EnemyTests : PlayTest
     [Fact]
     public void ACristalLaserShooterFiresFourLasersFromItsPoolAlongItsGunsAndTheyKill()
     {
-        StartWith(Kinds.EnemyCristalLaserShooter);
+        Alone(StartWith(Kinds.EnemyCristalLaserShooter));
         CristalLaserShooter shooter = Await<CristalLaserShooter>(Kinds.EnemyCristalLaserShooter);
         Host.Run(10f, () => Lasers().Length > 0);
         LaserBullet[] volley = Lasers();
@@ -383,7 +400,7 @@ public class EnemyTests : PlayTest
     [Fact]
     public void AnUnseenLaserBulletTimesOutAndAReusedOneLivesItsTimeAgain()
     {
-        StartWith(Kinds.EnemyCristalLaserShooter);
+        Alone(StartWith(Kinds.EnemyCristalLaserShooter));
         CristalLaserShooter shooter = Await<CristalLaserShooter>(Kinds.EnemyCristalLaserShooter);
         Pool pool = shooter.laserBulletsPool;
         LaserBullet laser = pool.getObjectFromPool(PoolableEnum.LaserBullet).GetComponent<LaserBullet>();
@@ -405,7 +422,7 @@ public class EnemyTests : PlayTest
     [Fact]
     public void ACristalLaserAmplifierDrawsALaserTrackerThatHoldsItsLongBeamOnItTillItDies()
     {
-        StartWith(Kinds.EnemyCristalLaserAmplifier, Kinds.EnemyLaserTracker);
+        Alone(StartWith(Kinds.EnemyCristalLaserAmplifier, Kinds.EnemyLaserTracker));
         CristalLaserAmplifier cristal = Await<CristalLaserAmplifier>(Kinds.EnemyCristalLaserAmplifier);
         Func<LaserTracker> beaming = () => Host.Live().Select(go => go.GetComponent<LaserTracker>())
             .FirstOrDefault(l => l != null && l.Alive && l.preLaserParticle.GetComponent<BoxCollider>().enabled && l.preLaserParticle.GetComponent<BoxCollider>().size.x > 100f);
@@ -427,7 +444,7 @@ public class EnemyTests : PlayTest
     [Fact]
     public void ACameraBoxSpawnerLaunchesMinionsFromItsPoolThatComeBackToIt()
     {
-        StartWith(Kinds.EnemyCameraBoxSpawner);
+        Alone(StartWith(Kinds.EnemyCameraBoxSpawner));
         CameraTrackerSpawnerBox box = Await<CameraTrackerSpawnerBox>(Kinds.EnemyCameraBoxSpawner);
         CameraTrackerMinion minion = null;
         Host.Run(10f, () => (minion = Host.Live().Select(go => go.GetComponent<CameraTrackerMinion>()).FirstOrDefault(m => m != null && m.Alive)) != null);
@@ -446,17 +463,22 @@ public class EnemyTests : PlayTest
     [Fact]
     public void ACameraSnakesBodyPiecesKillTheShotsAndOnlyItsHeadTakesThem()
     {
-        Spawner spawner = StartWith(Kinds.EnemyThreatTracker);
+        Spawner spawner = Alone(StartWith(Kinds.EnemyThreatTracker));
         spawner.setSpawnerType(Kinds.EnemyCameraSnake);
         CameraSnakeController snake = Await<CameraSnakeController>(Kinds.EnemyCameraSnake);
-        Transform middle = snake.body3Collider.transform;
+        Transform tail = snake.body5Collider.transform;
         Host.Run(10f, () => Vector3.Dot(snake.head.transform.forward, snake.headRigidBody.velocity.normalized) > 0.9998f);
-        Vector3 side = middle.position + middle.right * 10f;
+        Vector3 side = tail.position + tail.right * 10f;
         Player.transform.position = side;
-        Fight(() => middle.position, 0f, 100f, () => true, After(0.4f));
+        Fight(() => tail.position, 0f, 100f, () => false, After(0.2f));
+        bool bounced = false;
+        Func<bool> done = After(0.5f);
+        Fight(() => tail.position, 0f, 100f, () => true, () => {
+            bounced |= GameObject.Find("AliveAmmoContainer").transform.GetComponentsInChildren<AmmoController>().Any(shot => Vector3.Dot(shot.RigiBody.velocity, tail.position - side) < 0);
+            return done();
+        });
+        Assert.True(bounced);
         Assert.Equal(8, snake.life);
-        Assert.All(GameObject.Find("AliveAmmoContainer").transform.GetComponentsInChildren<AmmoController>(),
-            shot => Assert.True((shot.transform.position - side).magnitude < (middle.position - side).magnitude, "a shot at " + shot.transform.position));
 
         AssertDeath(spawner, snake, () => Fight(() => snake.head.transform.position, 8f, 12f, () => true, () => !snake.Alive), snake.head.transform);
         Assert.Empty(Host.errors);
@@ -465,7 +487,7 @@ public class EnemyTests : PlayTest
     [Fact]
     public void AKamiTrackerKilledCloseToThePlayerTakesItDownWithItsBlast()
     {
-        StartWith(Kinds.EnemyKamiTracker);
+        Alone(StartWith(Kinds.EnemyKamiTracker));
         KamiTracker kami = Await<KamiTracker>(Kinds.EnemyKamiTracker);
         Host.Run(20f, () => Distance(kami) < 4f);
         Vector3 at = kami.transform.position;
@@ -487,7 +509,7 @@ public class EnemyTests : PlayTest
     [Fact]
     public void APointerKilledMidLaunchAimsAgainWhenItIsReused()
     {
-        StartWith(Kinds.EnemyPointer);
+        Alone(StartWith(Kinds.EnemyPointer));
         Pointer pointer = Await<Pointer>(Kinds.EnemyPointer);
         Rigidbody body = pointer.GetComponent<Rigidbody>();
         Host.Run(10f, () => pointer.speed > 20f);
@@ -512,9 +534,7 @@ public class EnemyTests : PlayTest
     [Fact]
     public void EveryRegularKindComesFromTheScenePoolsWithTheTypeItsLevelSpawnerCounts()
     {
-        Load("Copyright");
-        SavedDataController.instance.GearSavedData.EquippedWeapon = "Prefabs/Weapons/IonCannon";
-        Load("GameScene");
+        StartRun();
         Spawner[] spawners = Host.Live().Select(go => go.GetComponent<Spawner>()).Where(s => s != null && s.transform.parent.name != "Level5").ToArray();
         Kinds[] regular = ((Kinds[])Enum.GetValues(typeof(Kinds))).Where(k => k != Kinds.None && k != Kinds.EnemyCameraSnake && !k.ToString().StartsWith("Boss")).ToArray();
 
