@@ -121,6 +121,7 @@ public static partial class Scenes
         });
         pools.Add<PoolsController>(c => c.poolList = new List<Pool> { enemies, items });
         ExplosionPool(pools);
+        BossPool(pools);
     }
 
     /// <summary>What every enemy prefab holds: tag and layer, a body with a collider, the score,

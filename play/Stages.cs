@@ -32,6 +32,7 @@ public static partial class Scenes
             };
             bool last = i == 5;
             level.Add<Level>(l => { l.backgroundColors = new[] { pulse }; l.completeAllSpawners = true; l.killAllEnemiesOnFinish = last; });
+            if (last && BossSpawner(level.transform, id)) continue;
             Build.Object("Spawner", level.transform).Add<Spawner>(s => {
                 s.spawnerType = Spawner.SpawnerType.EnemyThreatTracker;
                 s.loot = new Spawner.Loot[0];

@@ -24,13 +24,14 @@ public class BulletMachineGunBoss : EnemyController {
 	}
 
 	/// <summary>
-	/// Reset on every reuse from the pool, so a recycled bullet starts still, unrendered and with a
-	/// fresh off-screen timer.
+	/// Reset on every reuse from the pool, so a recycled bullet starts still, unrendered and with
+	/// fresh timers.
 	/// </summary>
 	private void OnEnable(){
 		damageOnCollision = true;
 		alive = true;
 		rigidBody.velocity = Vector3.zero;
+		timeAlive = 0f;
 		offScreenTimer = 0f;
 		hasBeenRendered = false;
 	}
@@ -60,10 +61,8 @@ public class BulletMachineGunBoss : EnemyController {
 	/// returns only after maxTimeAlive has passed and it stayed hidden for more than a second.
 	/// </summary>
 	protected override void calculateIA (){
+		timeAlive += Time.fixedDeltaTime * Time.timeScale;
 		if (meshRenderer.isVisible) {
-			// timeAlive only grows while visible, so a bullet that never reaches the screen relies
-			// on the third branch.
-			timeAlive += Time.fixedDeltaTime * Time.timeScale;
 			hasBeenRendered = true;
 		} else if (!meshRenderer.isVisible && hasBeenRendered) {
 			offScreenTimer += Time.fixedDeltaTime;

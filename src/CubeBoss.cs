@@ -37,12 +37,12 @@ public class CubeBoss : EnemyOrbitController {
         }
     }
     /// <summary>
-    /// Atan2 returns radians but 180 is subtracted as if degrees; auxAngle takes this value when
-    /// the boss re-anchors.
+    /// Atan2 gives the player's bearing from the boss in radians; less a half turn, it is the
+    /// boss's bearing from the player, which auxAngle takes when the boss re-anchors.
     /// </summary>
     public override float AngleFromPlayer {
         get {
-            return Mathf.Atan2(IAGlobalController.getPlayerTransform().position.x - transform.position.x, IAGlobalController.getPlayerTransform().position.z - transform.position.z) - 180;
+            return Mathf.Atan2(IAGlobalController.getPlayerTransform().position.x - transform.position.x, IAGlobalController.getPlayerTransform().position.z - transform.position.z) - Mathf.PI;
         }
     }
 
@@ -120,7 +120,7 @@ public class CubeBoss : EnemyOrbitController {
             auxIaTimer += Time.fixedDeltaTime * Time.timeScale;
             if (auxIaTimer > iaRefreshTime)
             {
-                direction = Random.value > 0.6f ? direction : direction * 1;
+                direction = Random.value > 0.6f ? direction : direction * -1;
                 auxIaTimer = 0;
                 auxIaCicles++;
                 // A state lasts ciclesTillRefresh refresh periods; until then continueState

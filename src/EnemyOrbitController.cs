@@ -39,7 +39,7 @@ public abstract class EnemyOrbitController : EnemyController
 
 	protected virtual void onFixedUpdate(){}
 
-	public virtual float AngleFromPlayer{ get{ return Mathf.Atan2 (IAGlobalController.targetTransform.position.x - transform.position.x, IAGlobalController.targetTransform.position.z - transform.position.z)-180; } }
+	public virtual float AngleFromPlayer{ get{ return Mathf.Atan2 (IAGlobalController.targetTransform.position.x - transform.position.x, IAGlobalController.targetTransform.position.z - transform.position.z)-Mathf.PI; } }
 
 	#region implemented abstract members of EnemyController
 

@@ -112,8 +112,7 @@ public class MachineGunBoss : EnemyController {
 		lookAtPlayer = false;
 		centerCollider.enabled = false;
 		shellCollider.enabled = true;
-		// Called without StartCoroutine, this enumerator never runs, so it closes no shields.
-		enableShields (true);
+		StartCoroutine (enableShields (true));
 		center.enabled = true;
 		lastStateBeforeIdle = IaState.openForDamage;
 		currentState = IaState.movingToCenter;

@@ -166,14 +166,14 @@ public class TrickyCheaterBoss : EnemyController {
 				executingState = true;
 				float rand = Random.value;
 				// Opening is forced after maxAttackBetweenOpen attacks in a row, otherwise it has
-				// a 25% chance once at least minAttackBetweenOpen attacks have run. The same rand
-				// then picks the attack, so while opening is possible, rolls under 0.25 never
-				// reach the launch branch.
+				// a 25% chance once at least minAttackBetweenOpen attacks have run; a fresh roll
+				// then picks the attack.
 				if(currentAttackBetweenOpen >= maxAttackBetweenOpen || (rand < 0.25f && currentAttackBetweenOpen >= minAttackBetweenOpen)){
 					currentState = State.OpenForDamage;
 					openForDamage();
 					currentAttackBetweenOpen = 0;
 				}else{	
+					rand = Random.value;
 					if(rand < 0.34f){
 						currentState = State.LaunchAttack;
 						StartCoroutine(launchAttack());

@@ -150,6 +150,10 @@ public class GameSceneTests : PlayTest
         Host.Run(60f, () => GameInfoController.instance.Level == 5);
         Run(0.5f);
         Assert.True(GameObject.Find("Canvas").transform.FindChild("InGameUI").FindChild("WarningIcon").gameObject.activeSelf);
+        Input.SetKey(KeyCode.K, false);
+        CubeBoss boss = null;
+        Host.Run(10f, () => (boss = Host.Live().Select(go => go.GetComponent<CubeBoss>()).FirstOrDefault(b => b != null && b.Alive)) != null);
+        boss.Alive = false;
 
         LoopController firstLoop = MusicCenterController.instance.CurrentLoop;
         Host.Run(60f, () => GameInfoController.instance.Level == 6);

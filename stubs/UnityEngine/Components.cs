@@ -242,6 +242,7 @@ namespace UnityEngine
             public float time;
             public string message;
             public string childToActivate;
+            public bool active = true;
         }
 
         /// <summary>Host: after the given trigger, bool or state, sends the message to the
@@ -251,10 +252,11 @@ namespace UnityEngine
             clipEvents.Add(new ClipEvent { start = start, time = time, message = message });
         }
 
-        /// <summary>Host: after the given trigger, bool or state, sets the named child active.</summary>
-        public void AddChildActivation(string start, float time, string child)
+        /// <summary>Host: after the given trigger, bool or state, sets the named child active (or
+        /// inactive). A bool set false starts "!name".</summary>
+        public void AddChildActivation(string start, float time, string child, bool active = true)
         {
-            clipEvents.Add(new ClipEvent { start = start, time = time, childToActivate = child });
+            clipEvents.Add(new ClipEvent { start = start, time = time, childToActivate = child, active = active });
         }
 
         void Begin(string start)
@@ -281,7 +283,7 @@ namespace UnityEngine
         {
             bool was = GetBool(name);
             bools[name] = value;
-            if (value && !was) Begin(name);
+            if (value != was) Begin(value ? name : "!" + name);
         }
 
         public void SetTrigger(string name)
@@ -304,7 +306,7 @@ namespace UnityEngine
                 if (Time.time < p.at - 1e-5f) continue;
                 pending.Remove(p);
                 if (p.what.message != null) Host.SendMessage(gameObject, p.what.message);
-                else transform.FindChild(p.what.childToActivate).gameObject.SetActive(true);
+                else transform.FindChild(p.what.childToActivate).gameObject.SetActive(p.what.active);
             }
         }
     }

@@ -1,10 +1,11 @@
 // Stand-in for the Unity engine's 3D physics (not Unity's code): after each FixedUpdate pass the
-// rigidbodies move by their velocity, overlapping sphere and box colliders send the trigger and
-// collision messages as Unity routes them, and dynamic bodies are pushed out of static and
-// kinematic solid colliders. The layer pairs the host marks as ignored stand for the project's
-// physics settings.
+// rigidbodies move by their velocity, overlapping sphere and box colliders send the trigger
+// messages, then the collision messages, as Unity routes them, and dynamic bodies are pushed out of
+// static and kinematic solid colliders. The layer pairs the host marks as ignored stand for the
+// project's physics settings.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -69,7 +70,7 @@ namespace UnityEngine
 
             var before = touching;
             touching = now;
-            foreach (var pair in new List<KeyValuePair<(Collider, Collider), bool>>(now))
+            foreach (var pair in now.OrderBy(p => !p.Value).ToList())
             {
                 if (!Participates(pair.Key.Item1) || !Participates(pair.Key.Item2))
                 {

@@ -1,0 +1,233 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class BossTests : PlayTest
+{
+    /// <summary>Starts a run at the boss level of the named stage: only that stage may come first
+    /// (the first games' cube rule is passed), its path keeps only its fifth level, and the player
+    /// carries a shield whose first hit leaves it unhurt for the rest of the run.</summary>
+    static void StartAtBoss(string stage)
+    {
+        Load("Copyright");
+        SavedDataController saved = SavedDataController.instance;
+        saved.GearSavedData.EquippedWeapon = "Prefabs/Weapons/IonCannon";
+        saved.GearSavedData.EquippedShield = "Prefabs/Shields/SITM";
+        saved.AchievementsSavedData.GamesPlayed = 15;
+        foreach (GameObject template in Resources.LoadAll<GameObject>("Prefabs/Stages"))
+            template.GetComponent<Stage>().canBeFirstStage = template.name == stage;
+        Transform path = Resources.Load<GameObject>("Prefabs/Stages/" + stage).transform.GetChild(0);
+        while (path.childCount > 1) path.GetChild(0).SetParent(null);
+        Load("GameScene");
+        Run(0.2f);
+        Player.durationInvulnerability = 1000f;
+    }
+
+    static PlayerController Player { get { return GameObject.FindWithTag("Player").GetComponent<PlayerController>(); } }
+
+    static T Boss<T>() where T : EnemyController
+    {
+        return Host.Live().Select(go => go.GetComponent<T>()).FirstOrDefault(b => b != null && b.gameObject.activeInHierarchy);
+    }
+
+    /// <summary>Aims at the point and holds the fire button.</summary>
+    static void ShootAt(Vector3 target)
+    {
+        Vector3 d = target - Player.transform.position;
+        Input.mousePosition = new Vector3(960 + d.x * 10, 540 + d.z * 10, 0);
+        Input.SetMouseButton(0, true);
+    }
+
+    /// <summary>Holds the arrow keys that walk the player toward the point.</summary>
+    static void WalkTo(Vector3 point)
+    {
+        Vector3 d = point - Player.transform.position;
+        Input.SetKey(KeyCode.RightArrow, d.x > 0.5f);
+        Input.SetKey(KeyCode.LeftArrow, d.x < -0.5f);
+        Input.SetKey(KeyCode.UpArrow, d.z > 0.5f);
+        Input.SetKey(KeyCode.DownArrow, d.z < -0.5f);
+    }
+
+    static void Release()
+    {
+        Input.SetMouseButton(0, false);
+        WalkTo(Player.transform.position);
+    }
+
+    /// <summary>The boss's death ends the level and the stage; the next stage's banner shows.</summary>
+    static void AssertNextStage(StageIDEnum boss)
+    {
+        Host.Run(15f, () => Banner() == "Security Protocol 2");
+        Stage next = Host.Live().Select(go => go.GetComponent<Stage>()).Single(s => s != null && s.gameObject.activeInHierarchy);
+        Assert.NotEqual(boss, next.stageID);
+        Assert.Equal(2, next.StageNumber);
+        Assert.Equal(2, GameInfoController.instance.Level);
+        Assert.True(Player.Alive);
+    }
+
+    static string Banner()
+    {
+        string line = ScreenPrinter.Texts().FirstOrDefault(t => t.StartsWith("Canvas/InGameUI/ChangeStage/ChangeStageText: "));
+        return line?.Substring(line.IndexOf(": ") + 2);
+    }
+
+    [Fact]
+    public void TheCubeBossOpensForAShareOfItsLifeAndItsDeathEndsTheFirstStage()
+    {
+        StartAtBoss("CubeBossStage");
+        CubeBoss cube = null;
+        Host.Run(10f, () => (cube = Boss<CubeBoss>()) != null);
+        SkinnedMeshRenderer shell = cube.GetComponentInChildren<SkinnedMeshRenderer>();
+        int life = cube.life, closedLife = life;
+        bool wasOpen = false, hit = false;
+        List<int> openings = new List<int>();
+        Host.Run(300f, () => {
+            ShootAt(cube.transform.position);
+            hit |= Player.Invulnerable;
+            bool open = shell.GetBlendShapeWeight(1) > 80;
+            if (!open && !wasOpen) Assert.Equal(closedLife, cube.life);
+            if (!open && wasOpen) openings.Add(closedLife - cube.life);
+            if (!open) closedLife = cube.life;
+            wasOpen = open;
+            return !cube.Alive;
+        });
+        Release();
+        openings.Add(closedLife - cube.life);
+
+        Assert.False(cube.Alive);
+        Assert.True(hit);
+        Assert.Equal(45, life);
+        Assert.True(openings.Count(d => d > 0) >= 3);
+        Assert.All(openings, d => Assert.InRange(d, 0, cube.maxLifePerOpen));
+        AssertNextStage(StageIDEnum.CubeBossLevel);
+        Assert.Equal(1, AchievementCenterController.instance.EnemiesKilledThisGame[Spawner.SpawnerType.BossCube]);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void TheCubeBossOrbitTurnsBothWays()
+    {
+        StartAtBoss("CubeBossStage");
+        CubeBoss cube = null;
+        Host.Run(10f, () => (cube = Boss<CubeBoss>()) != null);
+        Vector3 last = cube.transform.position - Player.transform.position;
+        int clockwise = 0, counter = 0;
+        Host.Run(60f, () => {
+            Vector3 d = cube.transform.position - Player.transform.position;
+            float turn = Mathf.DeltaAngle(Mathf.Atan2(last.x, last.z) * Mathf.Rad2Deg, Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg) * Mathf.Deg2Rad / Time.deltaTime;
+            if (Mathf.Abs(d.magnitude - cube.distanceFromPlayer) < 1.5f && Mathf.Abs(Mathf.Abs(turn) - cube.rotationSpeed) < 0.2f)
+            {
+                if (turn > 0) clockwise++;
+                else counter++;
+            }
+            last = d;
+            return false;
+        });
+        Assert.True(clockwise > 60 && counter > 60, "frames turning each way: " + clockwise + ", " + counter);
+        Assert.Empty(Host.errors);
+    }
+
+    /// <summary>One frame of the fight: the player stands off the line of the nearest live gun,
+    /// or of the core once no gun is left, and shoots at it; returns the live guns.</summary>
+    static MachineGunBossWeapon[] FightMachineGun(MachineGunBoss boss)
+    {
+        MachineGunBossWeapon[] guns = boss.GetComponentsInChildren<MachineGunBossWeapon>();
+        Vector3 center = boss.transform.position;
+        MachineGunBossWeapon gun = guns.Where(g => !g.IsDying).OrderBy(g => (g.transform.position - Player.transform.position).sqrMagnitude).FirstOrDefault();
+        Vector3 target = gun != null ? gun.transform.position : center;
+        if (gun != null) WalkTo(center + Quaternion.Euler(0, 25, 0) * (target - center).normalized * 10);
+        ShootAt(target);
+        return guns;
+    }
+
+    [Fact]
+    public void TheMachineGunBossLosesItsGunsInItsOpenWindowsThenItsCoreAndItsDeathEndsTheStage()
+    {
+        StartAtBoss("MachineGunBossStage");
+        MachineGunBoss boss = null;
+        Host.Run(10f, () => (boss = Boss<MachineGunBoss>()) != null);
+        int life = boss.life, gunsAtFirstOpening = 0;
+        bool hit = false, lastGunInSlot1 = false;
+        Host.Run(300f, () => {
+            hit |= Player.Invulnerable;
+            MachineGunBossWeapon[] guns = FightMachineGun(boss);
+            if (gunsAtFirstOpening == 0 && guns.Any(g => !g.shield.activeSelf)) gunsAtFirstOpening = guns.Length;
+            lastGunInSlot1 |= guns.Length == 1 && guns[0].transform.parent.gameObject == boss.slot1;
+            if (guns.Length > 0) Assert.Equal(life, boss.life);
+            return !boss.Alive;
+        });
+        Release();
+
+        Assert.False(boss.Alive);
+        Assert.True(hit);
+        Assert.Equal(6, gunsAtFirstOpening);
+        Assert.True(lastGunInSlot1);
+        AssertNextStage(StageIDEnum.MachineGunBossLevel);
+        Assert.False(boss.transform.parent.gameObject.activeSelf);
+        Assert.Empty(Host.errors);
+    }
+
+    static int Life(MachineGunBossWeapon gun)
+    {
+        return (int)typeof(MachineGunBossWeapon).GetField("life", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(gun);
+    }
+
+    [Fact]
+    public void AReusedMachineGunBossHasItsShieldsClosedAndItsGunsAtFullLife()
+    {
+        StartAtBoss("MachineGunBossStage");
+        MachineGunBoss boss = null;
+        Host.Run(10f, () => (boss = Boss<MachineGunBoss>()) != null);
+        Host.Run(120f, () => FightMachineGun(boss).Any(g => !g.shield.activeSelf));
+        Release();
+        Run(0.5f);
+        Assert.Contains(boss.GetComponentsInChildren<MachineGunBossWeapon>(), g => Life(g) < g.initLife);
+        Input.SetKey(KeyCode.K, true);
+        Host.Frame();
+        Input.SetKey(KeyCode.K, false);
+        Assert.False(boss.Alive);
+
+        Host.Run(10f, () => boss.Alive);
+        Run(1f);
+        MachineGunBossWeapon[] guns = boss.GetComponentsInChildren<MachineGunBossWeapon>();
+        Assert.Equal(6, guns.Length);
+        Assert.All(guns, g => Assert.True(g.shield.activeSelf));
+        Assert.All(guns, g => Assert.Equal(g.initLife, Life(g)));
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void TheTrickyCheaterBossTakesDamageOnlyOnItsRealPartWhileOpenAndItsDeathEndsTheStage()
+    {
+        StartAtBoss("TrickyCheaterBossStage");
+        TrickyCheaterBoss boss = null;
+        Host.Run(10f, () => (boss = Boss<TrickyCheaterBoss>()) != null);
+        Run(0.5f);
+        TrickyCheaterBossPart[] parts = boss.GetComponentsInChildren<TrickyCheaterBossPart>();
+        TrickyCheaterBossPart real = parts.Single(p => p.IsReal), fake = parts.First(p => !p.IsReal);
+        int life = boss.life, closedLife = life;
+        bool wasOpen = false, hit = false;
+        List<int> openings = new List<int>();
+        Host.Run(300f, () => {
+            ShootAt((openings.Count == 0 ? fake : real).transform.position);
+            hit |= Player.Invulnerable;
+            bool open = real.SkinnedMeshRendererOut.GetBlendShapeWeight(1) > 90;
+            if (!open && !wasOpen) Assert.Equal(closedLife, boss.life);
+            if (!open && wasOpen) openings.Add(closedLife - boss.life);
+            if (!open) closedLife = boss.life;
+            wasOpen = open;
+            return !boss.Alive;
+        });
+        Release();
+
+        Assert.True(hit);
+        Assert.Equal(60, life);
+        Assert.Equal(0, openings[0]);
+        Assert.True(openings.Count(d => d > 0) >= 3);
+        Assert.All(openings, d => Assert.InRange(d, 0, life * 35 / 100));
+        AssertNextStage(StageIDEnum.TrickyCheaterBossLevel);
+        Assert.Empty(Host.errors);
+    }
+}
