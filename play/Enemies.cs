@@ -6,10 +6,10 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-    /// <summary>The pool of the other regular kinds.</summary>
-    static Pool EnemyKinds(Transform pools)
+    /// <summary>The pool of the other regular kinds, joined to the pools' list.</summary>
+    static void EnemyKindsPool(GameObject pools)
     {
-        return Build.Object("EnemyKindsPool", pools).Add<Pool>(p => {
+        Pool pool = Build.Object("EnemyKindsPool", pools.transform).Add<Pool>(p => {
             p.initObjectsAmount = 1;
             p.prefabs = new List<Poolable> {
                 KamiTracker(), ShellTracker(), Pointer(), DataGun(), MovementTracker(), ShieldTracker(),
@@ -18,6 +18,7 @@ public static partial class Scenes
                 CameraTracker(), CameraBoxSpawner(), CameraSnake()
             };
         });
+        pools.GetComponent<PoolsController>().poolList.Add(pool);
     }
 
     /// <summary>A kind on EnemyBase ("Body", child 0, holds its skinned mesh; "Loot" is child 1)

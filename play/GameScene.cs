@@ -116,8 +116,10 @@ public static partial class Scenes
             };
             p.prefabs.AddRange(Collectables());
         });
-        pools.Add<PoolsController>(c => c.poolList = new List<Pool> { enemies, items, EnemyKinds(pools.transform) });
+        pools.Add<PoolsController>(c => c.poolList = new List<Pool> { enemies, items });
         ExplosionPool(pools);
+        BossPool(pools);
+        EnemyKindsPool(pools);
     }
 
     /// <summary>What every enemy prefab holds: tag and layer, a body with a collider, the score,

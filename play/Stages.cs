@@ -42,6 +42,7 @@ public static partial class Scenes
             };
             bool last = i == 5;
             level.Add<Level>(l => { l.backgroundColors = new[] { pulse }; l.completeAllSpawners = true; l.killAllEnemiesOnFinish = last; });
+            if (last && BossSpawner(level.transform, id)) continue;
             foreach (Kinds kind in last ? new[] { Kinds.EnemyThreatTracker } : kinds[i - 1]) LevelSpawner(level, kind);
         }
         return stage;
