@@ -108,6 +108,13 @@ public class EnemyTests : PlayTest
 
     static bool Playing(string sound) { return SoundFXCenter.instance.GetComponents<AudioSource>().Any(a => a.isPlaying && a.clip != null && a.clip.name == sound); }
 
+    /// <summary>Whether a shot fired from the player toward the point has been killed there: a
+    /// killed shot bounces back.</summary>
+    static bool Bounced(Vector3 toward)
+    {
+        return GameObject.Find("AliveAmmoContainer").transform.GetComponentsInChildren<AmmoController>().Any(shot => Vector3.Dot(shot.RigiBody.velocity, toward - Player.transform.position) < 0);
+    }
+
     static Transform LootOf(EnemyController enemy) { return enemy.GetComponentsInChildren<Transform>().First(t => t.name == "Loot"); }
 
     /// <summary>The death: it scores, counts for its spawner, frees the loot the spawner put in it
@@ -222,7 +229,10 @@ public class EnemyTests : PlayTest
         Spawner spawner = Alone(StartWith(Kinds.EnemyShieldTracker));
         ShieldGeneratorTracker tracker = Await<ShieldGeneratorTracker>(Kinds.EnemyShieldTracker);
         Fight(() => tracker.transform.position, 11f, 13f, () => true, () => Distance(tracker) < 13.5f);
-        Fight(() => tracker.transform.position, 11f, 13f, () => true, After(1f));
+        bool bounced = false;
+        Func<bool> done = After(1f);
+        Fight(() => tracker.transform.position, 11f, 13f, () => true, () => (bounced |= Bounced(tracker.transform.position)) && done());
+        Assert.True(bounced);
         Assert.Equal(3, tracker.life);
         Assert.True(tracker.shieldCollider.enabled);
 
@@ -468,15 +478,11 @@ public class EnemyTests : PlayTest
         CameraSnakeController snake = Await<CameraSnakeController>(Kinds.EnemyCameraSnake);
         Transform tail = snake.body5Collider.transform;
         Host.Run(10f, () => Vector3.Dot(snake.head.transform.forward, snake.headRigidBody.velocity.normalized) > 0.9998f);
-        Vector3 side = tail.position + tail.right * 10f;
-        Player.transform.position = side;
+        Player.transform.position = tail.position + tail.right * 10f;
         Fight(() => tail.position, 0f, 100f, () => false, After(0.2f));
         bool bounced = false;
         Func<bool> done = After(0.5f);
-        Fight(() => tail.position, 0f, 100f, () => true, () => {
-            bounced |= GameObject.Find("AliveAmmoContainer").transform.GetComponentsInChildren<AmmoController>().Any(shot => Vector3.Dot(shot.RigiBody.velocity, tail.position - side) < 0);
-            return done();
-        });
+        Fight(() => tail.position, 0f, 100f, () => true, () => (bounced |= Bounced(tail.position)) && done());
         Assert.True(bounced);
         Assert.Equal(8, snake.life);
 
