@@ -1,6 +1,6 @@
 // The bosses that end the regular stages, their pool in GameScene and the spawner of each stage's
 // last level: CubeBoss, MachineGunBoss with its six guns and its bullets, TrickyCheaterBoss with its
-// eight parts and its mines.
+// eight parts and its mines, Ramiel with its minions and its lasers.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,7 +9,8 @@ public static partial class Scenes
     static readonly Dictionary<StageIDEnum, Spawner.SpawnerType> bosses = new Dictionary<StageIDEnum, Spawner.SpawnerType> {
         { StageIDEnum.CubeBossLevel, Spawner.SpawnerType.BossCube },
         { StageIDEnum.MachineGunBossLevel, Spawner.SpawnerType.BossMachineGun },
-        { StageIDEnum.TrickyCheaterBossLevel, Spawner.SpawnerType.BossTrickyCheater }
+        { StageIDEnum.TrickyCheaterBossLevel, Spawner.SpawnerType.BossTrickyCheater },
+        { StageIDEnum.RamielBossLevel, Spawner.SpawnerType.BossRamiel }
     };
 
     /// <summary>The bosses' pool, one of each, joined to the pools' list.</summary>
@@ -17,19 +18,16 @@ public static partial class Scenes
     {
         Pool pool = Build.Object("BossPool", pools.transform).Add<Pool>(p => {
             p.initObjectsAmount = 1;
-            p.prefabs = new List<Poolable> { CubeBoss(), MachineGunBoss(), TrickyCheaterBoss() };
+            p.prefabs = new List<Poolable> { CubeBoss(), MachineGunBoss(), TrickyCheaterBoss(), RamielBoss() };
         });
         pools.GetComponent<PoolsController>().poolList.Add(pool);
     }
 
-    /// <summary>The spawner of a stage's last level: its one boss, whose kill ends the level. False
-    /// for a stage without a boss.</summary>
-    static bool BossSpawner(Transform level, StageIDEnum stage)
+    /// <summary>The spawner of a stage's last level: its one boss, whose kill ends the level.</summary>
+    static void BossSpawner(Transform level, StageIDEnum stage)
     {
-        Spawner.SpawnerType boss;
-        if (!bosses.TryGetValue(stage, out boss)) return false;
         Build.Object("BossSpawner", level).Add<Spawner>(s => {
-            s.spawnerType = boss;
+            s.spawnerType = bosses[stage];
             s.loot = new Spawner.Loot[0];
             s.killObjective = 1;
             s.maxPerRound = 0;
@@ -42,7 +40,6 @@ public static partial class Scenes
             s.maxMoneyGiven = 100;
             s.lifeIncrement = 5f;
         });
-        return true;
     }
 
     /// <summary>The cube: its shell and centre meshes under "PhysicalParts", the closed, launch and
@@ -261,5 +258,94 @@ public static partial class Scenes
             });
             return go;
         }).GetComponent<Poolable>();
+    }
+
+    /// <summary>Ramiel: its centre under "PhysicalParts"; the idle shell; the laser shell, whose
+    /// ring of points draws to its last child, the centre beam (a sensor that hurts on touch,
+    /// along the child's x toward the player Ramiel turns its back on) with its charge particle;
+    /// eight guns an eighth of a turn apart, each firing along its x from its charge particle; the
+    /// centre shield; and the pools of its minions and its lasers.</summary>
+    static Poolable RamielBoss()
+    {
+        return Host.Prefab("RamielBoss", () => {
+            GameObject go = Bare("RamielBoss", PoolableEnum.RamielBoss, "ramiel_hit", "ramiel_hitShield", "ramiel_death", "ramiel_shieldUp",
+                "ramiel_shieldDown", "ramiel_shootAttackChangeShape", "ramiel_shootAttackCharge", "ramiel_shootAttack",
+                "ramiel_fatShootAttackChangeShape", "ramiel_fatShootAttack", "ramiel_dualLaser");
+            go.Add<Rigidbody>(r => r.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionY);
+            go.Add<SphereCollider>(c => c.radius = 2.5f);
+            Placeholders.Model<SkinnedMeshRenderer>(Build.Object("Center", Build.Object("PhysicalParts", go.transform).transform), "RamielCenter");
+            SkinnedMeshRenderer idle = Placeholders.Model<SkinnedMeshRenderer>(Build.Object("ExteriorShellIdle", go.transform), "RamielShell");
+            Opaque(idle);
+            SkinnedMeshRenderer laser = Placeholders.Model<SkinnedMeshRenderer>(Build.Object("ExteriorShellLaser", go.transform), "RamielShell");
+            for (int i = 0; i < 6; i++)
+                Child("LaserPoint" + (i + 1), laser.transform, Quaternion.Euler(0, 0, 60 * i) * Vector3.up * 2f).gameObject.Add<LineRenderer>(r => r.sharedMaterial = new Material("Laser"));
+            GameObject beam = Build.Object("CenterLaser", laser.transform);
+            beam.transform.localRotation = Quaternion.Euler(0, 90, 0);
+            beam.tag = "EnemyAlwaysCollision";
+            beam.Add<LineRenderer>(r => { r.sharedMaterial = new Material("Laser"); r.SetVertexCount(3); });
+            Sensor<BoxCollider>(beam);
+            Placeholders.Particles("Charge", beam.transform, 1f);
+            GameObject guns = Build.Object("LaserGuns", go.transform);
+            for (int i = 0; i < 8; i++)
+            {
+                GameObject gun = Child("Gun" + (i + 1), guns.transform, Quaternion.Euler(0, 45 * i, 0) * Vector3.right * 2.5f).gameObject;
+                gun.transform.localRotation = Quaternion.Euler(0, 45 * i, 0);
+                Opaque(Placeholders.Model<MeshRenderer>(gun, "RamielGun"));
+                Placeholders.Particles("PreShoot", gun.transform).transform.localPosition = new Vector3(0.5f, 0, 0);
+            }
+            GameObject shield = Build.Object("CenterShield", go.transform, false);
+            shield.transform.localScale = Vector3.one * 3f;
+            Placeholders.Model<MeshRenderer>(shield, "RamielShield");
+            Pool minions = Build.Object("MinionsPool", go.transform).Add<Pool>(p => {
+                p.initObjectsAmount = 4;
+                p.prefabs = new List<Poolable> { LaserTrackerMinion() };
+            });
+            Pool lasers = Build.Object("LaserPool", go.transform).Add<Pool>(p => {
+                p.initObjectsAmount = 16;
+                p.prefabs = new List<Poolable> { LaserBullet() };
+            });
+            go.Add<RamielController>(r => {
+                r.initLife = 30;
+                r.type = Spawner.SpawnerType.BossRamiel;
+                r.maxIdleStateRepeats = 2;
+                r.minionInitLife = 2;
+                r.maxMinionsAlive = 4;
+                r.dualLasersLife = 4;
+                r.maxDualLasersAlive = 1;
+                r.shieldOpenTime = 1f;
+                r.waitIdleTime = new Vector2(3, 5);
+                r.hologramAppearTime = 0.8f;
+                r.miniLaserShootCount = new Vector2(2, 4);
+                r.minionsPool = minions;
+                r.centerShield = shield.transform;
+                r.laserGuns = guns;
+                r.exteriorShellIdle = idle;
+                r.exteriorShellLaser = laser;
+                r.animationSmoothCruve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1));
+                r.damageParticle = Placeholders.Particles("DamageParticle", go.transform);
+                r.appearParticle = Placeholders.Particles("AppearParticle", go.transform, 3f);
+                r.dieParticle = Placeholders.Particles("DieParticle", go.transform, 1.5f);
+                r.minionLoot = new Spawner.Loot[0];
+                r.dualLaserLoot = new Spawner.Loot[0];
+                r.laserPool = lasers;
+            });
+            return go;
+        }).GetComponent<Poolable>();
+    }
+
+    /// <summary>Ramiel's minion: a laser tracker's body and parts; no spawner counts it.</summary>
+    static Poolable LaserTrackerMinion()
+    {
+        return Kind<LaserTrackerMinion>(PoolableEnum.LaserTrackerMinion, Spawner.SpawnerType.None, 2, (go, l) => {
+            LaserParts(go, out l.lineRenderer, out l.preLaserParticle, out l.centerRenderer, out l.dieParticle);
+            l.speed = 6f;
+            l.lookAtPlayer = true;
+            l.lookSmooth = 5f;
+            l.laserRadius = 8f;
+            l.laserDeviation = 10f;
+            l.delayBetweenShoots = 1.5f;
+            l.laserChargeTime = 1f;
+            l.laserShootTime = 0.5f;
+        }, "laserTracker_die", "laserTracker_shoot", "enemyHit1");
     }
 }

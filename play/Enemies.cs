@@ -267,19 +267,10 @@ public static partial class Scenes
         e.maxCloseDistance = maxClose;
     }
 
-    /// <summary>The laser turns with its line; the beam's box is a sensor that hurts on touch.</summary>
     static Poolable LaserTracker()
     {
         return Kind<LaserTracker>(PoolableEnum.LaserTracker, Spawner.SpawnerType.EnemyLaserTracker, 3, (go, l) => {
-            Opaque(Body(go).GetComponent<Renderer>());
-            GameObject laser = Build.Object("Laser", go.transform);
-            l.lineRenderer = laser.Add<LineRenderer>(r => { r.enabled = false; r.sharedMaterial = new Material("Laser"); });
-            GameObject beam = Build.Object("PreLaser", laser.transform);
-            beam.tag = "EnemyAlwaysCollision";
-            Sensor<BoxCollider>(beam);
-            l.preLaserParticle = beam.Add<ParticleSystem>();
-            l.centerRenderer = Placeholders.Model<MeshRenderer>(Build.Object("Center", go.transform), "LaserTrackerCenter");
-            l.dieParticle = Placeholders.Particles("DieParticle", go.transform, 1f);
+            LaserParts(go, out l.lineRenderer, out l.preLaserParticle, out l.centerRenderer, out l.dieParticle);
             l.speed = 5f;
             l.lookAtPlayer = true;
             l.lookSmooth = 5f;
@@ -290,6 +281,21 @@ public static partial class Scenes
             l.laserChargeTime = 1f;
             l.laserShootTime = 0.5f;
         }, "laserTracker_die", "laserTracker_shoot", "enemyHit1");
+    }
+
+    /// <summary>A laser tracker's parts (Ramiel's minions have them too): the laser turns with its
+    /// line; the beam's box is a sensor that hurts on touch.</summary>
+    static void LaserParts(GameObject go, out LineRenderer line, out ParticleSystem preLaser, out Renderer center, out ParticleSystem die)
+    {
+        Opaque(Body(go).GetComponent<Renderer>());
+        GameObject laser = Build.Object("Laser", go.transform);
+        line = laser.Add<LineRenderer>(r => { r.enabled = false; r.sharedMaterial = new Material("Laser"); });
+        GameObject beam = Build.Object("PreLaser", laser.transform);
+        beam.tag = "EnemyAlwaysCollision";
+        Sensor<BoxCollider>(beam);
+        preLaser = beam.Add<ParticleSystem>();
+        center = Placeholders.Model<MeshRenderer>(Build.Object("Center", go.transform), "LaserTrackerCenter");
+        die = Placeholders.Particles("DieParticle", go.transform, 1f);
     }
 
     /// <summary>Two parts on either side of a bare root whose only collider is the laser between

@@ -25,7 +25,7 @@ public static partial class Scenes
 
     /// <summary>Five levels whose colours darken level by level; levels 1 to 4 bring the stage's
     /// kinds, one spawner a kind; each spawner ends after its kills or its total; the last level
-    /// kills what is left.</summary>
+    /// brings the stage's boss and kills what is left.</summary>
     static GameObject RegularStage(string name, StageIDEnum id, bool first, Color color, Kinds[][] kinds)
     {
         GameObject stage = Build.Object(name, null, false);
@@ -42,8 +42,8 @@ public static partial class Scenes
             };
             bool last = i == 5;
             level.Add<Level>(l => { l.backgroundColors = new[] { pulse }; l.completeAllSpawners = true; l.killAllEnemiesOnFinish = last; });
-            if (last && BossSpawner(level.transform, id)) continue;
-            foreach (Kinds kind in last ? new[] { Kinds.EnemyThreatTracker } : kinds[i - 1]) LevelSpawner(level, kind);
+            if (last) BossSpawner(level.transform, id);
+            else foreach (Kinds kind in kinds[i - 1]) LevelSpawner(level, kind);
         }
         return stage;
     }

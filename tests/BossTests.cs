@@ -230,4 +230,74 @@ public class BossTests : PlayTest
         AssertNextStage(StageIDEnum.TrickyCheaterBossLevel);
         Assert.Empty(Host.errors);
     }
+
+    /// <summary>Ramiel's minions out of its pool: appearing, alive or dying.</summary>
+    static LaserTrackerMinion[] Minions()
+    {
+        return Host.Live().Select(go => go.GetComponent<LaserTrackerMinion>()).Where(m => m != null && m.gameObject.activeInHierarchy).ToArray();
+    }
+
+    /// <summary>Ramiel appears unhurt by shots and runs idle and its three attacks while the player
+    /// only stands; then, fought, each damaging hit releases minions up to the cap, the shield
+    /// rises at the cap and falls only once they are all dead, and Ramiel dies with none left.
+    /// The player keeps off the nearest minion (or Ramiel) and shoots at it.</summary>
+    [Fact]
+    public void RamielAttacksReleasesMinionsWhenHitIsShieldedAtTheirCapAndDiesOnlyWithNoneLeft()
+    {
+        StartAtBoss("RamielBossStage");
+        RamielController boss = null;
+        Host.Run(10f, () => (boss = Boss<RamielController>()) != null);
+        int life = boss.life;
+        float appearing = Time.time + 1.5f;
+        bool hit = false;
+        HashSet<Type> states = new HashSet<Type>();
+        Host.Run(200f, () => {
+            if (Time.time < appearing) ShootAt(boss.transform.position);
+            else Release();
+            hit |= Player.Invulnerable;
+            states.Add(boss.currentState.GetType());
+            return states.Count == 4 && hit;
+        });
+        Assert.True(hit);
+        Assert.True(states.SetEquals(new[] { typeof(RamielStateIdle), typeof(RamielStateAttackFatLaser), typeof(RamielStateAttackMiniLasers), typeof(RamielStateAttackDualLasers) }));
+        Assert.Equal(life, boss.life);
+
+        int lastLife = life, lastCount = 0, raised = 0, lowered = 0, most = 0;
+        bool shielded = false;
+        Host.Run(300f, () => {
+            LaserTrackerMinion[] minions = Minions();
+            bool up = boss.centerShield.gameObject.activeSelf && boss.centerShield.localScale.x > 0;
+            if (up && shielded) Assert.Equal(lastLife, boss.life);
+            if (up && !shielded)
+            {
+                raised++;
+                Assert.True(minions.Length == boss.maxMinionsAlive || boss.life < 1);
+            }
+            if (!up && shielded)
+            {
+                lowered++;
+                Assert.Empty(minions);
+            }
+            if (boss.life < lastLife && boss.life > 0) Assert.True(minions.Length > lastCount || minions.Length == boss.maxMinionsAlive);
+            most = Math.Max(most, minions.Length);
+            shielded = up;
+            lastLife = boss.life;
+            lastCount = minions.Length;
+            LaserTrackerMinion minion = minions.Where(m => m.Alive).OrderBy(m => (m.transform.position - Player.transform.position).sqrMagnitude).FirstOrDefault();
+            Vector3 target = minion != null ? minion.transform.position : boss.transform.position;
+            Vector3 away = Player.transform.position - target;
+            WalkTo(target + Quaternion.Euler(0, 40, 0) * (away.sqrMagnitude > 0.01f ? away.normalized : Vector3.forward) * 10);
+            ShootAt(target);
+            return !boss.Alive;
+        });
+        Release();
+
+        Assert.False(boss.Alive);
+        Assert.True(boss.life < 1);
+        Assert.Empty(Minions());
+        Assert.Equal(boss.maxMinionsAlive, most);
+        Assert.True(raised >= 2 && lowered >= 2, "shield raised " + raised + ", lowered " + lowered);
+        AssertNextStage(StageIDEnum.RamielBossLevel);
+        Assert.Empty(Host.errors);
+    }
 }
