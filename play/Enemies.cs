@@ -457,7 +457,8 @@ public static partial class Scenes
         }, "cameraTracker_death", "enemyHit1");
     }
 
-    /// <summary>The head moves on its own body; the five pieces, each on a kinematic body that
+    /// <summary>The head moves on its own body, an enemy that the game's end kills as well, so it
+    /// holds a score and a "Loot" of its own; the five pieces, each on a kinematic body that
     /// keeps its hits to itself, hang one behind the other from it, clear of the head as the
     /// joints held them, and kill the ammo that touches them.</summary>
     static Poolable CameraSnake()
@@ -470,6 +471,8 @@ public static partial class Scenes
             Rigidbody headBody = head.Add<Rigidbody>(r => r.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionY);
             Collider headCollider = head.Add<SphereCollider>(c => c.radius = 1f);
             Placeholders.Model<SkinnedMeshRenderer>(head, "CameraSnakeHead");
+            head.Add<ScorableItem>();
+            Build.Object("Loot", head.transform);
             ParticleSystem headDeath = Placeholders.Particles("ParticleDeath", head.transform);
             Renderer[] renderers = new Renderer[5];
             Collider[] colliders = new Collider[5];

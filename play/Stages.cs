@@ -71,22 +71,22 @@ public static partial class Scenes
         });
     }
 
-    /// <summary>The final stage's root and its three phase objects, B and C hidden.</summary>
+    /// <summary>The final stage's root and its three phases (play/FinalStage.cs), B and C hidden;
+    /// each phase's background pulses between two pairs of its colour.</summary>
     static GameObject FinalStageRoot()
     {
         GameObject stage = Build.Object("FinalStage", null, false);
-        GameObject levelA = Build.Object("LevelA", stage.transform);
-        levelA.Add<FinalStageLevelA>();
-        GameObject levelB = Build.Object("LevelB", stage.transform, false);
-        GameObject levelC = Build.Object("LevelC", stage.transform, false);
-        stage.Add<FinalStage>(f => {
+        FinalStage final = stage.Add<FinalStage>(f => {
             f.stageID = StageIDEnum.FinalStageLevel;
             f.stageLoot = new Spawner.Loot[0];
-            f.levelA = levelA;
-            f.levelB = levelB;
-            f.levelC = levelC;
+            f.colorA_1 = new Color(0.5f, 0.05f, 0.05f); f.colorA_2 = f.colorA_4 = new Color(1f, 0.4f, 0.4f); f.colorA_3 = new Color(0.3f, 0f, 0f);
+            f.colorB_1 = new Color(0.4f, 0.05f, 0.4f); f.colorB_2 = f.colorB_4 = new Color(1f, 0.4f, 1f); f.colorB_3 = new Color(0.2f, 0f, 0.2f);
+            f.colorC_1 = new Color(0.1f, 0.1f, 0.1f); f.colorC_2 = f.colorC_4 = Color.white; f.colorC_3 = Color.black;
             f.transitionDurationA = f.transitionDurationB = f.transitionDurationC = 2f;
         });
+        final.levelA = FinalLevelA(stage.transform, final);
+        final.levelB = FinalLevelB(stage.transform, final);
+        final.levelC = FinalLevelC(stage.transform, final);
         return stage;
     }
 }

@@ -177,8 +177,8 @@ public class CenterTurretBody : EnemyController
     private IEnumerator dieCorutine(float dieTime)
     {
         spawner.Enabled = false;
-        // When the renderer is not visible no death animation plays, and the renderers, collider
-        // and pyramid notification are skipped as well.
+        // When the renderer is not visible no death animation plays; the renderers, collider and
+        // pyramid notification follow either way.
         if (skinedMeshRenderer.isVisible)
         {
             eyeAnimator.enabled = false;
@@ -206,13 +206,13 @@ public class CenterTurretBody : EnemyController
                 }
                 yield return null;
             }
-            eyeRenderer.SetBlendShapeWeight(0, 100f);
-            centerRenderer.SetBlendShapeWeight(1, 100f);
-            centerRenderer.enabled = false;
-            eyeRenderer.enabled = false;
-            centerCollider.enabled = false;
-            piramidShield.turretDeath();
         }
+        eyeRenderer.SetBlendShapeWeight(0, 100f);
+        centerRenderer.SetBlendShapeWeight(1, 100f);
+        centerRenderer.enabled = false;
+        eyeRenderer.enabled = false;
+        centerCollider.enabled = false;
+        piramidShield.turretDeath();
     }
 
     private IEnumerator laserAppear(float appearTime)

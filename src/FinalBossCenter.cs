@@ -96,7 +96,7 @@ public class FinalBossCenter : EnemyController
 
 		// The attack delay scales from 100% of the original at full life to 50% at zero life. For
 		// example, half life gives 75%.
-		delayBetweenAttacks = originalDelayBetweenAttacks * 0.5f + originalDelayBetweenAttacks * 0.5f * (life / initLife);
+		delayBetweenAttacks = originalDelayBetweenAttacks * 0.5f + originalDelayBetweenAttacks * 0.5f * (life / (float)initLife);
 
 		base.doDamage (ammoInfo);
 	}
@@ -110,7 +110,7 @@ public class FinalBossCenter : EnemyController
 			fxController.playClip ("finalBoss_hit", Random.Range (0.9f, 1.2f));
 		}
 
-		delayBetweenAttacks = originalDelayBetweenAttacks * 0.5f + originalDelayBetweenAttacks * 0.5f * (life / initLife);
+		delayBetweenAttacks = originalDelayBetweenAttacks * 0.5f + originalDelayBetweenAttacks * 0.5f * (life / (float)initLife);
 
 		base.doDamageExplosion (explosion);
 	}

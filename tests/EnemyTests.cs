@@ -541,7 +541,7 @@ public class EnemyTests : PlayTest
     public void EveryRegularKindComesFromTheScenePoolsWithTheTypeItsLevelSpawnerCounts()
     {
         StartRun();
-        Spawner[] spawners = Host.Live().Select(go => go.GetComponent<Spawner>()).Where(s => s != null && s.transform.parent.name != "Level5").ToArray();
+        Spawner[] spawners = Host.Live().Select(go => go.GetComponent<Spawner>()).Where(s => s != null && s.transform.parent.GetComponent<Level>() != null && s.transform.parent.name != "Level5").ToArray();
         Kinds[] regular = ((Kinds[])Enum.GetValues(typeof(Kinds))).Where(k => k != Kinds.None && k != Kinds.EnemyCameraSnake && !k.ToString().StartsWith("Boss")).ToArray();
 
         Assert.Equal(regular.OrderBy(k => k), spawners.Select(s => s.spawnerType).Distinct().OrderBy(k => k));
