@@ -132,8 +132,6 @@ namespace UnityEngine
         public void SetVertexCount(int count) { Array.Resize(ref positions, count); }
 
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-
-        public Vector3 GetPosition(int index) { return positions[index]; }
     }
 
     public class AudioClip : Object
@@ -393,7 +391,6 @@ namespace UnityEngine
         public float angularDrag = 0.05f;
         public float mass = 1f;
         public bool isKinematic;
-        public bool useGravity;
         public RigidbodyConstraints constraints;
 
         public void AddForce(Vector3 force, ForceMode mode)

@@ -57,7 +57,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Space = 32, Escape = 27, Return = 13,
+        None = 0, Space = 32, Escape = 27,
         A = 97, D = 100, K = 107, S = 115, W = 119, X = 120,
         UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276
     }
