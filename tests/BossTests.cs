@@ -25,8 +25,6 @@ public class BossTests : PlayTest
         Player.durationInvulnerability = 1000f;
     }
 
-    static PlayerController Player { get { return GameObject.FindWithTag("Player").GetComponent<PlayerController>(); } }
-
     static T Boss<T>() where T : EnemyController
     {
         return Host.Live().Select(go => go.GetComponent<T>()).FirstOrDefault(b => b != null && b.gameObject.activeInHierarchy);

@@ -9,19 +9,6 @@ using Kinds = Spawner.SpawnerType;
 
 public class EnemyTests : PlayTest
 {
-    static PlayerController Player { get { return GameObject.FindWithTag("Player").GetComponent<PlayerController>(); } }
-
-    /// <summary>Comes to GameScene as a player does: MainMenu runs once (behind the expiry check)
-    /// and its gear items set the equipped gear's paths.</summary>
-    static void StartRun()
-    {
-        Load("MainMenu");
-        GameObject.Find("BetaCenter").SetActive(false);
-        SavedDataController.instance.SettingsSavedData.TutorialDone = true;
-        Host.Frame();
-        Load("GameScene");
-    }
-
     /// <summary>Starts a run whose first level holds the spawners the stage trees give these kinds
     /// in place of its own, once they have started; returns the first kind's.</summary>
     static Spawner StartWith(params Kinds[] kinds)

@@ -12,27 +12,25 @@ public class FinalStageTests : PlayTest
     /// it unhurt for the rest of the run.</summary>
     static FinalStage ReachFinalStage(Action<SavedDataController> saved = null)
     {
-        Load("Copyright");
-        SavedDataController data = SavedDataController.instance;
-        data.GearSavedData.EquippedWeapon = "Prefabs/Weapons/IonCannon";
-        data.GearSavedData.EquippedShield = "Prefabs/Shields/SITM";
-        saved?.Invoke(data);
-        foreach (GameObject template in Resources.LoadAll<GameObject>("Prefabs/Stages"))
-        {
-            if (template.GetComponent<FinalStage>() != null) continue;
-            Transform path = template.transform.GetChild(0);
-            while (path.childCount > 1) path.GetChild(1).SetParent(null);
-            Transform level = path.GetChild(0);
-            for (int i = 0; i < level.childCount; i++)
+        StartRun(data => {
+            data.GearSavedData.EquippedShield = "Prefabs/Shields/SITM";
+            saved?.Invoke(data);
+            foreach (GameObject template in Resources.LoadAll<GameObject>("Prefabs/Stages"))
             {
-                Spawner s = level.GetChild(i).GetComponent<Spawner>();
-                s.spawnerType = Kinds.None;
-                s.spawnerDuration = 0.5f;
-                s.killObjective = 0;
-                s.maxPerRound = 0;
+                if (template.GetComponent<FinalStage>() != null) continue;
+                Transform path = template.transform.GetChild(0);
+                while (path.childCount > 1) path.GetChild(1).SetParent(null);
+                Transform level = path.GetChild(0);
+                for (int i = 0; i < level.childCount; i++)
+                {
+                    Spawner s = level.GetChild(i).GetComponent<Spawner>();
+                    s.spawnerType = Kinds.None;
+                    s.spawnerDuration = 0.5f;
+                    s.killObjective = 0;
+                    s.maxPerRound = 0;
+                }
             }
-        }
-        Load("GameScene");
+        });
         Run(0.2f);
         Player.durationInvulnerability = 1000f;
         FinalStage final = null;
@@ -68,8 +66,6 @@ public class FinalStageTests : PlayTest
         return Host.Live().Select(go => go.GetComponent<CameraSnakeController>()).Where(s => s != null && s.gameObject.activeInHierarchy);
     }
 
-    static PlayerController Player { get { return GameObject.FindWithTag("Player").GetComponent<PlayerController>(); } }
-
     /// <summary>Aims at the point and holds the fire button.</summary>
     static void ShootAt(Vector3 target)
     {
@@ -94,8 +90,6 @@ public class FinalStageTests : PlayTest
         Input.SetMouseButton(0, false);
         WalkTo(Player.transform.position);
     }
-
-    static string Text(string path) { return ScreenPrinter.Texts().FirstOrDefault(t => t.StartsWith(path + ": ")); }
 
     [Fact]
     public void FourTurretDeathsOneOfThemOffScreenDropThePyramidAndStartPhaseB()

@@ -6,22 +6,6 @@ using Xunit;
 
 public class GameSceneTests : PlayTest
 {
-    /// <summary>Comes to GameScene as a player does: MainMenu runs once (behind the expiry check) and
-    /// its gear items set the equipped gear's paths.</summary>
-    static void StartRun(Action<SavedDataController> saved = null)
-    {
-        Load("MainMenu");
-        GameObject.Find("BetaCenter").SetActive(false);
-        SavedDataController.instance.SettingsSavedData.TutorialDone = true;
-        Host.Frame();
-        saved?.Invoke(SavedDataController.instance);
-        Load("GameScene");
-    }
-
-    static PlayerController Player { get { return GameObject.FindWithTag("Player").GetComponent<PlayerController>(); } }
-
-    static string Text(string path) { return ScreenPrinter.Texts().FirstOrDefault(t => t.StartsWith(path + ": ")); }
-
     static void Press(KeyCode key)
     {
         Input.SetKey(key, true);

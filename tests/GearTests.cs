@@ -25,8 +25,6 @@ public class GearTests : PlayTest
         return saved;
     }
 
-    static bool Shows(string line) { return ScreenPrinter.Texts().Contains(line); }
-
     static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
 
     static void Buy(string gear)

@@ -19,8 +19,6 @@ public class LoadoutTests : PlayTest
         Run(0.5f);
     }
 
-    static PlayerController Player { get { return GameObject.FindWithTag("Player").GetComponent<PlayerController>(); } }
-
     /// <summary>A tracker from the scene's pool, spawned at an offset from the player.</summary>
     static EnemyController Enemy(float x, float z = 0)
     {

@@ -6,17 +6,6 @@ using Xunit;
 
 public class MainMenuTests : PlayTest
 {
-    /// <summary>MainMenu behind the expiry check, with the tutorial done or not.</summary>
-    static SavedDataController Menu(bool tutorialDone = true)
-    {
-        Restart("MainMenu");
-        GameObject.Find("BetaCenter").SetActive(false);
-        SavedDataController.instance.SettingsSavedData.TutorialDone = tutorialDone;
-        return SavedDataController.instance;
-    }
-
-    static bool Shows(string line) { return ScreenPrinter.Texts().Contains(line); }
-
     static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
 
     [Fact]

@@ -10,17 +10,6 @@ public class MissionsTests : PlayTest
 {
     const string Row = "Canvas/Missions/MissionsList/Content/MissionRow(Clone)/";
 
-    /// <summary>MainMenu behind the expiry check, the tutorial done.</summary>
-    static SavedDataController Menu()
-    {
-        Restart("MainMenu");
-        GameObject.Find("BetaCenter").SetActive(false);
-        SavedDataController.instance.SettingsSavedData.TutorialDone = true;
-        return SavedDataController.instance;
-    }
-
-    static bool Shows(string line) { return ScreenPrinter.Texts().Contains(line); }
-
     /// <summary>The rows on screen, in list order.</summary>
     static AchievementUI[] Rows()
     {
@@ -41,7 +30,6 @@ public class MissionsTests : PlayTest
     /// the menu sets it.</summary>
     static void Play()
     {
-        SavedDataController.instance.GearSavedData.EquippedWeapon = "Prefabs/Weapons/IonCannon";
         ScriptRunner.Click("StartGame");
         Host.Run(5f, () => Host.activeScene == "GameScene");
     }

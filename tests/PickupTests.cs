@@ -7,21 +7,6 @@ using Xunit;
 
 public class PickupTests : PlayTest
 {
-    /// <summary>Comes to GameScene with the ion cannon equipped, as the gear item sets it.</summary>
-    static void StartRun(Action<SavedDataController> saved = null)
-    {
-        Load("Copyright");
-        SavedDataController.instance.GearSavedData.EquippedWeapon = "Prefabs/Weapons/IonCannon";
-        saved?.Invoke(SavedDataController.instance);
-        Load("GameScene");
-    }
-
-    static PlayerController Player { get { return GameObject.FindWithTag("Player").GetComponent<PlayerController>(); } }
-
-    static IEnumerable<T> Live<T>() where T : Component { return Host.Live().Select(go => go.GetComponent<T>()).Where(c => c != null); }
-
-    static string Text(string path) { return ScreenPrinter.Texts().FirstOrDefault(t => t.StartsWith(path + ": ")); }
-
     static GameObject NearestEnemy()
     {
         Vector3 p = Player.transform.position;

@@ -1,7 +1,9 @@
 // Each test starts from a clean stand-in with its own data folder and the scenes registered as
 // the start registers them; tests run one at a time, as the stand-in is one global world.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -33,6 +35,37 @@ public abstract class PlayTest : IDisposable
         Host.log = null;
         Load(scene);
     }
+
+    /// <summary>MainMenu behind the expiry check, with the tutorial done or not.</summary>
+    protected static SavedDataController Menu(bool tutorialDone = true)
+    {
+        Restart("MainMenu");
+        GameObject.Find("BetaCenter").SetActive(false);
+        SavedDataController.instance.SettingsSavedData.TutorialDone = tutorialDone;
+        return SavedDataController.instance;
+    }
+
+    /// <summary>Comes to GameScene as a player does: MainMenu (behind the expiry check) runs once
+    /// and its gear items write the equipped gear's paths; the saved data may be changed before the
+    /// run loads.</summary>
+    protected static void StartRun(Action<SavedDataController> saved = null)
+    {
+        Load("MainMenu");
+        GameObject.Find("BetaCenter").SetActive(false);
+        SavedDataController.instance.SettingsSavedData.TutorialDone = true;
+        Host.Frame();
+        saved?.Invoke(SavedDataController.instance);
+        Load("GameScene");
+    }
+
+    protected static PlayerController Player { get { return GameObject.FindWithTag("Player").GetComponent<PlayerController>(); } }
+
+    protected static IEnumerable<T> Live<T>() where T : Component { return Host.Live().Select(go => go.GetComponent<T>()).Where(c => c != null); }
+
+    /// <summary>The screen's line for the Text at that path, or null.</summary>
+    protected static string Text(string path) { return ScreenPrinter.Texts().FirstOrDefault(t => t.StartsWith(path + ": ")); }
+
+    protected static bool Shows(string line) { return ScreenPrinter.Texts().Contains(line); }
 
     public void Dispose()
     {

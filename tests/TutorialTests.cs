@@ -5,11 +5,7 @@ using Xunit;
 
 public class TutorialTests : PlayTest
 {
-    static PlayerController Player { get { return GameObject.FindWithTag("Player").GetComponent<PlayerController>(); } }
-
     static GameObject Window { get { return GameObject.Find("Canvas").transform.FindChild("InfoModalWindow").gameObject; } }
-
-    static string Text(string path) { return ScreenPrinter.Texts().FirstOrDefault(t => t.StartsWith(path + ": ")); }
 
     /// <summary>Waits for the next info window, checks its title and presses OK.</summary>
     static void Ok(string title)
