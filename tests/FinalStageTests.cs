@@ -66,25 +66,6 @@ public class FinalStageTests : PlayTest
         return Host.Live().Select(go => go.GetComponent<CameraSnakeController>()).Where(s => s != null && s.gameObject.activeInHierarchy);
     }
 
-    /// <summary>Aims at the point and holds the fire button.</summary>
-    static void ShootAt(Vector3 target)
-    {
-        Vector3 d = target - Player.transform.position;
-        Input.mousePosition = new Vector3(960 + d.x * 10, 540 + d.z * 10, 0);
-        Input.SetMouseButton(0, true);
-    }
-
-    /// <summary>Holds the arrow keys that walk the player toward the point; true when there.</summary>
-    static bool WalkTo(Vector3 point)
-    {
-        Vector3 d = point - Player.transform.position;
-        Input.SetKey(KeyCode.RightArrow, d.x > 0.5f);
-        Input.SetKey(KeyCode.LeftArrow, d.x < -0.5f);
-        Input.SetKey(KeyCode.UpArrow, d.z > 0.5f);
-        Input.SetKey(KeyCode.DownArrow, d.z < -0.5f);
-        return Mathf.Abs(d.x) <= 0.5f && Mathf.Abs(d.z) <= 0.5f;
-    }
-
     static void Release()
     {
         Input.SetMouseButton(0, false);

@@ -6,14 +6,6 @@ using Xunit;
 
 public class GameSceneTests : PlayTest
 {
-    static void Press(KeyCode key)
-    {
-        Input.SetKey(key, true);
-        Host.Frame();
-        Input.SetKey(key, false);
-        Host.Frame();
-    }
-
     /// <summary>Points the mouse from the screen centre toward a world point, as the aim reads it.</summary>
     static void AimAt(Vector3 target)
     {

@@ -67,6 +67,34 @@ public abstract class PlayTest : IDisposable
 
     protected static bool Shows(string line) { return ScreenPrinter.Texts().Contains(line); }
 
+    /// <summary>A key down for a frame, then up for a frame.</summary>
+    protected static void Press(KeyCode key)
+    {
+        Input.SetKey(key, true);
+        Host.Frame();
+        Input.SetKey(key, false);
+        Host.Frame();
+    }
+
+    /// <summary>Aims at the point and holds the fire button.</summary>
+    protected static void ShootAt(Vector3 target)
+    {
+        Vector3 d = target - Player.transform.position;
+        Input.mousePosition = new Vector3(960 + d.x * 10, 540 + d.z * 10, 0);
+        Input.SetMouseButton(0, true);
+    }
+
+    /// <summary>Holds the arrow keys that walk the player toward the point; true when there.</summary>
+    protected static bool WalkTo(Vector3 point)
+    {
+        Vector3 d = point - Player.transform.position;
+        Input.SetKey(KeyCode.RightArrow, d.x > 0.5f);
+        Input.SetKey(KeyCode.LeftArrow, d.x < -0.5f);
+        Input.SetKey(KeyCode.UpArrow, d.z > 0.5f);
+        Input.SetKey(KeyCode.DownArrow, d.z < -0.5f);
+        return Mathf.Abs(d.x) <= 0.5f && Mathf.Abs(d.z) <= 0.5f;
+    }
+
     public void Dispose()
     {
         Host.Reset();

@@ -16,14 +16,6 @@ public class TutorialTests : PlayTest
         Host.Frame();
     }
 
-    static void Press(KeyCode key)
-    {
-        Input.SetKey(key, true);
-        Host.Frame();
-        Input.SetKey(key, false);
-        Host.Frame();
-    }
-
     /// <summary>Aims at the nearest live enemy and fires while it is near, until a window opens.</summary>
     static void FightUntilWindow()
     {
