@@ -49,21 +49,6 @@ public static class Build
         return button;
     }
 
-    /// <summary>A SoundFXController with a blank one-second clip for each id, as the inspector
-    /// listed its items.</summary>
-    public static SoundFXController Sounds(this GameObject go, params string[] ids)
-    {
-        SoundFXItem[] items = new SoundFXItem[ids.Length];
-        for (int i = 0; i < ids.Length; i++) items[i] = go.Add<SoundFXItem>(s => { s.id = ids[i]; s.clip = Clip(ids[i], 1f); s.volume = 1f; });
-        return go.Add<SoundFXController>(c => c.soundFXItems = items);
-    }
-
-    /// <summary>A blank audio clip of the given length.</summary>
-    public static AudioClip Clip(string name, float seconds)
-    {
-        return AudioClip.Create(name, (int)(seconds * 44100), 1, 44100, false);
-    }
-
     /// <summary>The persistent saved data, with the gear defaults the inspector held. Unity's
     /// serializer builds GearSavedData without a constructor, as done here.</summary>
     public static SavedDataController SavedData()

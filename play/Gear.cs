@@ -89,7 +89,7 @@ public static partial class Scenes
     static T GearItem<T>(Transform content, string id, string open) where T : MonoBehaviour
     {
         GameObject item = Build.UI(id, content);
-        item.Sounds("buttonClick");
+        Placeholders.Sounds(item, "buttonClick");
         T t = item.Add<T>();
         Build.Button(item.transform, t, open, open + "_" + id);
         return t;
@@ -98,7 +98,7 @@ public static partial class Scenes
     static void UnequipItem<T>(Transform content, string method) where T : MonoBehaviour
     {
         GameObject item = Build.UI("Unequip", content);
-        item.Sounds("buttonClick");
+        Placeholders.Sounds(item, "buttonClick");
         Build.Button(item.transform, item.Add<T>(), method);
     }
 
@@ -174,7 +174,7 @@ public static partial class Scenes
     /// window shows; the buy and close buttons are named after the window's gear.</summary>
     static Transform ItemWindow(MonoBehaviour window, string gear)
     {
-        window.gameObject.Sounds("buttonClick");
+        Placeholders.Sounds(window.gameObject, "buttonClick");
         Build.Button(window.transform, window, "closeModalWindow", "closeModalWindow_" + gear);
         return window.transform;
     }

@@ -28,7 +28,7 @@ public static partial class Scenes
         });
 
         GameObject pedestal = Build.Object("Pedestal");
-        pedestal.Add<AudioSource>(s => { s.clip = Build.Clip("pedestalHum", 10f); s.loop = true; s.playOnAwake = false; });
+        pedestal.Add<AudioSource>(s => { s.clip = Placeholders.Clip("pedestalHum", 10f); s.loop = true; s.playOnAwake = false; });
         FXClipController pedestalFX = pedestal.Add<FXClipController>(f => f.playOnStart = true);
         Animator[] floors = { Build.Object("Floor1").Add<Animator>(), Build.Object("Floor2").Add<Animator>() };
         VirusSADMiniatureController virus = MenuVirus(camera);
@@ -36,12 +36,12 @@ public static partial class Scenes
         Transform canvas = Build.UI("Canvas").transform;
         canvas.gameObject.Add<Canvas>();
         GameObject modal = Build.UI("ModalWindow", canvas, false);
-        modal.Sounds("buttonClick");
+        Placeholders.Sounds(modal, "buttonClick");
         GenericModalWindow generic = modal.Add<GenericModalWindow>(w => { w.titleText = Build.Text("Title", modal.transform); w.descriptionText = Build.Text("Description", modal.transform); });
         Build.Button(modal.transform, generic, "yesButtonPressed");
         Build.Button(modal.transform, generic, "noButtonPressed");
         GameObject infoModal = Build.UI("InfoModalWindow", canvas, false);
-        infoModal.Sounds("buttonClick");
+        Placeholders.Sounds(infoModal, "buttonClick");
         InfoModalWindow info = infoModal.Add<InfoModalWindow>(w => { w.titleText = Build.Text("Title", infoModal.transform); w.descriptionText = Build.Text("Description", infoModal.transform); });
         Build.Button(infoModal.transform, info, "okButtonPressed");
         canvas.gameObject.Add<MenuGeneralCanvasController>(c => { c.modalWindow = generic; c.infoModalWindow = info; });
@@ -49,7 +49,7 @@ public static partial class Scenes
         black.Add<Animator>();
 
         GameObject main = Build.UI("Main", canvas);
-        main.Sounds("buttonClick");
+        Placeholders.Sounds(main, "buttonClick");
         MainMenuController menu = main.Add<MainMenuController>(m =>
         {
             m.cameraMenu = camera; m.virusController = virus; m.pedestalFXClip = pedestalFX; m.floorAnimators = floors;
@@ -64,7 +64,7 @@ public static partial class Scenes
         money.Add<MoneyUIController>(m => { m.bitsCounter = Counter("Bits", money.transform); m.chipsCounter = Counter("Chips", money.transform); });
 
         GameObject settings = Build.UI("Settings", canvas);
-        settings.Sounds("buttonClick");
+        Placeholders.Sounds(settings, "buttonClick");
         SettingsMenuController settingsMenu = settings.Add<SettingsMenuController>(s =>
         {
             s.cameraMenu = camera; s.blackBG = black.GetComponent<Image>();
@@ -76,7 +76,7 @@ public static partial class Scenes
         Build.Button(settings.transform, settingsMenu, "backMainMenu", "backMainMenu_Settings");
 
         GameObject gear = Build.UI("Gear", canvas);
-        gear.Sounds("buttonClick");
+        Placeholders.Sounds(gear, "buttonClick");
         GearMenuController gearMenu = gear.Add<GearMenuController>(g =>
         {
             g.cameraMenu = camera; g.infoMW = info; g.genericMW = generic;
@@ -96,7 +96,7 @@ public static partial class Scenes
         GearShop(gearMenu);
 
         GameObject missions = Build.UI("Missions", canvas);
-        missions.Sounds("buttonClick");
+        Placeholders.Sounds(missions, "buttonClick");
         AchievementsMenuController missionsMenu = missions.Add<AchievementsMenuController>(a => a.cameraMenu = camera);
         Build.Button(missions.transform, missionsMenu, "backMainMenu", "backMainMenu_Missions");
         MissionsMenu(menu, missions.transform);
@@ -112,7 +112,7 @@ public static partial class Scenes
         center.Add<MenuMusicController>();
         GameObject loop = Build.Object("MenuLoop", center.transform);
         GameObject theme = Build.Object("MenuTheme", loop.transform);
-        theme.Add<AudioSource>(s => { s.clip = Build.Clip("MenuTheme", 60f); s.loop = true; s.playOnAwake = false; });
+        theme.Add<AudioSource>(s => { s.clip = Placeholders.Clip("MenuTheme", 60f); s.loop = true; s.playOnAwake = false; });
         AudioClipController clip = theme.Add<AudioClipController>(c => c.clipName = "MenuTheme");
         loop.Add<LoopController>(l => { l.loopID = 1; l.loopName = "Menu"; l.audioClipsPerLevel = new[] { new AudioClipsArray { audioClips = new[] { clip } } }; });
     }
@@ -123,7 +123,7 @@ public static partial class Scenes
     {
         GameObject virus = Build.Object("VirusSAD");
         virus.Add<Animator>(a => a.runtimeAnimatorController = new RuntimeAnimatorController());
-        virus.Sounds("glitchFX", "virus_takeOff");
+        Placeholders.Sounds(virus, "glitchFX", "virus_takeOff");
         Transform parts = Build.Object("PhysicalParts", virus.transform).transform;
         GameObject gearModel = Build.Object("Gear", parts);
         gearModel.Add<MeshRenderer>(r => r.sharedMaterial = new Material("Gear"));

@@ -59,7 +59,7 @@ public static partial class Scenes
     static void PopUpBar(Transform canvas)
     {
         GameObject popUp = Build.UI("PopUpNotification", canvas);
-        popUp.Sounds("notificationPopUp");
+        Placeholders.Sounds(popUp, "notificationPopUp");
         Image frame = Build.Image("Frame", popUp.transform);
         popUp.Add<PopUpNotificationController>(p => { p.notificationTransform = frame.rectTransform; p.notificationText = Build.Text("Text", frame.transform); });
     }
@@ -100,7 +100,7 @@ public static partial class Scenes
     {
         GameObject row = Build.UI("MissionRow");
         row.Add<Animator>();
-        row.Sounds("buttonClick", "achievementComplete");
+        Placeholders.Sounds(row, "buttonClick", "achievementComplete");
         AchievementUI ui = row.Add<AchievementUI>();
         Button frame = Build.Button(row.transform, ui, "framePressed");
         frame.gameObject.Add<Image>();
