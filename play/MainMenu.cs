@@ -1,7 +1,7 @@
 // MainMenu: the expiry check first, the persistent centres (saved data, missions, boosts, ads),
 // sound and music, the menu camera that slides between the main, settings, gear and missions
-// sections, the menu character, and one canvas with the sections, the money counters, the shared
-// windows and the pop-up bar.
+// sections, the menu character, and one canvas with the sections, the money counters, the pop-up
+// bar and, last so that they are in front of the gear windows, the shared windows.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -35,16 +35,6 @@ public static partial class Scenes
 
         Transform canvas = Build.UI("Canvas").transform;
         canvas.gameObject.Add<Canvas>();
-        GameObject modal = Build.UI("ModalWindow", canvas, false);
-        Placeholders.Sounds(modal, "buttonClick");
-        GenericModalWindow generic = modal.Add<GenericModalWindow>(w => { w.titleText = Build.Text("Title", modal.transform); w.descriptionText = Build.Text("Description", modal.transform); });
-        Build.Button(modal.transform, generic, "yesButtonPressed");
-        Build.Button(modal.transform, generic, "noButtonPressed");
-        GameObject infoModal = Build.UI("InfoModalWindow", canvas, false);
-        Placeholders.Sounds(infoModal, "buttonClick");
-        InfoModalWindow info = infoModal.Add<InfoModalWindow>(w => { w.titleText = Build.Text("Title", infoModal.transform); w.descriptionText = Build.Text("Description", infoModal.transform); });
-        Build.Button(infoModal.transform, info, "okButtonPressed");
-        canvas.gameObject.Add<MenuGeneralCanvasController>(c => { c.modalWindow = generic; c.infoModalWindow = info; });
         GameObject black = Build.Image("BlackBackground", canvas).gameObject;
         black.Add<Animator>();
 
@@ -79,7 +69,7 @@ public static partial class Scenes
         Placeholders.Sounds(gear, "buttonClick");
         GearMenuController gearMenu = gear.Add<GearMenuController>(g =>
         {
-            g.cameraMenu = camera; g.infoMW = info; g.genericMW = generic;
+            g.cameraMenu = camera;
             g.weaponsList = Build.UI("WeaponsList", gear.transform).GetComponent<RectTransform>();
             g.shieldsList = Build.UI("ShieldsList", gear.transform).GetComponent<RectTransform>();
             g.skillsList = Build.UI("SkillsList", gear.transform).GetComponent<RectTransform>();
@@ -102,6 +92,17 @@ public static partial class Scenes
         MissionsMenu(menu, missions.transform);
 
         PopUpBar(canvas);
+        GameObject modal = Build.UI("ModalWindow", canvas, false);
+        Placeholders.Sounds(modal, "buttonClick");
+        GenericModalWindow generic = modal.Add<GenericModalWindow>(w => { w.titleText = Build.Text("Title", modal.transform); w.descriptionText = Build.Text("Description", modal.transform); });
+        Build.Button(modal.transform, generic, "yesButtonPressed");
+        Build.Button(modal.transform, generic, "noButtonPressed");
+        GameObject infoModal = Build.UI("InfoModalWindow", canvas, false);
+        Placeholders.Sounds(infoModal, "buttonClick");
+        InfoModalWindow info = infoModal.Add<InfoModalWindow>(w => { w.titleText = Build.Text("Title", infoModal.transform); w.descriptionText = Build.Text("Description", infoModal.transform); });
+        Build.Button(infoModal.transform, info, "okButtonPressed");
+        gearMenu.infoMW = info; gearMenu.genericMW = generic;
+        canvas.gameObject.Add<MenuGeneralCanvasController>(c => { c.modalWindow = generic; c.infoModalWindow = info; });
     }
 
     /// <summary>The music centre with the menu loop (id 1): one looping layer.</summary>

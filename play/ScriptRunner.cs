@@ -53,7 +53,7 @@ public class ScriptRunner
         float now = Time.unscaledTime;
         switch (words[0])
         {
-            case "click": Click(words[1]); break;
+            case "click": Click(words[1], output); break;
             case "key": Hold(Key(words[1]), 0); break;
             case "hold": Hold(Key(words[1]), Seconds(words[2])); break;
             case "mouse": Input.mousePosition = new Vector3(Seconds(words[1]), Seconds(words[2]), 0); break;
@@ -77,9 +77,13 @@ public class ScriptRunner
 
     static float Seconds(string word) { return float.Parse(word, CultureInfo.InvariantCulture); }
 
+    static readonly Type[] windows = { typeof(GenericModalWindow), typeof(InfoModalWindow), typeof(WeaponModalWindow),
+        typeof(ShieldModalWindow), typeof(SkillModalWindow), typeof(SkinModalWindow) };
+
     /// <summary>Invokes onClick of the one active Button on an object of that name, as a player's
-    /// click would.</summary>
-    public static void Click(string name)
+    /// click would. While a window is open, the one in front (last in hierarchy order) takes every
+    /// click that is not on a button inside it, as its full-screen panel does.</summary>
+    public static void Click(string name, TextWriter output = null)
     {
         List<Button> found = new List<Button>();
         List<string> names = new List<string>();
@@ -93,6 +97,27 @@ public class ScriptRunner
         if (found.Count != 1)
             throw new InvalidOperationException((found.Count == 0 ? "no active button named " : "several active buttons named ") + name
                 + "; active buttons: " + string.Join(", ", names));
+        GameObject window = FrontWindow();
+        if (window != null && !window.transform.GetComponentsInChildren<Button>().Contains(found[0]))
+        {
+            (output ?? Console.Out).WriteLine("click " + name + ": taken by the open window " + window.name);
+            return;
+        }
         if (found[0].interactable) found[0].onClick.Invoke();
+    }
+
+    static GameObject FrontWindow()
+    {
+        GameObject front = null;
+        foreach (GameObject go in Host.Live()) if (go.transform.parent == null) front = FrontWindow(go.transform) ?? front;
+        return front;
+    }
+
+    static GameObject FrontWindow(Transform t)
+    {
+        if (!t.gameObject.activeSelf) return null;
+        GameObject front = t.GetComponents<MonoBehaviour>().Any(c => windows.Contains(c.GetType())) ? t.gameObject : null;
+        foreach (Transform child in t) front = FrontWindow(child) ?? front;
+        return front;
     }
 }

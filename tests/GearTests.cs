@@ -63,9 +63,11 @@ public class GearTests : PlayTest
         Input.SetKey(KeyCode.Escape, false);
         Assert.False(MenuGeneralCanvasController.instance.infoModalWindow.gameObject.activeSelf);
         Assert.Equal(CameraMenuController.CameraMenuLocation.MainMenu, gear.cameraMenu.CameraLocation);
+        ScriptRunner.Click("closeModalWindow_Skin");
 
         ScriptRunner.Click("setGearMenu");
         ScriptRunner.Click("openWeaponModalWindow_IonCannon");
+        ScriptRunner.Click("closeModalWindow_Weapon");
         ScriptRunner.Click("backMainMenu_Gear");
         ScriptRunner.Click("setGearMenu");
         Assert.Equal(new[] { true, false, false, false }, lists());
@@ -177,6 +179,7 @@ public class GearTests : PlayTest
         Assert.Equal(1, anchor.childCount);
         Assert.False(anchor.GetChild(0).GetComponent<IonBlaster>().enabled);
 
+        ScriptRunner.Click("closeModalWindow_Weapon");
         ScriptRunner.Click("StartGame");
         Run(3.5f);
         Assert.Equal("GameScene", Host.activeScene);
@@ -212,6 +215,7 @@ public class GearTests : PlayTest
         Info("Skill equipped", "Logic Bomb equipped!");
         Assert.Equal("Prefabs/Skills/ActiveSkills/LogicBomb", saved.GearSavedData.EquippedSkill);
         Assert.Equal(1, saved.GearSavedData.SkillLevel);
+        ScriptRunner.Click("closeModalWindow_Skill");
         ScriptRunner.Click("unequipSkill");
         Info("Skill unequipped", "Your skill has been unequipped.");
         Assert.Empty(Host.errors);
@@ -230,6 +234,7 @@ public class GearTests : PlayTest
         ScriptRunner.Click("openSkinModalWindow_Toxic");
         ScriptRunner.Click("buyButtonPressed_Skin");
         Info("Purchase error", "You don't have enough Chips to purchase Toxic");
+        ScriptRunner.Click("closeModalWindow_Skin");
         ScriptRunner.Click("openSkinModalWindow_Neon");
         ScriptRunner.Click("buyButtonPressed_Skin");
         Assert.True(Shows("Canvas/ModalWindow/Description: Do you want to spend 5 Chips to buy Neon?"));

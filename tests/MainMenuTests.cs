@@ -31,6 +31,11 @@ public class MainMenuTests : PlayTest
         Assert.True(Shows("Canvas/InfoModalWindow/Title: Alpha Expired"));
         Assert.Equal("MainMenu", Host.activeScene);
         Assert.False(Host.quitRequested);
+        StringWriter taken = new StringWriter();
+        ScriptRunner.Click("StartGame", taken);
+        Run(4f);
+        Assert.Equal("MainMenu", Host.activeScene);
+        Assert.Contains("taken by the open window InfoModalWindow", taken.ToString());
 
         ScriptRunner.Click("okButtonPressed");
         Run(0.1f);
@@ -64,6 +69,7 @@ public class MainMenuTests : PlayTest
         Host.RegisterScene("GameScene", () => { });
         Menu();
         Run(7f);
+        ScriptRunner.Click("okButtonPressed");
         AudioSource music = Find<AudioSource>("MenuTheme");
         Transform camera = GameObject.Find("MenuCamera").transform;
         Assert.True(music.isPlaying);
@@ -85,6 +91,7 @@ public class MainMenuTests : PlayTest
     {
         Menu();
         Run(0.1f);
+        ScriptRunner.Click("okButtonPressed");
         Transform camera = GameObject.Find("MenuCamera").transform;
         foreach ((string open, string back, float x) in new[] {
             ("setSettingsMenu", null, -30f), ("setGearMenu", "backMainMenu_Gear", 30f), ("setAchievementsMenu", "backMainMenu_Missions", 60f) })
@@ -113,6 +120,7 @@ public class MainMenuTests : PlayTest
     {
         Menu();
         Run(0.1f);
+        ScriptRunner.Click("okButtonPressed");
         ScriptRunner.Click("increaseMusicVolume");
         Assert.True(Shows("Canvas/Settings/MusicVolume: 100%"));
         for (int i = 0; i < 11; i++) ScriptRunner.Click("decreaseMusicVolume");
@@ -151,6 +159,7 @@ public class MainMenuTests : PlayTest
         saved.ScoreSavedData.addMoney(500);
         saved.saveScoreSavedData();
         Run(0.1f);
+        ScriptRunner.Click("okButtonPressed");
 
         ScriptRunner.Click("resetGame");
         Assert.True(Shows("Canvas/ModalWindow/Title: Data Reset"));
@@ -174,6 +183,7 @@ public class MainMenuTests : PlayTest
     {
         Menu();
         Run(0.1f);
+        ScriptRunner.Click("okButtonPressed");
         GameObject window = GameObject.Find("Canvas").transform.FindChild("ModalWindow").gameObject;
         int yes = 0, no = 0;
         MenuGeneralCanvasController.instance.createModalWindow("Question", "Sure?", () => yes++, () => no++, true);
@@ -216,6 +226,8 @@ public class MainMenuTests : PlayTest
     public void TheMoneyCheatPaysWithRisingClicksAndTheCountersShowTheNewTotals()
     {
         Menu();
+        Run(0.1f);
+        ScriptRunner.Click("okButtonPressed");
         Run(0.5f);
         Assert.True(Shows("Canvas/Money/Bits: 0"));
         ScriptRunner.Click("moneyBitch");

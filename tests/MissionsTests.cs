@@ -163,11 +163,13 @@ public class MissionsTests : PlayTest
     {
         SavedDataController saved = Menu();
         Run(0.5f);
+        ScriptRunner.Click("okButtonPressed");
         Animator chipButton = GameObject.Find("showChipAdReward").GetComponent<Animator>();
         Assert.True(Shows("Canvas/Main/showChipAdReward/Time: Free Chips!"));
         Assert.True(chipButton.GetBool("available"));
         ScriptRunner.Click("showChipAdReward");
         Assert.True(Shows("Canvas/InfoModalWindow/Description: You've reached the advertisement limit. Try again later."));
+        ScriptRunner.Click("okButtonPressed");
         Assert.Empty(Analytics.events);
 
         Advertisement.MakeReadyForTest(ShowResult.Finished);
@@ -185,6 +187,7 @@ public class MissionsTests : PlayTest
         Advertisement.MakeReadyForTest(ShowResult.Finished);
         ScriptRunner.Click("showChipAdReward");
         Assert.True(Shows("Canvas/InfoModalWindow/Description: Chip reward is not available yet!"));
+        ScriptRunner.Click("okButtonPressed");
         saved.AdSavedData.NextTimeChipRewardVideoAvailable = DateTime.UtcNow.AddSeconds(-7200);
         Advertisement.MakeReadyForTest(ShowResult.Skipped);
         ScriptRunner.Click("showChipAdReward");
@@ -200,6 +203,7 @@ public class MissionsTests : PlayTest
     {
         SavedDataController saved = Menu();
         Run(0.5f);
+        ScriptRunner.Click("okButtonPressed");
         Assert.DoesNotContain("killThreatTrackers", Rows().Select(ui => ui.Achievement.id));
         Play();
         Run(5f);
@@ -237,6 +241,7 @@ public class MissionsTests : PlayTest
     {
         SavedDataController saved = Menu();
         Run(0.5f);
+        ScriptRunner.Click("okButtonPressed");
         Play();
         Input.SetKey(KeyCode.K, true);
         Host.Run(60f, () => GameInfoController.instance.Level == 5);

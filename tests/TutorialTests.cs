@@ -119,6 +119,7 @@ public class TutorialTests : PlayTest
         Run(0.5f);
         Assert.True(Window.activeSelf);
 
+        ScriptRunner.Click("okButtonPressed");
         ScriptRunner.Click("pauseGame");
         Assert.Equal(GameStateController.GameState.GamePaused, GameStateController.instance.CurrentGameState);
         TutorialController first = GameObject.Find("Tutorial").GetComponent<TutorialController>();
