@@ -78,7 +78,7 @@ public class AndroidInputController : InputController {
     radio = (int)(((img.gameObject.GetComponent<RectTransform>().sizeDelta.x / 2)) * Screen.width / 1080);
   }
 
-	void Start ()
+	void Awake ()
   {
     initElements ();
   }

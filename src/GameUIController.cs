@@ -69,8 +69,11 @@ public class GameUIController : MonoBehaviour
 	void OnEnable()
 	{
 		// Coroutines stop when the object is disabled, so this restores the plain text, shadow
-		// offset and flag that a cut-off animation would leave.
+		// offset and flag that a cut-off animation would leave, and hides the warning icon and the
+		// stage banner that a cut-off animation would leave on screen.
 		resetMoneyCounter ();
+		warningIcon.gameObject.SetActive(false);
+		changeStageText.transform.parent.gameObject.SetActive(false);
 	}
 
 	void FixedUpdate()

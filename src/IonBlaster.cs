@@ -148,6 +148,7 @@ public class IonBlaster : BasicShootWeapon
 		ammoAux.transform.parent = aliveAmmoContainer.transform;
 		((AmmoController)auxAmmoInfo).GetComponent<Rigidbody> ().isKinematic = false;
 		((AmmoController)auxAmmoInfo).GetComponent<Collider> ().enabled = true;
+		auxAmmoInfo = null;
 	}
 
 	IEnumerator chargeBullet()
@@ -208,7 +209,7 @@ public class IonBlaster : BasicShootWeapon
             StopCoroutine(chargeCoroutine);
             chargeCoroutine = null;
         }
-        // auxAmmoInfo stays null until the first charge takes a ball from the pool.
+        // auxAmmoInfo is null until a charge takes a ball from the pool, and again once it is launched.
         if (auxAmmoInfo != null) auxAmmoInfo.kill();
         isChargingBullet = false;
         isBulletReady = false;

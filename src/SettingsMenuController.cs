@@ -133,6 +133,7 @@ public class SettingsMenuController : MonoBehaviour
 		SavedDataController.instance.ScoreSavedData.addChips(25);
 		SavedDataController.instance.saveScoreSavedData();
 		NotificationCenter.DefaultCenter.PostNotification (this, "moneyValueChanged");
+		NotificationCenter.DefaultCenter.PostNotification (this, "chipsValueChanged");
 		StartCoroutine(playGiveMoneySound());
 	}
 

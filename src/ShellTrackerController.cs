@@ -109,6 +109,7 @@ public class ShellTrackerController : EnemyTrakerController {
 
     protected override void die()
     {
+        if (!alive) return;
         base.die();
         fxController.playClip("shellTracker_death");
         if (GetComponentInChildren<Renderer>().isVisible)

@@ -97,6 +97,8 @@ public class TrickyCheaterBoss : EnemyController {
 		base.resetStats ();
 		
 		alive = true;
+		currentState = State.None;
+		executingState = false;
 		damageOnCollision = true;
 		skinedMeshRenderer.enabled = true;
         psDeathEffect.Stop(true);

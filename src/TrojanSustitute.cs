@@ -71,7 +71,7 @@ public class TrojanSustitute : ActiveSkill {
         /* 
          * Se especifica el numero de veces que puede invisualizarse el usuario.
          */
-        usesPerLevel = new int[] { 0, 1, 2, 3, 4 };
+        usesPerLevel = new int[] { 1, 2, 3, 4, 5 };
     }
 
     public override float EnergyUse()

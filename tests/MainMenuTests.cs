@@ -239,7 +239,6 @@ public class MainMenuTests : PlayTest
         Assert.True(Shows("Canvas/Money/Bits: 2500"));
         float[] pitches = GameObject.Find("SoundFXCenter").GetComponents<AudioSource>().Where(s => s.isPlaying).Select(s => s.pitch).ToArray();
         Assert.Equal(new[] { 1f, 1f, .85f, .9f, .95f, 1f }, pitches);
-        NotificationCenter.DefaultCenter.PostNotification(null, "chipsValueChanged");
         Run(0.4f);
         Assert.True(Shows("Canvas/Money/Chips: 25"));
         Assert.Empty(Host.errors);

@@ -104,6 +104,20 @@ public class TutorialTests : PlayTest
     }
 
     [Fact]
+    public void TheAndroidTutorialsFirstStepsRaiseNothing()
+    {
+        Load("Copyright");
+        Host.Frame();
+        Host.platform = RuntimePlatform.Android;
+        // as in a fresh start; the first frame holds a physics step
+        AndroidInputController.touchI = null;
+        Load("Tutorial");
+        Run(0.5f);
+        Assert.IsType<AndroidInputController>(InputController.getInstance());
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
     public void EscapeOrTheButtonPausesContinueResumesAndRestartReloadsTheTutorial()
     {
         Load("Tutorial");
