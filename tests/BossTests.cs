@@ -211,6 +211,31 @@ public class BossTests : PlayTest
         Assert.Empty(Host.errors);
     }
 
+    [Fact]
+    public void ATrickyCheaterBossKilledByKAndTakenAgainFromItsPoolOpensAndCanBeHurt()
+    {
+        StartAtBoss("TrickyCheaterBossStage");
+        TrickyCheaterBoss boss = null;
+        Host.Run(10f, () => (boss = Boss<TrickyCheaterBoss>()) != null);
+        Run(0.5f);
+        Press(KeyCode.K);
+        Host.Run(30f, () => !boss.gameObject.activeInHierarchy);
+        // the one spawned while it died goes the same way; the spawner then takes it again
+        Press(KeyCode.K);
+        Host.Run(30f, () => boss.gameObject.activeInHierarchy);
+        Assert.True(boss.Alive);
+        TrickyCheaterBossPart real = boss.GetComponentsInChildren<TrickyCheaterBossPart>().Single(p => p.IsReal);
+        int life = boss.life;
+        // it takes shots only when its state machine has opened it
+        Host.Run(120f, () => {
+            ShootAt(real.transform.position);
+            return boss.life < life;
+        });
+        Release();
+        Assert.True(boss.life < life);
+        Assert.Empty(Host.errors);
+    }
+
     /// <summary>Ramiel's minions out of its pool: appearing, alive or dying.</summary>
     static LaserTrackerMinion[] Minions()
     {

@@ -185,6 +185,25 @@ public class EnemyTests : PlayTest
     }
 
     [Fact]
+    public void AShellTrackerThatDiesDuringAStaggeredKillAllIsNotKilledAgainAndItsSpawnerCountsOn()
+    {
+        Spawner spawner = StartWith(Kinds.EnemyShellTracker);
+        spawner.maxEnemysSimultaneous = spawner.minSpawnCount = spawner.maxSpawnCount = 3;
+        Host.Run(20f, () => spawner.OnScreenEnemys.Count == 3);
+        EnemyController last = spawner.OnScreenEnemys[0];
+        Input.SetKey(KeyCode.K, true);
+        Host.Frame();
+        Input.SetKey(KeyCode.K, false);
+        last.Alive = false;
+        Run(0.5f);
+        Assert.Empty(Host.errors);
+
+        int kills = spawner.EnemysDeathTotal;
+        Await<ShellTrackerController>(Kinds.EnemyShellTracker).Alive = false;
+        Assert.Equal(kills + 1, spawner.EnemysDeathTotal);
+    }
+
+    [Fact]
     public void AMovementTrackerIsShutAndPushedWhileThePlayerSteersAndOpensWhenItStands()
     {
         Spawner spawner = Alone(StartWith(Kinds.EnemyMovementTracker));

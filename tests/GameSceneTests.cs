@@ -178,6 +178,28 @@ public class GameSceneTests : PlayTest
     }
 
     [Fact]
+    public void APauseDuringTheStageBannerOrTheLevelWarningLeavesNeitherOnScreen()
+    {
+        StartRun();
+        Run(1f);
+        GameObject warning = GameObject.Find("Canvas").transform.FindChild("InGameUI").FindChild("WarningIcon").gameObject;
+        Assert.Equal("Canvas/InGameUI/ChangeStage/ChangeStageText: Security Protocol 1", Text("Canvas/InGameUI/ChangeStage/ChangeStageText"));
+        Press(KeyCode.Escape);
+        ScriptRunner.Click("continueGame");
+        Input.SetKey(KeyCode.K, true);
+        Host.Run(60f, () => GameInfoController.instance.Level == 5);
+        Input.SetKey(KeyCode.K, false);
+        Run(0.5f);
+        Assert.True(warning.activeSelf);
+        Press(KeyCode.Escape);
+        ScriptRunner.Click("continueGame");
+        Run(8f);
+        Assert.False(warning.activeSelf);
+        Assert.Null(Text("Canvas/InGameUI/ChangeStage/ChangeStageText"));
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
     public void AHitKillsThePlayerAndTheGameOverScreenSavesTheMoney()
     {
         StartRun(s => s.ScoreSavedData.addMoney(100));

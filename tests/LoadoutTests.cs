@@ -246,6 +246,22 @@ public class LoadoutTests : PlayTest
     }
 
     [Fact]
+    public void AnIonBlasterBallAlreadyFiredOutlivesALogicBomb()
+    {
+        StartRun("IonBlaster", skill: "LogicBomb");
+        AimRight();
+        Input.SetMouseButton(0, true);
+        Run(1.2f);
+        Input.SetMouseButton(0, false);
+        Run(0.2f);
+        IonBlasterAmmo ball = Live<IonBlasterAmmo>().Single(a => a.gameObject.activeInHierarchy);
+        RightClick();
+        Run(0.5f);
+        Assert.True(ball.gameObject.activeInHierarchy);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
     public void OverclockSpeedsThePlayerUpWhileOnAndDrainsItsEnergy()
     {
         StartRun("IonCannon", skill: "Overclock");
@@ -319,6 +335,26 @@ public class LoadoutTests : PlayTest
         Assert.Same(Player.transform, decoy.transform.parent);
         Assert.Same(Player.transform, IAGlobalController.targetTransform);
         Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void TrojanSustituteLeavesOneDecoyALevelBeforeThePlayerShowsAgain()
+    {
+        for (int level = 1; level <= 2; level++)
+        {
+            StartRun("IonCannon", skill: "TrojanSustitute", level: level);
+            TrojanSustitute decoy = (TrojanSustitute)Player.ActiveSkill;
+            int decoys = 0;
+            bool shown = false;
+            RightClick();
+            Host.Run(20f, () => {
+                if (decoy.sustitute.activeSelf && !shown) decoys++;
+                shown = decoy.sustitute.activeSelf;
+                return decoys > 0 && !Player.IsInvisible;
+            });
+            Assert.Equal(level, decoys);
+            Assert.Empty(Host.errors);
+        }
     }
 
     [Fact]
