@@ -80,16 +80,17 @@ public class ScriptRunner
     static readonly Type[] windows = { typeof(GenericModalWindow), typeof(InfoModalWindow), typeof(WeaponModalWindow),
         typeof(ShieldModalWindow), typeof(SkillModalWindow), typeof(SkinModalWindow) };
 
-    /// <summary>Invokes onClick of the one active Button on an object of that name, as a player's
-    /// click would. While a window is open, the one in front (last in hierarchy order) takes every
-    /// click that is not on a button inside it, as its full-screen panel does.</summary>
+    /// <summary>Invokes onClick of the one active Button on an object of that name, or flips the
+    /// isOn of such a Toggle and invokes its onValueChanged, as a player's click would. While a
+    /// window is open, the one in front (last in hierarchy order) takes every click that is not on
+    /// a button inside it, as its full-screen panel does.</summary>
     public static void Click(string name, TextWriter output = null)
     {
-        List<Button> found = new List<Button>();
+        List<Selectable> found = new List<Selectable>();
         List<string> names = new List<string>();
         foreach (GameObject go in Host.Live())
         {
-            Button button = go.GetComponent<Button>();
+            Selectable button = (Selectable)go.GetComponent<Button>() ?? go.GetComponent<Toggle>();
             if (button == null || !go.activeInHierarchy) continue;
             names.Add(go.name);
             if (go.name == name) found.Add(button);
@@ -98,12 +99,18 @@ public class ScriptRunner
             throw new InvalidOperationException((found.Count == 0 ? "no active button named " : "several active buttons named ") + name
                 + "; active buttons: " + string.Join(", ", names));
         GameObject window = FrontWindow();
-        if (window != null && !window.transform.GetComponentsInChildren<Button>().Contains(found[0]))
+        if (window != null && !window.transform.GetComponentsInChildren<Selectable>().Contains(found[0]))
         {
             (output ?? Console.Out).WriteLine("click " + name + ": taken by the open window " + window.name);
             return;
         }
-        if (found[0].interactable) found[0].onClick.Invoke();
+        if (!found[0].interactable) return;
+        if (found[0] is Toggle toggle)
+        {
+            toggle.isOn = !toggle.isOn;
+            toggle.onValueChanged.Invoke(toggle.isOn);
+        }
+        else ((Button)found[0]).onClick.Invoke();
     }
 
     static GameObject FrontWindow()

@@ -336,12 +336,11 @@ public class GameSceneTests : PlayTest
     public void TheDebugToggleSwitchesTestSpawnsOnAndOff()
     {
         StartRun();
-        Toggle toggle = GameObject.Find("toggleSpawnEnemys").GetComponent<Toggle>();
         Host.Frame();
-        toggle.onValueChanged.Invoke(true);
+        ScriptRunner.Click("toggleSpawnEnemys");
         Run(0.6f);
         Assert.Equal("Canvas/DebugUI/ActiveEnemies: Enemigos: 2", Text("Canvas/DebugUI/ActiveEnemies"));
-        toggle.onValueChanged.Invoke(false);
+        ScriptRunner.Click("toggleSpawnEnemys");
         Run(1.2f);
         Assert.Equal("Canvas/DebugUI/ActiveEnemies: Enemigos: 2", Text("Canvas/DebugUI/ActiveEnemies"));
         Assert.Empty(Host.errors);

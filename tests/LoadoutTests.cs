@@ -118,6 +118,23 @@ public class LoadoutTests : PlayTest
     }
 
     [Fact]
+    public void AStealthMineArmedInsideSitmsPushStaysWhereItArmed()
+    {
+        StartRun("IonCannon", "SITM");
+        GameObject go = PoolsController.instance.getFromPool(PoolableEnum.StealthMine);
+        go.transform.position = Player.transform.position + new Vector3(1.5f, 0, 0);
+        StealthMineController mine = go.GetComponent<StealthMineController>();
+        mine.onSpawn();
+        Host.Run(2f, () => mine.isActivated);
+        Vector3 at = mine.transform.position;
+        EnemyController tracker = Enemy(-2);
+        Run(0.5f);
+        Assert.True((tracker.transform.position - Player.transform.position).magnitude > 5f);
+        Assert.Equal(at, mine.transform.position);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
     public void MagnetoShieldWidensThePickUpRangeAndTakesThreeHits()
     {
         StartRun("IonCannon", "MagnetoShield");

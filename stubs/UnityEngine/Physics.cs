@@ -92,13 +92,19 @@ namespace UnityEngine
 
         static void Move(Rigidbody body, float dt)
         {
-            Vector3 v = body.velocity * Math.Max(0f, 1f - body.drag * dt);
+            Vector3 v = Free(body, body.velocity * Math.Max(0f, 1f - body.drag * dt));
+            body.velocity = v;
+            body.transform.position += v * dt;
+        }
+
+        /// <summary>The vector without its parts along the body's frozen position axes.</summary>
+        static Vector3 Free(Rigidbody body, Vector3 v)
+        {
             RigidbodyConstraints frozen = body.constraints;
             if ((frozen & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0;
             if ((frozen & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
             if ((frozen & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
-            body.velocity = v;
-            body.transform.position += v * dt;
+            return v;
         }
 
         static void Measure(Shape s)
@@ -169,7 +175,7 @@ namespace UnityEngine
         }
 
         /// <summary>Moves a dynamic body out of a static or kinematic solid collider and stops its
-        /// motion into it; the body's collider counts as its bounding sphere.</summary>
+        /// motion into it, along its free axes; the body's collider counts as its bounding sphere.</summary>
         static void PushOut(Shape moving, Shape solid)
         {
             float radius = moving.sphere ? moving.radius : moving.half.magnitude;
@@ -194,6 +200,7 @@ namespace UnityEngine
                 }
                 push = solid.rotation * push;
             }
+            push = Free(moving.body, push);
             if (push.sqrMagnitude <= 0) return;
             moving.body.transform.position += push;
             moving.center += push;

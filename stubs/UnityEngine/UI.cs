@@ -120,6 +120,8 @@ namespace UnityEngine.UI
         public class ToggleEvent : UnityEvent<bool> { }
 
         public ToggleEvent onValueChanged = new ToggleEvent();
+
+        public bool isOn;
     }
 
     public class BaseMeshEffect : MonoBehaviour { }
