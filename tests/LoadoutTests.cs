@@ -19,10 +19,10 @@ public class LoadoutTests : PlayTest
         Run(0.5f);
     }
 
-    /// <summary>A tracker from the scene's pool, spawned at an offset from the player.</summary>
-    static EnemyController Enemy(float x, float z = 0)
+    /// <summary>A tracker (or another kind) from the scene's pool, spawned at an offset from the player.</summary>
+    static EnemyController Enemy(float x, float z = 0, PoolableEnum kind = PoolableEnum.ThreatTracker)
     {
-        GameObject go = PoolsController.instance.getFromPool(PoolableEnum.ThreatTracker);
+        GameObject go = PoolsController.instance.getFromPool(kind);
         go.transform.position = Player.transform.position + new Vector3(x, 0, z);
         EnemyController enemy = go.GetComponent<EnemyController>();
         enemy.onSpawn();
@@ -121,10 +121,7 @@ public class LoadoutTests : PlayTest
     public void AStealthMineArmedInsideSitmsPushStaysWhereItArmed()
     {
         StartRun("IonCannon", "SITM");
-        GameObject go = PoolsController.instance.getFromPool(PoolableEnum.StealthMine);
-        go.transform.position = Player.transform.position + new Vector3(1.5f, 0, 0);
-        StealthMineController mine = go.GetComponent<StealthMineController>();
-        mine.onSpawn();
+        StealthMineController mine = (StealthMineController)Enemy(1.5f, kind: PoolableEnum.StealthMine);
         Host.Run(2f, () => mine.isActivated);
         Vector3 at = mine.transform.position;
         EnemyController tracker = Enemy(-2);
