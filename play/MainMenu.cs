@@ -75,7 +75,6 @@ public static partial class Scenes
             g.skillsList = Build.UI("SkillsList", gear.transform).GetComponent<RectTransform>();
             g.skinsList = Build.UI("SkinsList", gear.transform).GetComponent<RectTransform>();
             g.defaultButtonColor = Color.white; g.pressedButtonColor = new Color(1f, 0.8f, 0f);
-            g.weaponMW = Build.UI("WeaponModalWindow", gear.transform, false).Add<WeaponModalWindow>();
         });
         menu.gearMenuController = gearMenu;
         gearMenu.weaponsButton = Tab(gear.transform, gearMenu, "setWeaponsList");
@@ -83,6 +82,7 @@ public static partial class Scenes
         gearMenu.skillsButton = Tab(gear.transform, gearMenu, "setSkillsList");
         gearMenu.skinsButton = Tab(gear.transform, gearMenu, "setSkinsList");
         Build.Button(gear.transform, gearMenu, "backMainMenu", "backMainMenu_Gear");
+        gearMenu.weaponMW = Build.UI("WeaponModalWindow", gear.transform, false).Add<WeaponModalWindow>();
         GearShop(gearMenu);
 
         GameObject missions = Build.UI("Missions", canvas);

@@ -82,8 +82,9 @@ public class ScriptRunner
 
     /// <summary>Invokes onClick of the one active Button on an object of that name, or flips the
     /// isOn of such a Toggle and invokes its onValueChanged, as a player's click would. While a
-    /// window is open, the one in front (last in hierarchy order) takes every click that is not on
-    /// a button inside it, as its full-screen panel does.</summary>
+    /// window is open, the one in front (last in hierarchy order) takes a click on a button behind
+    /// it (earlier in hierarchy order), as its full-screen panel does; a gear item window is open
+    /// only while the menu camera is at the gear menu.</summary>
     public static void Click(string name, TextWriter output = null)
     {
         List<Selectable> found = new List<Selectable>();
@@ -98,8 +99,10 @@ public class ScriptRunner
         if (found.Count != 1)
             throw new InvalidOperationException((found.Count == 0 ? "no active button named " : "several active buttons named ") + name
                 + "; active buttons: " + string.Join(", ", names));
-        GameObject window = FrontWindow();
-        if (window != null && !window.transform.GetComponentsInChildren<Selectable>().Contains(found[0]))
+        List<Transform> order = new List<Transform>();
+        foreach (GameObject go in Host.Live()) if (go.transform.parent == null) Walk(go.transform, order);
+        Transform window = order.LastOrDefault(t => t.gameObject.activeInHierarchy && IsOpenWindow(t));
+        if (window != null && order.IndexOf(found[0].transform) < order.IndexOf(window))
         {
             (output ?? Console.Out).WriteLine("click " + name + ": taken by the open window " + window.name);
             return;
@@ -113,18 +116,16 @@ public class ScriptRunner
         else ((Button)found[0]).onClick.Invoke();
     }
 
-    static GameObject FrontWindow()
+    static void Walk(Transform t, List<Transform> order)
     {
-        GameObject front = null;
-        foreach (GameObject go in Host.Live()) if (go.transform.parent == null) front = FrontWindow(go.transform) ?? front;
-        return front;
+        order.Add(t);
+        foreach (Transform child in t) Walk(child, order);
     }
 
-    static GameObject FrontWindow(Transform t)
+    static bool IsOpenWindow(Transform t)
     {
-        if (!t.gameObject.activeSelf) return null;
-        GameObject front = t.GetComponents<MonoBehaviour>().Any(c => windows.Contains(c.GetType())) ? t.gameObject : null;
-        foreach (Transform child in t) front = FrontWindow(child) ?? front;
-        return front;
+        int kind = t.GetComponents<MonoBehaviour>().Select(c => Array.IndexOf(windows, c.GetType())).DefaultIfEmpty(-1).Max();
+        return kind >= 0 && (kind < 2
+            || t.GetComponentInParent<GearMenuController>().cameraMenu.CameraLocation == CameraMenuController.CameraMenuLocation.GearMenu);
     }
 }

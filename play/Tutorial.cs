@@ -70,6 +70,7 @@ public static partial class Scenes
         TutorialGameUIController ui = inGame.Add<TutorialGameUIController>();
         Build.Button(inGame.transform, ui, "pauseGame");
 
+        InfoModalWindow info = InfoWindow(canvas.transform);
         GameObject pause = Build.UI("PauseUI", canvas.transform);
         Build.Text("Title", pause.transform, "Pause");
         Image pauseFade = Build.Image("BlackBG", pause.transform, false);
@@ -81,7 +82,6 @@ public static partial class Scenes
         exit.onClick.AddPersistentListener(menu, "mainMenu", exit.gameObject);
 
         GenericModalWindow window = ModalWindow(canvas.transform);
-        InfoModalWindow info = InfoWindow(canvas.transform);
         PopUpBar(canvas.transform);
         GameObject android = AndroidControls(canvas.transform, canvasComponent, player);
 

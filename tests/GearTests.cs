@@ -77,6 +77,18 @@ public class GearTests : PlayTest
     }
 
     [Fact]
+    public void AfterEscapeFromAnOpenItemWindowTheMainMenuStartsARun()
+    {
+        Shop();
+        ScriptRunner.Click("setShieldsList");
+        ScriptRunner.Click("openShieldModalWindow_SITM");
+        Press(KeyCode.Escape);
+        ScriptRunner.Click("StartGame");
+        Host.Run(5f, () => Host.activeScene == "GameScene");
+        Assert.Equal("GameScene", Host.activeScene);
+    }
+
+    [Fact]
     public void BuyingAWeaponWithEnoughBitsUnlocksItTakesThePriceAndSaves()
     {
         Shop(s => s.ScoreSavedData.addMoney(1000));

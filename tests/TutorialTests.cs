@@ -153,11 +153,11 @@ public class TutorialTests : PlayTest
     }
 
     [Fact]
-    public void ExitFromThePauseMenuSavesTheTutorialDoneAndLoadsTheMainMenu()
+    public void ExitFromThePauseMenuOverAStepWindowSavesTheTutorialDoneAndLoadsTheMainMenu()
     {
         Load("Tutorial");
-        Run(0.5f);
-        ScriptRunner.Click("pauseGame");
+        Host.Run(10f, () => Window.activeSelf);
+        Press(KeyCode.Escape);
         ScriptRunner.Click("mainMenu");
         Assert.Equal("Canvas/ModalWindow/Title: Exit", Text("Canvas/ModalWindow/Title"));
         ScriptRunner.Click("noButtonPressed");
