@@ -246,8 +246,7 @@ public class CubeBoss : EnemyOrbitController {
             bool forceClosing = false;
             if (ammoInfo.getTotalDamage() > maxLifePerOpen - damageTaken)
             {
-                ammoInfo.ammoDamage = 0;
-                ammoInfo.WeaponDamage = maxLifePerOpen - damageTaken;
+                ammoInfo.WeaponDamage = maxLifePerOpen - damageTaken - ammoInfo.ammoDamage;
                 forceClosing = true;
             }
             base.doDamage(ammoInfo);

@@ -87,6 +87,22 @@ public class BossTests : PlayTest
     }
 
     [Fact]
+    public void AHitThatTheOpenCubeCapsDoesTheRestOfTheOpeningAndItsBulletKeepsItsDamage()
+    {
+        StartAtBoss("CubeBossStage");
+        CubeBoss cube = null;
+        Host.Run(10f, () => (cube = Boss<CubeBoss>()) != null);
+        int life = cube.life;
+        Host.Run(120f, () => { ShootAt(cube.transform.position); return cube.life <= life - cube.maxLifePerOpen; });
+        Assert.Equal(life - cube.maxLifePerOpen, cube.life);
+        Assert.All(Live<IonCannonAmmo>(), a => Assert.Equal(1, a.ammoDamage));
+        Host.Run(120f, () => { ShootAt(cube.transform.position); return cube.life < life - cube.maxLifePerOpen; });
+        Release();
+        Assert.Equal(life - cube.maxLifePerOpen - 2, cube.life);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
     public void TheCubeBossOrbitTurnsBothWays()
     {
         StartAtBoss("CubeBossStage");
