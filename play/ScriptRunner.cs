@@ -77,8 +77,8 @@ public class ScriptRunner
 
     static float Seconds(string word) { return float.Parse(word, CultureInfo.InvariantCulture); }
 
-    static readonly Type[] windows = { typeof(GenericModalWindow), typeof(InfoModalWindow), typeof(WeaponModalWindow),
-        typeof(ShieldModalWindow), typeof(SkillModalWindow), typeof(SkinModalWindow) };
+    static readonly Type[] windows = { typeof(GenericModalWindow), typeof(InfoModalWindow) };
+    static readonly Type[] gearWindows = { typeof(WeaponModalWindow), typeof(ShieldModalWindow), typeof(SkillModalWindow), typeof(SkinModalWindow) };
 
     /// <summary>Invokes onClick of the one active Button on an object of that name, or flips the
     /// isOn of such a Toggle and invokes its onValueChanged, as a player's click would. While a
@@ -99,9 +99,9 @@ public class ScriptRunner
         if (found.Count != 1)
             throw new InvalidOperationException((found.Count == 0 ? "no active button named " : "several active buttons named ") + name
                 + "; active buttons: " + string.Join(", ", names));
-        List<Transform> order = new List<Transform>();
-        foreach (GameObject go in Host.Live()) if (go.transform.parent == null) Walk(go.transform, order);
-        Transform window = order.LastOrDefault(t => t.gameObject.activeInHierarchy && IsOpenWindow(t));
+        List<Transform> order = Host.Live().Where(go => go.transform.parent == null)
+            .SelectMany(go => go.transform.GetComponentsInChildren<Transform>()).ToList();
+        Transform window = order.LastOrDefault(IsOpenWindow);
         if (window != null && order.IndexOf(found[0].transform) < order.IndexOf(window))
         {
             (output ?? Console.Out).WriteLine("click " + name + ": taken by the open window " + window.name);
@@ -116,16 +116,10 @@ public class ScriptRunner
         else ((Button)found[0]).onClick.Invoke();
     }
 
-    static void Walk(Transform t, List<Transform> order)
-    {
-        order.Add(t);
-        foreach (Transform child in t) Walk(child, order);
-    }
-
     static bool IsOpenWindow(Transform t)
     {
-        int kind = t.GetComponents<MonoBehaviour>().Select(c => Array.IndexOf(windows, c.GetType())).DefaultIfEmpty(-1).Max();
-        return kind >= 0 && (kind < 2
-            || t.GetComponentInParent<GearMenuController>().cameraMenu.CameraLocation == CameraMenuController.CameraMenuLocation.GearMenu);
+        Type[] kinds = t.GetComponents<MonoBehaviour>().Select(c => c.GetType()).ToArray();
+        return kinds.Any(windows.Contains) || kinds.Any(gearWindows.Contains)
+            && t.GetComponentInParent<GearMenuController>().cameraMenu.CameraLocation == CameraMenuController.CameraMenuLocation.GearMenu;
     }
 }
