@@ -30,6 +30,15 @@ public class BossTests : PlayTest
         return Host.Live().Select(go => go.GetComponent<T>()).FirstOrDefault(b => b != null && b.gameObject.activeInHierarchy);
     }
 
+    /// <summary>A run at the Cube boss level, once the boss is out.</summary>
+    static CubeBoss StartAtCube()
+    {
+        StartAtBoss("CubeBossStage");
+        CubeBoss cube = null;
+        Host.Run(10f, () => (cube = Boss<CubeBoss>()) != null);
+        return cube;
+    }
+
     static void Release()
     {
         Input.SetMouseButton(0, false);
@@ -56,9 +65,7 @@ public class BossTests : PlayTest
     [Fact]
     public void TheCubeBossOpensForAShareOfItsLifeAndItsDeathEndsTheFirstStage()
     {
-        StartAtBoss("CubeBossStage");
-        CubeBoss cube = null;
-        Host.Run(10f, () => (cube = Boss<CubeBoss>()) != null);
+        CubeBoss cube = StartAtCube();
         SkinnedMeshRenderer shell = cube.GetComponentInChildren<SkinnedMeshRenderer>();
         int life = cube.life, closedLife = life;
         bool wasOpen = false, hit = false;
@@ -89,9 +96,7 @@ public class BossTests : PlayTest
     [Fact]
     public void AHitThatTheOpenCubeCapsDoesTheRestOfTheOpeningAndItsBulletKeepsItsDamage()
     {
-        StartAtBoss("CubeBossStage");
-        CubeBoss cube = null;
-        Host.Run(10f, () => (cube = Boss<CubeBoss>()) != null);
+        CubeBoss cube = StartAtCube();
         int life = cube.life;
         Host.Run(120f, () => { ShootAt(cube.transform.position); return cube.life <= life - cube.maxLifePerOpen; });
         Assert.Equal(life - cube.maxLifePerOpen, cube.life);
@@ -105,9 +110,7 @@ public class BossTests : PlayTest
     [Fact]
     public void TheCubeBossOrbitTurnsBothWays()
     {
-        StartAtBoss("CubeBossStage");
-        CubeBoss cube = null;
-        Host.Run(10f, () => (cube = Boss<CubeBoss>()) != null);
+        CubeBoss cube = StartAtCube();
         Vector3 last = cube.transform.position - Player.transform.position;
         int clockwise = 0, counter = 0;
         Host.Run(60f, () => {
