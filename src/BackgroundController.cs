@@ -59,7 +59,7 @@ public class BackgroundController : MonoBehaviour
 		switch (currentState) 
 		{
 		case State.Forward:
-			// A zero transitionDuration snaps to the colour instead of dividing by zero.
+			// A zero transitionDuration snaps to the next colour instead of dividing by zero.
 			if(currentColor.transitionDuration > 0)
 			{
 				material.SetColor("_ColorA", Color.Lerp(currentColor.colorBase, nextColor.colorBase, auxTime/currentColor.transitionDuration));
@@ -68,8 +68,8 @@ public class BackgroundController : MonoBehaviour
 			else
 			{
 				
-				material.SetColor("_ColorA", currentColor.colorBase);
-				material.SetColor("_ColorB", currentColor.colorChips);
+				material.SetColor("_ColorA", nextColor.colorBase);
+				material.SetColor("_ColorB", nextColor.colorChips);
 			}
 			if(auxTime < currentColor.transitionDuration)
 			{
@@ -97,8 +97,16 @@ public class BackgroundController : MonoBehaviour
 			}
 			break;
 		case State.Transition:
-			material.SetColor("_ColorA", Color.Lerp(currentColor.colorBase, nextColor.colorBase, auxTime/currentColor.transitionDuration));
-			material.SetColor("_ColorB", Color.Lerp(currentColor.colorChips, nextColor.colorChips, auxTime/currentColor.transitionDuration));
+			if(currentColor.transitionDuration > 0)
+			{
+				material.SetColor("_ColorA", Color.Lerp(currentColor.colorBase, nextColor.colorBase, auxTime/currentColor.transitionDuration));
+				material.SetColor("_ColorB", Color.Lerp(currentColor.colorChips, nextColor.colorChips, auxTime/currentColor.transitionDuration));
+			}
+			else
+			{
+				material.SetColor("_ColorA", nextColor.colorBase);
+				material.SetColor("_ColorB", nextColor.colorChips);
+			}
 			if(auxTime < currentColor.transitionDuration)
 			{
 				auxTime += Time.fixedDeltaTime;
@@ -161,8 +169,9 @@ public class BackgroundController : MonoBehaviour
 			{
 				
 				nextColor = colorAsset[0];
-				// Starts the blend from the live material colours. currentColor points into the
-				// previous asset, so that entry is modified too.
+				// Starts the blend from the live material colours, in a new entry so that the
+				// previous asset keeps its own.
+				currentColor = new Level.ColorPulse();
 				currentColor.colorBase = material.GetColor("_ColorA");
 				currentColor.colorChips = material.GetColor("_ColorB");
 				auxTime = 0;

@@ -128,8 +128,14 @@ public class CameraController : MonoBehaviour
         // the y of the camera should stay the same as the zoom
         cameraTransform.y = zoom;
 
-        // Change the position of the camera to the player's position with SmoothDamp
-        transform.position = Vector3.SmoothDamp(transform.position, cameraTransform, ref smoothDampSpeed, dampSmoothTime);
+        if (movingToLocation)
+        {
+            moveToLocationAux();
+        } else if (trackPlayer)
+        {
+            // Change the position of the camera to the player's position with SmoothDamp
+            transform.position = Vector3.SmoothDamp(transform.position, cameraTransform, ref smoothDampSpeed, dampSmoothTime);
+        }
 
         if (player.playerEnabled && InputController.getInstance().Shooting)
         {
@@ -300,15 +306,12 @@ public class CameraController : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Checks only x and y, so a z distance alone doesn't stop the move.
-    /// </summary>
     private void moveToLocationAux()
     {
         transform.position = Vector3.MoveTowards(transform.position, destinationPoint, speed);
         if (Mathf.Abs(transform.position.x - destinationPoint.x) <= 0.05)
         {
-            if (Mathf.Abs(transform.position.y - destinationPoint.y) <= 0.05)
+            if (Mathf.Abs(transform.position.z - destinationPoint.z) <= 0.05)
             {
                 movingToLocation = false;
                 if (trackPlayerAfterMove)

@@ -41,6 +41,7 @@ public abstract class Collectable : MonoBehaviour {
 	/// </summary>
 	void OnEnable(){
 		active = false;
+		auxTimer = 0;
 
 		rigidBody.velocity = Vector3.zero;
 		isOnDieAnimation = false;

@@ -45,12 +45,11 @@ public class DrawLineToPlayer : MonoBehaviour {
     /// </summary>
     void drawLines () {
         
-		// The material pass is set after GL.Begin, and without a material the lines draw with
-		// whatever pass is current.
-		GL.Begin (GL.LINES);
+		// Without a material the lines draw with whatever pass is current.
 		if (lineMaterial != null) {
 			lineMaterial.SetPass(0);
 		}
+		GL.Begin (GL.LINES);
 		GL.Color(lineColor);
 
 		for (int i = 0; i < spawners.Count; i++) {

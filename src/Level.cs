@@ -43,12 +43,9 @@ public class Level : MonoBehaviour {
         NotificationCenter.DefaultCenter.AddObserver(this, "SpawnerObjectiveComplete");
     }
 
-    /// <summary>
-    /// The spawner list is not cleared here, so a second call keeps the earlier spawners and adds
-    /// the children again.
-    /// </summary>
     public void initComponents(int stageNumber, Stage stage) {
         gameObject.SetActive(true);
+        spawners.Clear();
         spawnersCompleted = 0;
         spawnersWithObjectives = 0;
         this.stageNumber = stageNumber;

@@ -199,7 +199,17 @@ public class SpawnManager : MonoBehaviour {
         auxSpawner = PoolsController.getInstance().getFromPool(PoolableEnum.Spawner);        
         auxSpawner.transform.SetParent(transform);
         Spawner spawner = auxSpawner.GetComponent<Spawner>();
-        // The info argument is not used; the pooled spawner gets only the level number.
+        spawner.setSpawnerType(info.SpawnerType);
+        spawner.hasFixedPosition = info.HasFixedPosition;
+        spawner.maxEnemysSimultaneous = info.MaxEnemysSimultaneous;
+        spawner.minDelayBetweenSpawns = info.MinDelayBetweenSpawns;
+        spawner.maxDelayBetweenSpawns = info.MaxDelayBetweenSpawns;
+        spawner.minSpawnCount = info.MinSpawnCount;
+        spawner.maxSpawnCount = info.MaxSpawnCount;
+        spawner.failCoolDown = info.FailCoolDown;
+        spawner.maxPerRound = info.MaxPerRound;
+        spawner.spawnerDuration = info.SpawnerDuration;
+        spawner.killObjective = info.KillObjective;
         spawner.Level = level;
         spawner.isEnabled = true;
         spawnerSpawned++;
@@ -244,9 +254,6 @@ public class SpawnManager : MonoBehaviour {
         spawnerKilled++;
         // The sender is cast to Spawner, so any other sender of SpawnEnd throws here.
         enemysKilled += ((Spawner)notification.sender).EnemysDeathTotal;
-        // checkEndConditions can already call finishLevel here; the checks below may then end the
-        // new level too.
-        checkEndConditions();
         bool terminado = false;
         if (bossObjective != Spawner.SpawnerType.None &&
            ((Spawner)notification.sender).spawnerType == bossObjective) { // El spawner jefe ha terminado (se acaba el nivel)
@@ -265,6 +272,8 @@ public class SpawnManager : MonoBehaviour {
         PoolsController.getInstance().putIntoPool(notification.sender.GetComponent<Poolable>());
         if (terminado) {
             finishLevel();
+        } else {
+            checkEndConditions();
         }
     }
 }

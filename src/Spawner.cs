@@ -525,7 +525,7 @@ public class Spawner : MonoBehaviour
                     auxVector.x = UnityEngine.Random.Range(playerTransform.position.x + minSpawnDistance.x, playerTransform.position.x + maxSpawnDistance.x);
                 }
                 //Si player esta a la derecha de la pantalla
-                else if (playerTransform.position.x + 30 > 100f - addWallDistance)
+                else if (playerTransform.position.x + maxSpawnDistance.x > 100f - addWallDistance)
                 {
                     auxVector.x = UnityEngine.Random.Range(playerTransform.position.x - minSpawnDistance.x, playerTransform.position.x - maxSpawnDistance.x);
                 }
@@ -545,7 +545,7 @@ public class Spawner : MonoBehaviour
                     auxVector.z = UnityEngine.Random.Range(playerTransform.position.z + minSpawnDistance.y, playerTransform.position.z + maxSpawnDistance.y);
                 }
                 //Si player esta al frente de la pantalla
-                else if (playerTransform.position.z + 40 > 100f - addWallDistance)
+                else if (playerTransform.position.z + maxSpawnDistance.y > 100f - addWallDistance)
                 {
                     auxVector.z = UnityEngine.Random.Range(playerTransform.position.z - minSpawnDistance.y, playerTransform.position.z - maxSpawnDistance.y);
                 }

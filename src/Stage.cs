@@ -35,6 +35,7 @@ public class Stage : MonoBehaviour {
         this.gameObject.SetActive(true);
         SelectedPath.SetActive(true);
         this.stageNumber = stageNumber;
+        levels.Clear();
         // Levels are the Level components under the selected path, ordered by GameObject name with
         // ordinal-style string comparison, so "Level10" sorts before "Level2".
         int childs = SelectedPath.transform.childCount;
@@ -87,9 +88,7 @@ public class Stage : MonoBehaviour {
             if(spawner.OnScreenEnemys.Count > 0)
                 {
                     if(!enemysLeftOnScreen.ContainsKey(spawner.spawnerType)){
-                        // The first spawner's own list is stored by reference, so AddRange for a
-                        // later spawner of the same type also grows that spawner's OnScreenEnemys.
-                        enemysLeftOnScreen.Add(spawner.spawnerType, spawner.OnScreenEnemys);
+                        enemysLeftOnScreen.Add(spawner.spawnerType, new List<EnemyController>(spawner.OnScreenEnemys));
                     }else{
                         enemysLeftOnScreen[spawner.spawnerType].AddRange(spawner.OnScreenEnemys);
                     }

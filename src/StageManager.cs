@@ -177,6 +177,10 @@ public class StageManager : MonoBehaviour
     private IEnumerator changeStageCoroutine()
     {
         yield return new WaitForSeconds(1.5f);
+        if (currentStage >= stages.Count)
+        {
+            yield break;
+        }
         // Example: the first completion makes currentStage 2, so stages[0] is disabled and
         // stages[1] gets a random path child and is initialized.
         currentStage++;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,6 +22,9 @@ public class GameSceneTests : PlayTest
     }
 
     static AudioSource BaseLayer(LoopController loop) { return loop.transform.GetChild(0).GetComponent<AudioSource>(); }
+
+    /// <summary>A level of the first stage's template, to change as the inspector would before the run loads.</summary>
+    static Transform CubeBossLevel(int number) { return Resources.Load<GameObject>("Prefabs/Stages/CubeBossStage").transform.GetChild(0).GetChild(number - 1); }
 
     [Fact]
     public void ARunStartsWithTheSavedLoadoutAndShowsTheHud()
@@ -92,6 +96,25 @@ public class GameSceneTests : PlayTest
     }
 
     [Fact]
+    public void TheCameraMovesToALocationAndFollowsThePlayerAgainWhenAsked()
+    {
+        StartRun();
+        Run(0.5f);
+        Transform camera = GameObject.Find("Main Camera").transform;
+        Vector3 target = camera.position + new Vector3(0, 0, 20);
+        CameraController.Instance.moveToLocation(target, 0.5f, false);
+        Run(1.5f);
+        Assert.Equal(target.x, camera.position.x, 1);
+        Assert.Equal(target.z, camera.position.z, 1);
+
+        CameraController.Instance.moveToLocation(target + new Vector3(10, 0, 0), 0.5f, true);
+        Run(3f);
+        Assert.InRange(camera.position.x - Player.transform.position.x, -1f, 1f);
+        Assert.InRange(camera.position.z - Player.transform.position.z, -1f, 1f);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
     public void AThreatTrackerKilledByAmmoDropsCoinsThatAddMoney()
     {
         StartRun();
@@ -147,6 +170,49 @@ public class GameSceneTests : PlayTest
         Run(4f);
         Assert.False(BaseLayer(firstLoop).isPlaying);
         Assert.True(Player.Alive);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void ASpawnerWithWiderSpawnDistancesSpawnsAwayFromTheNearWalls()
+    {
+        StartRun(s => CubeBossLevel(1).GetChild(0).GetComponent<Spawner>().maxSpawnDistance = new Vector2(50, 60));
+        Run(0.1f);
+        Player.transform.position = new Vector3(60, 0, 50);
+        HashSet<EnemyController> seen = new HashSet<EnemyController>();
+        List<Vector3> spawned = new List<Vector3>();
+        Host.Run(10f, () => {
+            foreach (Spawner s in Live<Spawner>().Where(s => s.gameObject.activeInHierarchy))
+                foreach (EnemyController e in s.OnScreenEnemys) if (seen.Add(e)) spawned.Add(e.transform.position);
+            return spawned.Count >= 4;
+        });
+
+        Assert.True(spawned.Count >= 4, spawned.Count + " spawned");
+        Assert.All(spawned, p => Assert.True(p.x < 60 && p.z < 50, "spawned at " + p));
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void TwoSpawnersOfOneKindEachKeepTheirOwnEnemiesWhenTheLevelEnds()
+    {
+        StartRun(s => {
+            Transform level = CubeBossLevel(1);
+            CubeBossLevel(2).GetChild(1).SetParent(level);
+            for (int i = 0; i < level.childCount; i++)
+            {
+                Spawner spawner = level.GetChild(i).GetComponent<Spawner>();
+                spawner.spawnerType = Spawner.SpawnerType.EnemyThreatTracker;
+                spawner.killObjective = 0;
+                spawner.maxPerRound = 2;
+            }
+        });
+        Host.Frame();
+        Level first = Live<Level>().Single(l => l.gameObject.activeInHierarchy);
+        Host.Run(20f, () => GameInfoController.instance.Level == 2);
+
+        Assert.Equal(2, first.Spawners.Count);
+        Assert.NotEmpty(first.Spawners[1].OnScreenEnemys);
+        Assert.Empty(first.Spawners[0].OnScreenEnemys.Intersect(first.Spawners[1].OnScreenEnemys));
         Assert.Empty(Host.errors);
     }
 

@@ -219,6 +219,31 @@ public class PickupTests : PlayTest
         Assert.Empty(Host.errors);
     }
 
+    [Fact]
+    public void AnItemTakenAfterTimeOffScreenHasItsWholeOffScreenTimeWhenReused()
+    {
+        StartRun();
+        Run(0.1f);
+        GameObject chip = PoolsController.instance.getFromPool(PoolableEnum.Chip);
+        chip.transform.position = new Vector3(80, 0, 80);
+        Run(8f);
+        chip.transform.position = Player.transform.position + new Vector3(0, 0, -3);
+        Run(1f);
+        Assert.False(chip.activeSelf);
+
+        GameObject again;
+        do
+        {
+            again = PoolsController.instance.getFromPool(PoolableEnum.Chip);
+            again.transform.position = new Vector3(80, 0, 80);
+        } while (again != chip);
+        Run(9f);
+        Assert.True(chip.activeSelf);
+        Run(1.5f);
+        Assert.False(chip.activeSelf);
+        Assert.Empty(Host.errors);
+    }
+
     [Theory]
     [InlineData(ExplosionController.ExplosionDamageType.Enemies, false, true)]
     [InlineData(ExplosionController.ExplosionDamageType.Player, true, false)]
