@@ -78,7 +78,7 @@ public abstract class AmmoController : MonoBehaviour {
     /** Asigna la velocidad que tomará [y la orientacion necesaria para la misma] */
     public virtual void setNewSpeed(Vector3 speed) {
         setSpeed(speed);
-        transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles.x, Mathf.Atan2(OriginalSpeed.z, OriginalSpeed.x), transform.rotation.eulerAngles.z);
+        transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles.x, Mathf.Atan2(-OriginalSpeed.z, OriginalSpeed.x) * Mathf.Rad2Deg, transform.rotation.eulerAngles.z);
     }
 
     /** Inicia los valores necesarios al comienzo del juego */

@@ -38,6 +38,13 @@ public class IonCannon : BasicShootWeapon
 			// Only the main cannon builds clones, so the clones do not spawn more of their own.
 			if (IsMainWeapon)
 			{
+				if (auxCannons != null)
+				{
+					for (int i = 0; i < auxCannons.Count; i++)
+					{
+						Destroy(auxCannons[i]);
+					}
+				}
 				auxCannons = new List<GameObject>();
 				for (int i = 0; i < numberOfCannons - 1; i++)
 				{

@@ -33,6 +33,7 @@ public class WindowsInputController : InputController {
     // Screen height is stored in Z so it lines up with mouse Y mapped to Z when the aim direction
     // is computed.
     screenCenter = new Vector3 (Screen.width * 0.5f, 0f, Screen.height * 0.5f);
+    weaponRotation = Quaternion.identity;
   }
 
   protected override void checkMovementInputs()
@@ -68,8 +69,9 @@ public class WindowsInputController : InputController {
     auxMouseInput.Set (Input.mousePosition.x, 0f, Input.mousePosition.y);
     // Aim points from screen centre to cursor on the XZ plane. For example, cursor (1080,0) with
     // centre (960,540) gives direction (120,0,-540). If the cursor is exactly at the centre, the
-    // direction is the zero vector.
-    weaponRotation = Quaternion.LookRotation (auxMouseInput - screenCenter);
+    // direction is the zero vector and the aim keeps its last rotation.
+    if (auxMouseInput != screenCenter)
+      weaponRotation = Quaternion.LookRotation (auxMouseInput - screenCenter);
   
   }
 	
