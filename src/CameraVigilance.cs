@@ -55,7 +55,7 @@ public class CameraVigilance : EnemyController
     {
         base.resetStats();
         dieSpeed = Vector3.zero;
-        viewCollider.enabled = true;
+        viewCollider.enabled = false;
         bodyCollider.enabled = true;
         skinedMeshRenderer.enabled = true;
         // Limits are kept in [0,360) so they can be compared with eulerAngles.y, which Unity
@@ -210,7 +210,6 @@ public class CameraVigilance : EnemyController
         Vector3 auxVector3 = Vector3.zero;
         skinedMeshRenderer.transform.localScale = auxVector3;
         Vector3 memoryCacheVector = auxVector3;
-        viewCollider.enabled = true;
 
         float timer = 0f;
         while (timer < appearTime)
@@ -228,6 +227,7 @@ public class CameraVigilance : EnemyController
         skinedMeshRenderer.transform.localScale = originalSize;
         alive = true;
         rotate = true;
+        viewCollider.enabled = true;
         // The random delay and starting direction keep several cameras from sweeping in step.
         yield return new WaitForSeconds(Random.Range(0f, 0.5f));
         if (Random.value < 0.5f)
@@ -264,7 +264,7 @@ public class CameraVigilance : EnemyController
     {
         while (compareAngles(transform.rotation.eulerAngles.y, minRotationAngle) && rotate)
         {
-            transform.Rotate(0f, -rotationSpeed * Time.deltaTime * rotationSmoothCurve.Evaluate(Mathf.DeltaAngle(transform.rotation.eulerAngles.y, maxRotationAngle) / rotationAngle), 0f);
+            transform.Rotate(0f, -rotationSpeed * Time.deltaTime * rotationSmoothCurve.Evaluate(Mathf.DeltaAngle(minRotationAngle, transform.rotation.eulerAngles.y) / rotationAngle), 0f);
             yield return null;
         }
         yield return new WaitForSeconds(waitTime);
@@ -351,7 +351,7 @@ public class CameraVigilance : EnemyController
                     skinedMeshRenderer.SetBlendShapeWeight(2, 100 * timer / time);
                     yield return null;
                 }
-                skinedMeshRenderer.SetBlendShapeWeight(0, 0f);
+                skinedMeshRenderer.SetBlendShapeWeight(2, 0f);
             }
             yield return null;
         }

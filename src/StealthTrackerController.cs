@@ -55,7 +55,8 @@ public class StealthTrackerController : EnemyTrakerController, InvisibilableEnem
 
 		skinedMeshRenderer.enabled = true;
 		centerMeshRenderer.enabled = true;
-		mat.SetFloat("_Cutoff", 0.85f);
+		visibility = 0.85f;
+		mat.SetFloat("_Cutoff", visibility);
 		mat.SetFloat("_Alpha", 0.0f);
 		currentAlpha = 0.0f;
 
@@ -126,10 +127,10 @@ public class StealthTrackerController : EnemyTrakerController, InvisibilableEnem
 		if(alive && ammoInfo.getTotalDamage() > 0)
 		{
 			if(invencibilityTimer>Time.time)
-				StopCoroutine(centerDamageAnimationCoroutine(invencibilityTime));
+				StopCoroutine("centerDamageAnimationCoroutine");
 
 			if(gameObject.activeSelf)
-				StartCoroutine(centerDamageAnimationCoroutine(invencibilityTime));
+				StartCoroutine("centerDamageAnimationCoroutine", invencibilityTime);
 		}
 
 		if(ammoInfo.getTotalDamage()>0)
@@ -146,10 +147,10 @@ public class StealthTrackerController : EnemyTrakerController, InvisibilableEnem
 		if(alive)
 		{
 			if(invencibilityTimer>Time.time)
-				StopCoroutine(centerDamageAnimationCoroutine(invencibilityTime));
+				StopCoroutine("centerDamageAnimationCoroutine");
 
 			if(gameObject.activeSelf)
-				StartCoroutine(centerDamageAnimationCoroutine(invencibilityTime));
+				StartCoroutine("centerDamageAnimationCoroutine", invencibilityTime);
 		}
 
 		if(explosion.damage>0)

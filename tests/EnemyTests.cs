@@ -104,6 +104,18 @@ public class EnemyTests : PlayTest
 
     static Transform LootOf(EnemyController enemy) { return enemy.GetComponentsInChildren<Transform>().First(t => t.name == "Loot"); }
 
+    /// <summary>Waits for the dead enemy to go back to its pool, takes it from there again and
+    /// spawns it at the point, as a spawner does.</summary>
+    static void Reuse(EnemyController enemy, PoolableEnum kind, Vector3 at)
+    {
+        Host.Run(3f, () => !enemy.gameObject.activeSelf);
+        GameObject again = null;
+        for (int i = 0; i < 4 && again != enemy.gameObject; i++) again = PoolsController.getInstance().getFromPool(kind);
+        Assert.Same(enemy.gameObject, again);
+        enemy.transform.position = at;
+        enemy.onSpawn();
+    }
+
     /// <summary>The death: it scores, counts for its spawner, frees the loot the spawner put in it
     /// where it died (where its body is), and goes back to its pool.</summary>
     static void AssertDeath(Spawner spawner, EnemyController enemy, Action kill, Transform body = null)
@@ -276,6 +288,22 @@ public class EnemyTests : PlayTest
         Input.SetKey(KeyCode.D, false);
         Run(1f);
         Assert.True(Cutoff(tracker) < 0.4f);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void AStealthTrackerKilledWhileShownShowsAgainWhenItIsReused()
+    {
+        Alone(StartWith(Kinds.EnemyStealthTracker));
+        StealthTrackerController tracker = Await<StealthTrackerController>(Kinds.EnemyStealthTracker);
+        Run(1f);
+        Assert.True(Cutoff(tracker) < 0.4f);
+        tracker.Alive = false;
+
+        Reuse(tracker, PoolableEnum.StealthTracker, Player.transform.position + Vector3.right * 15f);
+        Assert.True(Cutoff(tracker) > 0.8f);
+        Run(1f);
+        Assert.True(Cutoff(tracker) < 0.4f, "cutoff " + Cutoff(tracker));
         Assert.Empty(Host.errors);
     }
 
@@ -476,6 +504,57 @@ public class EnemyTests : PlayTest
         Assert.Empty(Host.errors);
     }
 
+    /// <summary>The final stage's phase B alone in a run, the player at the point: its walls grow,
+    /// then its four cameras appear, each on its wall looking in.</summary>
+    static CameraVigilance[] Cameras(Vector3 player)
+    {
+        StartRun();
+        Host.Frame();
+        foreach (Stage stage in Live<Stage>().Where(s => s.gameObject.activeSelf).ToArray()) stage.gameObject.SetActive(false);
+        GameObject level = Live<FinalStage>().First().levelB;
+        level.transform.SetParent(null);
+        Player.transform.position = player;
+        level.SetActive(true);
+        return level.transform.GetComponentsInChildren<CameraVigilance>();
+    }
+
+    [Fact]
+    public void VigilanceCamerasThatAppearWithThePlayerInViewSpawnTheirBoxesAndShootIt()
+    {
+        Cameras(Vector3.zero);
+        Host.Run(10f, () => !Player.Alive);
+
+        Assert.False(Player.Alive);
+        Assert.Equal(8, Live<CameraTrackerSpawnerBox>().Count(b => b.Alive));
+        Assert.Contains(Live<BulletMachineGunBoss>(), b => b.gameObject.activeInHierarchy);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void AVigilanceCameraSweepsEachWayFastAwayFromTheLimitItLeavesAndSlowTowardTheNext()
+    {
+        CameraVigilance camera = Cameras(new Vector3(20, 0, 20))[0];
+        camera.rotationSmoothCurve = new AnimationCurve(new Keyframe(0, 0.25f), new Keyframe(2, 1));
+        float home = camera.transform.eulerAngles.y, last = 0;
+        float[,] turned = new float[2, 2], frames = new float[2, 2];
+        Host.Run(20f, () => {
+            float at = Mathf.DeltaAngle(home, camera.transform.eulerAngles.y), step = at - last;
+            last = at;
+            if (step != 0)
+            {
+                int way = step > 0 ? 1 : 0, leaving = (step > 0) == (at < 0) ? 1 : 0;
+                turned[way, leaving] += Math.Abs(step);
+                frames[way, leaving]++;
+            }
+            return false;
+        });
+
+        Assert.True(Player.Alive);
+        for (int way = 0; way < 2; way++)
+            Assert.True(turned[way, 1] / frames[way, 1] > turned[way, 0] / frames[way, 0] * 1.5f, "way " + way + ": " + turned[way, 1] / frames[way, 1] + " leaving, " + turned[way, 0] / frames[way, 0] + " nearing");
+        Assert.Empty(Host.errors);
+    }
+
     [Fact]
     public void ACameraSnakesBodyPiecesKillTheShotsAndOnlyItsHeadTakesThem()
     {
@@ -530,13 +609,8 @@ public class EnemyTests : PlayTest
         Input.SetKey(KeyCode.K, true);
         Host.Run(1f, () => !pointer.Alive);
         Input.SetKey(KeyCode.K, false);
-        Host.Run(3f, () => !pointer.gameObject.activeSelf);
 
-        GameObject again = null;
-        for (int i = 0; i < 4 && again != pointer.gameObject; i++) again = PoolsController.getInstance().getFromPool(PoolableEnum.PointerEnemy);
-        Assert.Same(pointer.gameObject, again);
-        pointer.transform.position = Player.transform.position + launch * 15f;
-        pointer.onSpawn();
+        Reuse(pointer, PoolableEnum.PointerEnemy, Player.transform.position + launch * 15f);
         Host.Run(5f, () => pointer.speed > 20f);
         Run(0.1f);
         Assert.True(Vector3.Dot(body.velocity.normalized, -launch) > 0.95f, "launched along " + body.velocity + " after " + launch);
