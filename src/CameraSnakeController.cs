@@ -113,10 +113,10 @@ public class CameraSnakeController : EnemyController {
 		if (alive && damage > 0) {
 			fxController.playClip ("enemyHit1", UnityEngine.Random.Range (0.8f, 1.1f));
 			if (invencibilityTimer > Time.time) {
-				StopCoroutine (damageAnimationCoroutine (invencibilityTime));
+				StopCoroutine ("damageAnimationCoroutine");
 			}
 			if (gameObject.activeSelf) {
-				StartCoroutine (damageAnimationCoroutine (invencibilityTime));
+				StartCoroutine ("damageAnimationCoroutine", invencibilityTime);
 			}
 		}
 	}

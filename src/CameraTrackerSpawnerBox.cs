@@ -14,7 +14,7 @@ public class CameraTrackerSpawnerBox : EnemyController {
 	public ParticleSystem dieParticle;
 	public bool spawnLookingAtplayer = true;
 
-	private int minionsCount;
+	private int minionsCount, spawnRound;
 	protected Vector3 iaMoveDirection, dieSpeed;
 	protected Rigidbody rigidBody;
 	private float nextSpawn;
@@ -77,6 +77,7 @@ public class CameraTrackerSpawnerBox : EnemyController {
 		isOpen = false;
 		nextSpawn = 0;
 		minionsCount = 0;
+		spawnRound++;
 		rigidBody.velocity = Vector3.zero;
 		dieSpeed = Vector3.zero;
 		forcedDeath = false;
@@ -149,17 +150,22 @@ public class CameraTrackerSpawnerBox : EnemyController {
 
 	private void spawnMinion() {
 		CameraTrackerMinion auxPool = minionsPool.getObjectFromPool(PoolableEnum.CameraTrackerMinion).GetComponent<CameraTrackerMinion> ();
+		int round = spawnRound;
 		auxPool.onSpawn ();
 		// Fires along -right, yawed randomly by -12 to 11 degrees (integer Range excludes the top)
 		// at 6 to 10 units per second.
-		auxPool.launch (Quaternion.Euler(0, UnityEngine.Random.Range (-12, 12), 0) * -transform.right * UnityEngine.Random.Range (6f, 10f), minionsPool, minionDeath);
+		auxPool.launch (Quaternion.Euler(0, UnityEngine.Random.Range (-12, 12), 0) * -transform.right * UnityEngine.Random.Range (6f, 10f), minionsPool, minion => {
+			if (round == spawnRound) {
+				minionDeath (minion);
+			}
+		});
 		auxPool.transform.rotation = UnityEngine.Random.rotation;
 		auxPool.transform.position = minionsPool.transform.position;
 		minionsCount++;
 	}
 
 	private void minionDeath(CameraTrackerMinion minionController) {
-		// Called by each minion as it returns to the pool, freeing a spawn slot.
+		// Called by each minion of this spawn as it returns to the pool, freeing a spawn slot.
 		minionsCount--;
 	}
 

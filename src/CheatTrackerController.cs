@@ -126,9 +126,9 @@ public class CheatTrackerController : EnemyTrakerController, InvisibilableEnemyI
 		if (alive)
 		{
 			if (invencibilityTimer > Time.time)
-				StopCoroutine(fakePartDamageAnimationCoroutine(invencibilityTime));
+				StopCoroutine("fakePartDamageAnimationCoroutine");
 			if (gameObject.activeSelf)
-				StartCoroutine(fakePartDamageAnimationCoroutine(invencibilityTime));
+				StartCoroutine("fakePartDamageAnimationCoroutine", invencibilityTime);
 		}
 
 		if (explosion.damage > 0 && life > 0)
@@ -152,9 +152,9 @@ public class CheatTrackerController : EnemyTrakerController, InvisibilableEnemyI
 		if (alive)
 		{
 			if (invencibilityTimer > Time.time)
-				StopCoroutine(fakePartDamageAnimationCoroutine(invencibilityTime));
+				StopCoroutine("fakePartDamageAnimationCoroutine");
 			if (gameObject.activeSelf)
-				StartCoroutine(fakePartDamageAnimationCoroutine(invencibilityTime));
+				StartCoroutine("fakePartDamageAnimationCoroutine", invencibilityTime);
 		}
 
 		// Ammo that is not persistent is spent on the real part; the decoy never spends it.

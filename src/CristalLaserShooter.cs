@@ -56,6 +56,7 @@ public class CristalLaserShooter : EnemySemiStaticController
         isInShootingCorutine = false;
         isRotatingGuns = false;
         isAppearing = false;
+        isDisappearing = false;
         stopShooting = false;
         center.gameObject.SetActive(true);
         enableColliders(true);

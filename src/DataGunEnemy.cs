@@ -259,7 +259,7 @@ public class DataGunEnemy : EnemyOrbitController
 
 		float t = 0;
 		while (t < 0.2f) {
-			t += Time.fixedDeltaTime * Time.timeScale;
+			t += Time.deltaTime;
 			skinedMeshRenderer.SetBlendShapeWeight (3, skinedMeshRenderer.GetBlendShapeWeight(3) + 166.5f * Time.deltaTime);
 			yield return null;
 		}

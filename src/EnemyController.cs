@@ -131,14 +131,13 @@ public abstract class EnemyController : MonoBehaviour
 
             if (invencibilityTimer > Time.time)
             {
-                // A new iterator instance is created here, not the running coroutine.
-                StopCoroutine(damageAnimationCoroutine(invencibilityTime));
+                StopCoroutine("damageAnimationCoroutine");
             }
 
             // StartCoroutine fails on an inactive object, for example one pooled the same frame.
             if (gameObject.activeSelf)
             {
-                StartCoroutine(damageAnimationCoroutine(invencibilityTime));
+                StartCoroutine("damageAnimationCoroutine", invencibilityTime);
             }
         }
     }
@@ -150,12 +149,12 @@ public abstract class EnemyController : MonoBehaviour
 
             if (invencibilityTimer > Time.time)
             {
-                StopCoroutine(damageAnimationCoroutine(invencibilityTime));
+                StopCoroutine("damageAnimationCoroutine");
             }
 
             if (gameObject.activeSelf)
             {
-                StartCoroutine(damageAnimationCoroutine(invencibilityTime));
+                StartCoroutine("damageAnimationCoroutine", invencibilityTime);
             }
         }
     }

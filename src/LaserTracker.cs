@@ -168,10 +168,9 @@ public class LaserTracker : EnemyTrakerController {
     public void exitCristalRange()
     {
         temporalObjective = null;
+        // Setting followPlayer ends the continuous beam's hold loop, which then restores the laser
+        // and physics before it clears isShooting.
         followPlayer = true;
-        // Clearing isShooting ends the continuous beam's hold loop, which then restores the laser
-        // and physics.
-        isShooting = false;
         speed = initSpeed;
     }
 
@@ -237,8 +236,8 @@ public class LaserTracker : EnemyTrakerController {
 
 
     /// <summary>
-    /// Beam stays on, with the enemy pinned in place, until isShooting is cleared by
-    /// exitCristalRange or by death.
+    /// Beam stays on, with the enemy pinned in place, until exitCristalRange sets followPlayer or
+    /// death stops it.
     /// </summary>
     private IEnumerator shootContinuous(float chargeTime, Vector3 positionToShoot)
     {
@@ -272,7 +271,7 @@ public class LaserTracker : EnemyTrakerController {
 
         fxController.playClip("laserTracker_shoot");
 
-        while(isShooting)
+        while(!followPlayer)
         {
             // The position is overwritten every frame so collisions cannot shift the beam's
             // origin.

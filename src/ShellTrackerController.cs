@@ -99,7 +99,7 @@ public class ShellTrackerController : EnemyTrakerController {
         }
         else
         {
-            if (!shellIsOpen)
+            if (!shellIsOpen && !shellIsInAnimation)
             {
                 StartCoroutine(openShell());
             }

@@ -55,6 +55,8 @@ public class ShieldGeneratorTracker : EnemyTrakerController {
         centerCollider.enabled = true;
         shield.SetActive(true);
         shield.transform.localScale = originalScale;
+        temporalObjective = null;
+        speed = originalSpeed;
     }
 
     protected override void calculateIA()

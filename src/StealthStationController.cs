@@ -147,9 +147,9 @@ public class StealthStationController : EnemySemiStaticController
 		if (alive && ammoInfo.getTotalDamage() > 0)
 		{
 			if (invencibilityTimer > Time.time)
-				StopCoroutine(centerDamageAnimationCoroutine(invencibilityTime));
+				StopCoroutine("centerDamageAnimationCoroutine");
 			if (gameObject.activeSelf)
-				StartCoroutine(centerDamageAnimationCoroutine(invencibilityTime));
+				StartCoroutine("centerDamageAnimationCoroutine", invencibilityTime);
 		}
 
 		if (ammoInfo.getTotalDamage() > 0 && life > 0)
@@ -162,9 +162,9 @@ public class StealthStationController : EnemySemiStaticController
 		if (alive)
 		{
 			if (invencibilityTimer > Time.time)
-				StopCoroutine(centerDamageAnimationCoroutine(invencibilityTime));
+				StopCoroutine("centerDamageAnimationCoroutine");
 			if (gameObject.activeSelf)
-				StartCoroutine(centerDamageAnimationCoroutine(invencibilityTime));
+				StartCoroutine("centerDamageAnimationCoroutine", invencibilityTime);
 		}
 
 		if (explosion.damage > 0 && life > 0)
