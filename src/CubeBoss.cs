@@ -101,7 +101,7 @@ public class CubeBoss : EnemyOrbitController {
         skinedMeshRenderer.enabled = true;
         centerMeshRenderer.enabled = true;
 
-        physicalParts.transform.localScale.Set(0.55f, 0.55f, 0.55f);
+        physicalParts.transform.localScale = new Vector3(0.55f, 0.55f, 0.55f);
 
         // Starting above any refresh time makes the first FixedUpdate tick a decision cycle at
         // once.

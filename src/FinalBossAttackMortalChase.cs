@@ -64,6 +64,7 @@ public class FinalBossAttackMortalChase : MonoBehaviour
 	private IEnumerator disappearCorutine(){
 		appeared = false;
 		chaseCollider.enabled = false;
+		chaseBody.velocity = Vector3.zero;
 		chaseParticle.Stop ();
 		yield return new WaitWhile (() => chaseParticle.isPlaying);
 		bossCenter.attackFinished();

@@ -16,8 +16,8 @@ public class FinalBossMeteor : MonoBehaviour
 
 	private void Awake(){
 		// A per-instance copy of the material is made so that changing alpha fades only this
-		// meteor. The aim plane's material is used as the template.
-		meteorMaterial = new Material (aimPlaneRender.material);
+		// meteor.
+		meteorMaterial = new Material (meteorRender.material);
 		meteorRender.material = meteorMaterial;
 	}
 

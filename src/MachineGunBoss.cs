@@ -55,6 +55,8 @@ public class MachineGunBoss : EnemyController {
 	private float rotationFromLastSlot;
 	private Rigidbody bossRigidBody;
 	private bool isWeaponDying = false;
+	private Transform lastCannon;
+	private Transform lastCannonSlot;
 	public bool IsWeaponDying { get { return isWeaponDying; } set { isWeaponDying = value; }}
 
 	//CUIDADO AL CAMBIAR ESTOS VALORES PORQUE AL CAMBIAR LOS TIEMPOS DE ANIMACIÃN EN UNITY HAY QUE AJUSTAR LA SINCRONIZACIÃN DE LOS DISPAROS CON LAS ANIMACIONES
@@ -492,7 +494,9 @@ public class MachineGunBoss : EnemyController {
 			slot1.transform.FindChild ("Shield").gameObject.SetActive (false);
 			slot1.SetActive (true);
 		}
+		lastCannonSlot = activeWeapon.transform;
 		activeWeapon = activeWeapon.transform.FindChild ("MachineGun").gameObject;
+		lastCannon = activeWeapon.transform;
 		activeWeapon.transform.SetParent (slot1.transform);
 		activeWeapon.transform.localPosition = Vector3.zero;
 		activeWeapon.transform.localRotation = slot1.transform.localRotation;
@@ -552,6 +556,18 @@ public class MachineGunBoss : EnemyController {
 
 	public void dieAnimationEnded() { //Llamado desde animacion de dieaInspector en dieState de animator
 		NotificationCenter.DefaultCenter.PostNotification(new NotificationCenter.Notification(this, "EnemyDestroyed"));
+		// The spawner reads every slot's gun before the next onSpawn, so the boss goes back into
+		// the pool whole: the last cannon in its own slot, slot1's gun and every slot on again.
+		if (lastCannon != null) {
+			lastCannon.SetParent (lastCannonSlot);
+			lastCannon.localPosition = Vector3.zero;
+			lastCannon.localRotation = Quaternion.identity;
+			lastCannon = null;
+		}
+		slot1.transform.FindChild ("MachineGun").gameObject.SetActive(true);
+		foreach (GameObject weaponSlot in weaponSlots) {
+			weaponSlot.SetActive (true);
+		}
 		PoolsController.getInstance().putIntoPool(transform.parent.GetComponent<Poolable>());
 	}
 

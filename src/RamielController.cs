@@ -441,6 +441,7 @@ public class RamielController : EnemyController
             // All running coroutines are stopped first, so shape, shield and state animations do
             // not fight the death animation.
             StopAllCoroutines();
+            this.isChangingShape = false;
             
             base.die();
 

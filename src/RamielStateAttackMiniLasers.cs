@@ -51,7 +51,7 @@ public class RamielStateAttackMiniLasers : IRamielState {
     }
 
     public bool endState() {
-        return ramielController.IsInMaterialCorutine || (ramielController.exteriorShellIdle.gameObject.activeInHierarchy && !ramielController.IsChagingShape);
+        return ramielController.IsInMaterialCorutine || (ramielController.exteriorShellIdle.gameObject.activeInHierarchy && ramielController.IsChagingShape);
     }
 
     public void postEndState() {

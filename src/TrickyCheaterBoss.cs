@@ -487,8 +487,8 @@ public class TrickyCheaterBoss : EnemyController {
 			yield return null;
 		}
 		
-		// Parts only reset and fade back in when the attack was stopped early.
-		if(getCloseAttackForceEnd){
+		// Parts reset and fade back in whether the attack was stopped early or ran its full time.
+		if(getCloseAttackForceEnd || timer >= getCloseAttackDuration){
 
 			fxClipController.stopClip(0.3f);
             fxController.playClip("trickyCheaterBoss_getCloseStop");
@@ -782,7 +782,7 @@ public class TrickyCheaterBoss : EnemyController {
 		if (damageTakenThisTime > maxDamageTakenInt) {
 			// Only the part of the hit under the cap is applied. With cap 35, 30 already taken and
 			// a hit of 10, life drops by 10 - (40 - 35) = 5, and the open phase is ended.
-			life -= ammoInfo.getTotalDamage () - (damageTakenThisTime - maxDamageTakenInt);
+			life -= ammoInfo.getTotalDamage () - Mathf.Min (ammoInfo.getTotalDamage (), damageTakenThisTime - maxDamageTakenInt);
 			openForDamageForceEnd = true;
 		} else {
 			life -= ammoInfo.getTotalDamage ();
@@ -815,7 +815,7 @@ public class TrickyCheaterBoss : EnemyController {
 		if(invencibilityTimer < Time.time){
 			damageTakenThisTime += explosion.damage;
 			if (damageTakenThisTime > maxDamageTakenInt) {
-				life -= explosion.damage - (damageTakenThisTime - maxDamageTakenInt);
+				life -= explosion.damage - Mathf.Min (explosion.damage, damageTakenThisTime - maxDamageTakenInt);
 				openForDamageForceEnd = true;
 			} else {
 				life -= explosion.damage;

@@ -198,6 +198,28 @@ public class BossTests : PlayTest
     }
 
     [Fact]
+    public void AMachineGunBossKilledByKAtItsLastCannonComesBackWithItsSixGunsInTheirOwnSlots()
+    {
+        StartAtBoss("MachineGunBossStage");
+        MachineGunBoss boss = null;
+        Host.Run(10f, () => (boss = Boss<MachineGunBoss>()) != null);
+        Host.Run(300f, () => {
+            MachineGunBossWeapon[] guns = FightMachineGun(boss);
+            return guns.Length == 1 && guns[0].transform.parent.gameObject == boss.slot1 && guns[0].shield.transform.parent.gameObject != boss.slot1;
+        });
+        Release();
+        Press(KeyCode.K);
+        Assert.False(boss.Alive);
+
+        Host.Run(10f, () => boss.Alive);
+        Run(1f);
+        MachineGunBossWeapon[] back = boss.GetComponentsInChildren<MachineGunBossWeapon>();
+        Assert.Equal(6, back.Length);
+        Assert.All(back, g => Assert.Equal(g.shield.transform.parent, g.transform.parent));
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
     public void TheTrickyCheaterBossTakesDamageOnlyOnItsRealPartWhileOpenAndItsDeathEndsTheStage()
     {
         StartAtBoss("TrickyCheaterBossStage");
