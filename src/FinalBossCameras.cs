@@ -40,7 +40,7 @@ public class FinalBossCameras : MonoBehaviour
 			
 			if(inactiveCameras.Count>0){
 				// A second reenable coroutine can start while one is still running, and both then
-				// walk the same list.
+				// walk the same list; each takes only what is still in it.
 				StartCoroutine (reenableCameras ());
 			}
 		}
@@ -63,6 +63,10 @@ public class FinalBossCameras : MonoBehaviour
 		 */
 		for (int i = inactiveCameras.Count-1; i >= 0; i--) {
 			yield return new WaitForSeconds (delayBetweenCamerasAppear);
+			// Another walk or the boss's death may have emptied the list during the wait.
+			if (i >= inactiveCameras.Count) {
+				continue;
+			}
 			inactiveCameras [i].gameObject.SetActive (true);
 			// The death callback is registered again on every respawn.
 			inactiveCameras [i].onSpawn (cameraDeath);

@@ -194,6 +194,26 @@ public class FinalStageTests : PlayTest
     }
 
     [Fact]
+    public void TheCentreDyingWhileItsDeadCamerasComeBackOneByOneFinishesTheGame()
+    {
+        FinalStage final = ReachFinalStage();
+        FinalBossCenter center = ReachPhaseC(final);
+        FinalBossCameras cameras = center.cameras.GetComponent<FinalBossCameras>();
+        Host.Run(10f, () => cameras.camera2.Alive && cameras.camera3.Alive);
+        cameras.camera2.Alive = false;
+        cameras.camera3.Alive = false;
+        Host.Run(1f, () => !cameras.camera3.gameObject.activeSelf);
+        Host.Run(10f, () => cameras.camera3.gameObject.activeSelf);
+        Assert.False(cameras.camera2.gameObject.activeSelf);
+        Run(0.7f);
+        center.Alive = false;
+        Host.Run(20f, () => GameStateController.instance.CurrentGameState == GameStateController.GameState.GameFinished);
+        Assert.Equal(GameStateController.GameState.GameFinished, GameStateController.instance.CurrentGameState);
+        Assert.False(cameras.gameObject.activeSelf);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
     public void TheFinishedScreenSavesTheTotalsAndItsButtonLoadsTheCredits()
     {
         FinalStage final = ReachFinalStage(s => { s.ScoreSavedData.addMoney(100); s.ScoreSavedData.addChips(3); });
