@@ -194,6 +194,19 @@ public class FinalStageTests : PlayTest
     }
 
     [Fact]
+    public void TheCentresMeteorsFallDrawnWithTheirOwnMaterial()
+    {
+        FinalStage final = ReachFinalStage();
+        FinalBossCenter center = ReachPhaseC(final);
+        FinalBossMeteor[] meteors = center.attackMeteors.meteors.Select(m => m.GetComponent<FinalBossMeteor>()).ToArray();
+        Host.Run(120f, () => meteors.Any(m => m.gameObject.activeInHierarchy));
+        FinalBossMeteor[] falling = meteors.Where(m => m.gameObject.activeInHierarchy).ToArray();
+        Assert.NotEmpty(falling);
+        Assert.All(falling, m => Assert.Equal("Meteor", m.meteorRender.sharedMaterial.name));
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
     public void TheCentreDyingWhileItsDeadCamerasComeBackOneByOneFinishesTheGame()
     {
         FinalStage final = ReachFinalStage();
