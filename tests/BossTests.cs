@@ -277,6 +277,23 @@ public class BossTests : PlayTest
         Assert.Empty(Host.errors);
     }
 
+    /// <summary>With a shell that reappears quicker than the guns fade, the shell's shape change is
+    /// over before the mini-laser attack's end phase is.</summary>
+    [Fact]
+    public void ARamielWhoseShellReappearsBeforeItsGunsFadeStillEndsItsMiniLaserAttack()
+    {
+        StartAtBoss("RamielBossStage");
+        RamielController boss = null;
+        Host.Run(10f, () => (boss = Boss<RamielController>()) != null);
+        boss.hologramAppearTime = 0.3f;
+        Host.Run(200f, () => boss.currentState is RamielStateAttackMiniLasers);
+        Assert.IsType<RamielStateAttackMiniLasers>(boss.currentState);
+        Host.Run(30f, () => !(boss.currentState is RamielStateAttackMiniLasers));
+        Assert.IsType<RamielStateIdle>(boss.currentState);
+        Assert.False(boss.laserGuns.activeSelf);
+        Assert.Empty(Host.errors);
+    }
+
     /// <summary>Ramiel's minions out of its pool: appearing, alive or dying.</summary>
     static LaserTrackerMinion[] Minions()
     {
