@@ -168,6 +168,33 @@ public class BossTests : PlayTest
         Assert.Empty(Host.errors);
     }
 
+    [Fact]
+    public void TheMachineGunBossBulletsThatNeverComeOnScreenGoBackToTheirPoolOnceTheirTimeIsUp()
+    {
+        StartAtBoss("MachineGunBossStage");
+        Host.Run(10f, () => Boss<MachineGunBoss>() != null);
+        Dictionary<BulletMachineGunBoss, float> fired = new Dictionary<BulletMachineGunBoss, float>();
+        HashSet<BulletMachineGunBoss> seen = new HashSet<BulletMachineGunBoss>();
+        List<float> unseenLives = new List<float>();
+        Host.Run(60f, () => {
+            WalkTo(new Vector3(50, 0, 50));
+            foreach (BulletMachineGunBoss bullet in Live<BulletMachineGunBoss>())
+            {
+                if (bullet.gameObject.activeInHierarchy && !fired.ContainsKey(bullet)) fired[bullet] = Time.time;
+                if (bullet.gameObject.activeInHierarchy && bullet.GetComponent<MeshRenderer>().isVisible) seen.Add(bullet);
+                if (bullet.gameObject.activeInHierarchy || !fired.ContainsKey(bullet)) continue;
+                if (!seen.Remove(bullet)) unseenLives.Add(Time.time - fired[bullet]);
+                fired.Remove(bullet);
+            }
+            return false;
+        });
+        Release();
+        float maxTimeAlive = Live<BulletMachineGunBoss>().First().maxTimeAlive;
+        Assert.NotEmpty(unseenLives);
+        Assert.All(unseenLives, life => Assert.InRange(life, maxTimeAlive + 0.9f, maxTimeAlive + 1.2f));
+        Assert.Empty(Host.errors);
+    }
+
     static int Life(MachineGunBossWeapon gun)
     {
         return (int)typeof(MachineGunBossWeapon).GetField("life", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(gun);
