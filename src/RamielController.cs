@@ -420,8 +420,8 @@ public class RamielController : EnemyController
                     
                     // Runs the damage blend shape recoil for invencibilityTime, while
                     // flickerCorutine briefly drops the exterior alpha.
-                    StopCoroutine(damageAnimationCoroutine(this.invencibilityTime));
-                    StartCoroutine(damageAnimationCoroutine(this.invencibilityTime));
+                    StopCoroutine("damageAnimationCoroutine");
+                    StartCoroutine("damageAnimationCoroutine", this.invencibilityTime);
                     StartCoroutine(flickerCorutine(exteriorMaterial, originalExteriorAlpha));
                 }
             }

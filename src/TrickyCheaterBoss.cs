@@ -797,11 +797,11 @@ public class TrickyCheaterBoss : EnemyController {
 			base.doDamage(ammoInfo);
             if (invencibilityTimer > Time.time)
             {
-                StopCoroutine(centerDamageAnimationCoroutine(invencibilityTime));
+                StopCoroutine("centerDamageAnimationCoroutine");
             }
             if (gameObject.activeSelf)
             {
-                StartCoroutine(centerDamageAnimationCoroutine(invencibilityTime));
+                StartCoroutine("centerDamageAnimationCoroutine", invencibilityTime);
             }
 
             if (!ammoInfo.isPersistent){
@@ -830,11 +830,11 @@ public class TrickyCheaterBoss : EnemyController {
                 base.doDamageExplosion(explosion);
                 if (invencibilityTimer > Time.time)
                 {
-                    StopCoroutine(centerDamageAnimationCoroutine(invencibilityTime));
+                    StopCoroutine("centerDamageAnimationCoroutine");
                 }
                 if (gameObject.activeSelf)
                 {
-                    StartCoroutine(centerDamageAnimationCoroutine(invencibilityTime));
+                    StartCoroutine("centerDamageAnimationCoroutine", invencibilityTime);
                 }
                 invencibilityTimer = Time.time + invencibilityTime;
             }
