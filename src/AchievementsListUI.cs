@@ -104,8 +104,12 @@ public class AchievementsListUI : MonoBehaviour
         Vector2 auxVec2 = new Vector2();
         Vector3 auxVec3 = new Vector3();
 
-        //A variable to keep track of the position of the items
-        float initialPos = achievementGOList[achievementGOList.Count - 1].GetComponent<RectTransform>().localPosition.y + achievementGOList[achievementGOList.Count - 1].GetComponent<AchievementUI>().frameRectTransform.offsetMin.y;
+        //A variable to keep track of the position of the items (an empty list starts where loadAhcievementsList puts its first row)
+        float initialPos = -4;
+        if (achievementGOList.Count > 0)
+        {
+            initialPos = achievementGOList[achievementGOList.Count - 1].GetComponent<RectTransform>().localPosition.y + achievementGOList[achievementGOList.Count - 1].GetComponent<AchievementUI>().frameRectTransform.offsetMin.y;
+        }
         int pos = 0;
 
         //Iterate the local list of achievements
@@ -285,6 +289,13 @@ public class AchievementsListUI : MonoBehaviour
 
     private void recalculateMaxHeight()
     {
+        //An empty list has nothing to scroll
+        if (achievementGOList.Count == 0)
+        {
+            maxListHeight = 0;
+            return;
+        }
+
         //Calculate the max height of the list
         maxListHeight = ((achievementGOList[achievementGOList.Count - 1].GetComponent<RectTransform>().localPosition.y * -1) + (spaceBetweenElements * (achievementGOList.Count) - 1) + (openedElementHeight * -1)) - contentTransformHeight;
 

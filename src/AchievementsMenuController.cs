@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>
-/// Despite its name and file, the back key here only acts while the camera reports SettingsMenu.
-/// </summary>
 public class AchievementsMenuController : MonoBehaviour
 {
 	public CameraMenuController cameraMenu;
@@ -35,7 +32,7 @@ public class AchievementsMenuController : MonoBehaviour
     private void checkBackButton()
     {
         // Escape is the Android back key, so it returns to the main menu only from this section.
-        if (Input.GetKeyDown(KeyCode.Escape) && (cameraMenu.CameraLocation == CameraMenuController.CameraMenuLocation.SettingsMenu))
+        if (Input.GetKeyDown(KeyCode.Escape) && (cameraMenu.CameraLocation == CameraMenuController.CameraMenuLocation.AchievementsMenu))
         {
             backMainMenu();
         }

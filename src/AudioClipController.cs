@@ -40,7 +40,7 @@ public class AudioClipController : MonoBehaviour {
 	/// about 5 s whatever the target; unscaled time keeps fades running while the game is paused by
 	/// time scale.
 	/// </summary>
-	private void FixedUpdate () {
+	private void Update () {
 		if(isStartingAudioClip){
 			if(audioSource.volume < (maxVolume*volumeReduction)){
 				audioSource.volume += (Time.unscaledDeltaTime/fadeInTime)*(maxVolume*volumeReduction);
@@ -49,9 +49,9 @@ public class AudioClipController : MonoBehaviour {
 				isStartingAudioClip = false;
 			}
 		}else if(isStoppingAudioClip){
-			if(audioSource.volume > (0)){
+			if(audioSource.volume > (0) && volumeReduction > 0){
 				audioSource.volume -= (Time.unscaledDeltaTime/fadeOutTime)*(maxVolume*volumeReduction);
-			}else if(audioSource.volume <= (0)){
+			}else{
 				audioSource.volume = 0;
 				isStoppingAudioClip = false;
 				stopClip(unloadAfterStop);
@@ -88,6 +88,7 @@ public class AudioClipController : MonoBehaviour {
 	/// </summary>
 	public void stopClip(float fadeOutTime, bool unloadAfterStop){
 		this.fadeOutTime = fadeOutTime;
+		isStartingAudioClip = false;
 		isStoppingAudioClip = true;
 		this.unloadAfterStop = unloadAfterStop;
 	}

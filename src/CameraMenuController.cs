@@ -84,9 +84,7 @@ public class CameraMenuController : MonoBehaviour {
         mooving = true;
         destination = achievementsMenuX;
         calculateDirection(destination);
-        // The achievements section reports SettingsMenu because the enum has no entry for it, so
-        // Escape handling for settings also fires here.
-        CameraLocation = CameraMenuLocation.SettingsMenu;
+        CameraLocation = CameraMenuLocation.AchievementsMenu;
     }
     public void moveToGearMenu()
 	{
@@ -240,9 +238,9 @@ public class CameraMenuController : MonoBehaviour {
         glitchCameraEffect.enabled = false;
     }
 
-    //Enum to save the location of the camera in 3 states
+    //Enum to save the location of the camera in 4 states
     public enum CameraMenuLocation
     {
-        MainMenu, SettingsMenu, GearMenu
+        MainMenu, SettingsMenu, GearMenu, AchievementsMenu
     }
 }

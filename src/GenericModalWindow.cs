@@ -38,22 +38,24 @@ public class GenericModalWindow : MonoBehaviour {
     {
         GetComponent<SoundFXController>().playClip("buttonClick");
 
-        // The yes callback may open another dialog on this same window, so closing happens only
-        // after it runs.
-        if (methodYes != null)
-        {
-            methodYes();
-        }
+        // The yes callback may open another dialog on this same window, so it runs last, with the
+        // action taken before this press clears it.
+        Action methodYes = this.methodYes;
 
         // When closeOnYes is false the window stays open, e.g. for a callback that reuses it. The
-        // flag resets to true afterwards, so the rule applies to one press only.
+        // flag resets to true before the callback, so the rule applies to one press only.
         if (closeOnYes)
         {
-            methodYes = null;
+            this.methodYes = null;
             closeModalWindow();
         }
        
         closeOnYes = true;
+
+        if (methodYes != null)
+        {
+            methodYes();
+        }
     }
 
     public void noButtonPressed()

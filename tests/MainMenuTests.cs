@@ -87,22 +87,52 @@ public class MainMenuTests : PlayTest
     }
 
     [Fact]
+    public void PlayFadesTheMusicOutAlsoDuringItsFadeInOrWhenTheMusicVolumeGoesTo0()
+    {
+        Host.RegisterScene("GameScene", () => { });
+        Menu();
+        Run(0.1f);
+        ScriptRunner.Click("okButtonPressed");
+        Run(0.9f);
+        AudioSource music = Find<AudioSource>("MenuTheme");
+        ScriptRunner.Click("StartGame");
+        Run(1f);
+        Assert.False(music.isPlaying);
+
+        Menu();
+        Run(6f);
+        music = Find<AudioSource>("MenuTheme");
+        ScriptRunner.Click("StartGame");
+        ScriptRunner.Click("setSettingsMenu");
+        for (int i = 0; i < 10; i++) ScriptRunner.Click("decreaseMusicVolume");
+        Run(0.2f);
+        Assert.False(music.isPlaying);
+        Assert.Equal(0f, music.volume);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
     public void EachSectionMovesTheCameraAndBackOrEscapeReturnsThenExitQuits()
     {
         Menu();
         Run(0.1f);
         ScriptRunner.Click("okButtonPressed");
         Transform camera = GameObject.Find("MenuCamera").transform;
-        foreach ((string open, string back, float x) in new[] {
-            ("setSettingsMenu", null, -30f), ("setGearMenu", "backMainMenu_Gear", 30f), ("setAchievementsMenu", "backMainMenu_Missions", 60f) })
+        foreach ((string open, string back, float x, string screen) in new[] {
+            ("setSettingsMenu", null, -30f, "Settings"), ("setGearMenu", "backMainMenu_Gear", 30f, "Gear"),
+            ("setAchievementsMenu", "backMainMenu_Missions", 60f, "Missions"), ("setAchievementsMenu", null, 60f, "Missions") })
         {
             ScriptRunner.Click(open);
             Host.Run(5f, () => camera.position.x == x);
             Assert.Equal(x, camera.position.x);
+            Run(0.5f);
             if (back != null) ScriptRunner.Click(back);
             else Input.SetKey(KeyCode.Escape, true);
             Host.Frame();
             Input.SetKey(KeyCode.Escape, false);
+            // the screen's own back answers, once
+            AudioSource[] clicks = Find<SoundFXCenter>("SoundFXCenter").GetComponents<AudioSource>().Where(s => s.isPlaying && s.clip.name == "buttonClick").ToArray();
+            Assert.Equal(GameObject.Find("Canvas").transform.FindChild(screen).GetComponent<SoundFXController>().soundFXItems[0].clip, Assert.Single(clicks).clip);
             Host.Run(5f, () => camera.position.x == 0);
             Assert.Equal(0f, camera.position.x);
         }
@@ -140,14 +170,16 @@ public class MainMenuTests : PlayTest
     }
 
     [Fact]
-    public void TheMenuSoundsStartAtTheSavedVolumes()
+    public void TheMenuSoundsStartAtTheSavedVolumesTheMusicFadingInOver5s()
     {
         SettingsSavedData settings = Menu().SettingsSavedData;
         settings.MusicVolume = 50;
         settings.FxVolume = 30;
         Run(0.1f);
         Assert.Equal(0.3f, Find<AudioSource>("Pedestal").volume, 3);
-        Run(7f);
+        Run(2.4f);
+        Assert.InRange(Find<AudioSource>("MenuTheme").volume, 0.24f, 0.26f);
+        Run(4.6f);
         Assert.Equal(0.5f, Find<AudioSource>("MenuTheme").volume, 3);
         Assert.Empty(Host.errors);
     }
@@ -166,6 +198,7 @@ public class MainMenuTests : PlayTest
         ScriptRunner.Click("yesButtonPressed");
         Assert.Contains(ScreenPrinter.Texts(), line => line.StartsWith("Canvas/ModalWindow/Description: Once deleted"));
         ScriptRunner.Click("yesButtonPressed");
+        Assert.True(MenuGeneralCanvasController.instance.modalWindow.gameObject.activeSelf);
         Run(0.1f);
         Assert.Equal("Copyright", Host.activeScene);
         Assert.Null(AchievementCenterController.instance);
@@ -195,6 +228,12 @@ public class MainMenuTests : PlayTest
         Assert.True(window.activeSelf);
         ScriptRunner.Click("yesButtonPressed");
         Assert.Equal((2, 1), (yes, no));
+        Assert.False(window.activeSelf);
+        MenuGeneralCanvasController.instance.createModalWindow("Question", "Sure?", () => MenuGeneralCanvasController.instance.createModalWindow("Again", "Really?", () => yes++, null, true), null, true);
+        ScriptRunner.Click("yesButtonPressed");
+        Assert.True(Shows("Canvas/ModalWindow/Title: Again"));
+        ScriptRunner.Click("yesButtonPressed");
+        Assert.Equal((3, 1), (yes, no));
         Assert.False(window.activeSelf);
 
         ScriptRunner.Click("tutorialButton");

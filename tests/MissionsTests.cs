@@ -119,6 +119,17 @@ public class MissionsTests : PlayTest
     }
 
     [Fact]
+    public void WithNoMissionOpenOrCompletedTheListLoadsEmptyAndTheBadgeStaysOff()
+    {
+        Menu().AchievementsSavedData.Achievements = new[] { "PlayGames", "reachLevel", "buyWeapons", "finishGames", "upgradeWeapons" }
+            .Select(id => new AchievementSavedData(id, Achievement.AchievementState.Finished, 0, 0, false)).ToList();
+        Run(0.5f);
+        Assert.Empty(Rows());
+        Assert.False(GameObject.Find("setAchievementsMenu").transform.FindChild("NewMissions").gameObject.activeSelf);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
     public void TheBadgeShowsWhileAMissionIsNewAndAgainForANewlyUnlockedOne()
     {
         Menu();
