@@ -59,6 +59,15 @@ public class MoneyUIController : MonoBehaviour {
 
 	}
 
+	void OnEnable() {
+		if (isBitsCounterAnimating) {
+			StartCoroutine (animateBitsCounter ());
+		}
+		if (isChipsCounterAnimating) {
+			StartCoroutine (animateChipsCounter ());
+		}
+	}
+
 	/// <summary>
 	/// Method <c>updateMoneyValue</c> 
 	/// Actualiza el valor de dinero mostrandolo de forma animada por pantalla.
@@ -92,8 +101,8 @@ public class MoneyUIController : MonoBehaviour {
 			// Same guard as for the Bits counter.
 			isChipsCounterAnimating = true;
 
-			// A coroutine stops when the GameObject is disabled. The flag would then stay true and
-			// block later updates.
+			// A coroutine stops when the GameObject is disabled; OnEnable starts it again while the
+			// flag is still set.
 			StartCoroutine (animateChipsCounter ());
 		}
 

@@ -110,8 +110,8 @@ public class PopUpNotificationController : MonoBehaviour {
             // The message is removed only after its display, and the loop clears the flag once the
             // queue is empty, so the next post starts a new coroutine.
             pendingNotifications.RemoveAt(0);
-            // Unlike the animation, this gap uses scaled time.
-            yield return new WaitForSeconds(betweenNotificationTime);
+            // Like the animation, this gap uses unscaled time.
+            yield return new WaitForSecondsRealtime(betweenNotificationTime);
 
         }
         notificating = false;

@@ -158,11 +158,10 @@ public class SavedDataController : MonoBehaviour {
             BinaryFormatter bf = new BinaryFormatter();
             // The binder limits which types can be built while these files are read back.
             bf.Binder = new SavedDataBinder();
-            // The stream is only closed on success; an exception from Deserialize leaves the file
-            // handle open and stops the rest of Awake.
-            FileStream file = new FileStream(scoreFilePath, FileMode.Open);
-            this.scoreSavedData = (ScoreSavedData)bf.Deserialize(file);
-            file.Close();
+            // An exception from Deserialize stops the rest of Awake; the stream is closed either way.
+            using (FileStream file = new FileStream(scoreFilePath, FileMode.Open)) {
+                this.scoreSavedData = (ScoreSavedData)bf.Deserialize(file);
+            }
         }
     }
 
@@ -170,9 +169,9 @@ public class SavedDataController : MonoBehaviour {
         if (File.Exists(settingsFilePath)) {
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new SavedDataBinder();
-            FileStream file = new FileStream(settingsFilePath, FileMode.Open);
-            this.SettingsSavedData = (SettingsSavedData)bf.Deserialize(file);
-            file.Close();
+            using (FileStream file = new FileStream(settingsFilePath, FileMode.Open)) {
+                this.SettingsSavedData = (SettingsSavedData)bf.Deserialize(file);
+            }
         }
     }
 
@@ -180,9 +179,9 @@ public class SavedDataController : MonoBehaviour {
         if (File.Exists(unlockedItemsFilePath)) {
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new SavedDataBinder();
-            FileStream file = new FileStream(unlockedItemsFilePath, FileMode.Open);
-            this.UnlockedItemsSavedData = (UnlockedItemsSavedData)bf.Deserialize(file);
-            file.Close();
+            using (FileStream file = new FileStream(unlockedItemsFilePath, FileMode.Open)) {
+                this.UnlockedItemsSavedData = (UnlockedItemsSavedData)bf.Deserialize(file);
+            }
         }
     }
 
@@ -194,9 +193,9 @@ public class SavedDataController : MonoBehaviour {
         if (File.Exists(gearFilePath)) {
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new SavedDataBinder();
-            FileStream file = new FileStream(gearFilePath, FileMode.Open);
-            this.GearSavedData = (GearSavedData)bf.Deserialize(file);
-            file.Close();
+            using (FileStream file = new FileStream(gearFilePath, FileMode.Open)) {
+                this.GearSavedData = (GearSavedData)bf.Deserialize(file);
+            }
         }
 
         // With no saved weapon this builds an ID like "weapon_" plus the default ID, for example
@@ -221,9 +220,9 @@ public class SavedDataController : MonoBehaviour {
         if (File.Exists(achievementFilePath)) {
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new SavedDataBinder();
-            FileStream file = new FileStream(achievementFilePath, FileMode.Open);
-            this.AchievementsSavedData = (AchievementCenterSavedData)bf.Deserialize(file);
-            file.Close();
+            using (FileStream file = new FileStream(achievementFilePath, FileMode.Open)) {
+                this.AchievementsSavedData = (AchievementCenterSavedData)bf.Deserialize(file);
+            }
         }
     }
 
@@ -231,9 +230,9 @@ public class SavedDataController : MonoBehaviour {
         if (File.Exists(adsFilePath)) {
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new SavedDataBinder();
-            FileStream file = new FileStream(adsFilePath, FileMode.Open);
-            this.AdSavedData = (AdsSavedData)bf.Deserialize(file);
-            file.Close();
+            using (FileStream file = new FileStream(adsFilePath, FileMode.Open)) {
+                this.AdSavedData = (AdsSavedData)bf.Deserialize(file);
+            }
         }
     }
 

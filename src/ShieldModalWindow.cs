@@ -123,6 +123,7 @@ public class ShieldModalWindow : MonoBehaviour {
                 }
             } else {
                 this.shieldPrice.text = "Max. Level";
+                shieldPrice.color = basePriceColor;
                 // Hiding the button at max level prevents buyButtonPressed from indexing past the
                 // price array.
                 buyButton.gameObject.SetActive (false);

@@ -124,6 +124,7 @@ public class SkillModalWindow : MonoBehaviour {
 				}
 			} else {
 				this.skillPrice.text = "Max. Level";
+				skillPrice.color = basePriceColor;
 				// Hiding the buy button at max level stops buySkill from running past the last
 				// price.
 				buyButton.gameObject.SetActive (false);

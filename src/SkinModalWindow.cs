@@ -75,6 +75,7 @@ public class SkinModalWindow : MonoBehaviour {
 		if (SavedDataController.instance.UnlockedItemsSavedData.getUnlockedSkin (skinID) != null) {
 			// Ownership is read from the save on every open, not cached in a level field.
 			this.skinPrice.text = "Owned";
+			skinPrice.color = basePriceColor;
 			buyButton.gameObject.SetActive (false);
 		} else {
 			// Y se actualiza el precio de la skin seleccionada.

@@ -90,6 +90,7 @@ public class WeaponModalWindow : MonoBehaviour
             else
             {
                 weaponPrice.text = "Max. Level";
+                weaponPrice.color = basePriceColor;
                 // At max level there is no next price to read, so the button is hidden rather than
                 // indexing past the array.
                 buyButton.gameObject.SetActive(false);
