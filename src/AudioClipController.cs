@@ -125,7 +125,7 @@ public class AudioClipController : MonoBehaviour {
 
 	/// <summary>
 	/// During a fade the new level is picked up through volumeReduction instead, so the running
-	/// fade is not cut short.
+	/// fade is not cut short; a fade-out at music volume 0 ends at once.
 	/// </summary>
 	private void musicVolumeChanged(){
 		volumeReduction = SavedDataController.instance.SettingsSavedData.MusicVolume/100f;
