@@ -40,21 +40,21 @@ public class GenericModalWindow : MonoBehaviour {
 
         // The yes callback may open another dialog on this same window, so it runs last, with the
         // action taken before this press clears it.
-        Action methodYes = this.methodYes;
+        Action pressedYes = methodYes;
 
         // When closeOnYes is false the window stays open, e.g. for a callback that reuses it. The
         // flag resets to true before the callback, so the rule applies to one press only.
         if (closeOnYes)
         {
-            this.methodYes = null;
+            methodYes = null;
             closeModalWindow();
         }
        
         closeOnYes = true;
 
-        if (methodYes != null)
+        if (pressedYes != null)
         {
-            methodYes();
+            pressedYes();
         }
     }
 
