@@ -122,8 +122,8 @@ public class UnlockedItemsSavedData {
     /// </summary>
     public void addUnlockedSkin(string id) {
         if (getUnlockedSkin(id) == null) {
-            UnlockedSkin unlockedSkill = new UnlockedSkin(id);
-            unlockedSkins.Add(unlockedSkill);
+            UnlockedSkin unlockedSkin = new UnlockedSkin(id);
+            unlockedSkins.Add(unlockedSkin);
         }
     }
 
