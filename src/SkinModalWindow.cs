@@ -128,7 +128,7 @@ public class SkinModalWindow : MonoBehaviour {
 			string bodyMessage = "Do you want to spend "+ skinPriceInt + " Chips to buy "+ skinNameString + "?";
 
 			// Abrirmos la ventana modal preguntando si queremos comprar esta skin
-			MenuGeneralCanvasController.instance.createModalWindow(titleMessage, bodyMessage, delegate{ buyWeapon(); }, null, true);
+			MenuGeneralCanvasController.instance.createModalWindow(titleMessage, bodyMessage, delegate{ buySkin(); }, null, true);
 
 		} else {
 
@@ -142,10 +142,10 @@ public class SkinModalWindow : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Method <c>buyWeapon</c> 
+	/// Method <c>buySkin</c> 
 	/// Compra la skin y se la guarda al jugador.
 	/// </summary>
-	public void buyWeapon() {
+	public void buySkin() {
 
 		// Guardamos la skin a los items desbloqueados del personaje.
 		SavedDataController.instance.UnlockedItemsSavedData.addUnlockedSkin(skinID);
