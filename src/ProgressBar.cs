@@ -41,7 +41,7 @@ public class ProgressBar : MonoBehaviour {
 
             // amount is the unfilled share; e.g. 3/4 gives 0.25, so the mask's right edge shifts
             // in by 0.25 * 95.4 = 23.85.
-            float amount = 1 - ((float)this.currentProgress / (float)this.maxProgress);
+            float amount = 1 - ((float)this.currentProgress / this.maxProgress);
 
             maskTransform.offsetMin = new Vector2(0, 0);
             maskTransform.offsetMax = new Vector2(-(amount * leftDistance), 0);
