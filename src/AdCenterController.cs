@@ -26,7 +26,7 @@ public class AdCenterController : MonoBehaviour {
     public void showChipAdReward() {
         // The stored time is when the last chip video closed; with 7200 seconds, the next chip
         // video becomes available 2 hours later.
-        System.TimeSpan timeDifference = System.DateTime.UtcNow - SavedDataController.instance.AdSavedData.NextTimeChipRewardVideoAvailable;
+        System.TimeSpan timeDifference = System.DateTime.UtcNow - SavedDataController.instance.AdSavedData.LastTimeChipRewardVideoSeen;
         if(timeDifference.TotalSeconds >= secondsBetweenChipRewardVideo) {
             if (Advertisement.IsReady(rewardedVideoId)) {
                 // A call while an ad is showing does nothing and shows no message.
@@ -58,7 +58,7 @@ public class AdCenterController : MonoBehaviour {
         }
         Analytics.CustomEvent("chipAdVideoSeen");
         // The cooldown restarts on any result, including skipped or failed views.
-        SavedDataController.instance.AdSavedData.NextTimeChipRewardVideoAvailable = System.DateTime.UtcNow;
+        SavedDataController.instance.AdSavedData.LastTimeChipRewardVideoSeen = System.DateTime.UtcNow;
         SavedDataController.instance.saveAdsSavedData();     
     }
 

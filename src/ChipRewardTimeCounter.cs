@@ -42,7 +42,7 @@ public class ChipRewardTimeCounter : MonoBehaviour
 
         // Remaining seconds = interval minus the seconds since the saved time; a positive value
         // means still waiting.
-        if ((AdCenterController.instance.secondsBetweenChipRewardVideo - (DateTime.UtcNow - SavedDataController.instance.AdSavedData.NextTimeChipRewardVideoAvailable).TotalSeconds) > 0)
+        if ((AdCenterController.instance.secondsBetweenChipRewardVideo - (DateTime.UtcNow - SavedDataController.instance.AdSavedData.LastTimeChipRewardVideoSeen).TotalSeconds) > 0)
         {
             available = false;
             timeText.fontSize = 13;
@@ -65,7 +65,7 @@ public class ChipRewardTimeCounter : MonoBehaviour
 
     void Update()
     {
-        timeElapsed = AdCenterController.instance.secondsBetweenChipRewardVideo - (DateTime.UtcNow - SavedDataController.instance.AdSavedData.NextTimeChipRewardVideoAvailable).TotalSeconds;
+        timeElapsed = AdCenterController.instance.secondsBetweenChipRewardVideo - (DateTime.UtcNow - SavedDataController.instance.AdSavedData.LastTimeChipRewardVideoSeen).TotalSeconds;
 
         if (timeElapsed > 0)
         {

@@ -154,11 +154,7 @@ public class AdsSavedData {
 
     }
 
-    /// <summary>
-    /// The property reads and writes the field named lastTimeChipRewardVideoSeen, so the name given
-    /// at each call site decides which moment is stored.
-    /// </summary>
-    public DateTime NextTimeChipRewardVideoAvailable {
+    public DateTime LastTimeChipRewardVideoSeen {
         get {
             return lastTimeChipRewardVideoSeen;
         }

@@ -199,7 +199,7 @@ public class MissionsTests : PlayTest
         ScriptRunner.Click("showChipAdReward");
         Assert.True(Shows("Canvas/InfoModalWindow/Description: Chip reward is not available yet!"));
         ScriptRunner.Click("okButtonPressed");
-        saved.AdSavedData.NextTimeChipRewardVideoAvailable = DateTime.UtcNow.AddSeconds(-7200);
+        saved.AdSavedData.LastTimeChipRewardVideoSeen = DateTime.UtcNow.AddSeconds(-7200);
         Advertisement.MakeReadyForTest(ShowResult.Skipped);
         ScriptRunner.Click("showChipAdReward");
         Assert.Equal(1, saved.ScoreSavedData.Chips);

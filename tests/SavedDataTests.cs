@@ -21,7 +21,7 @@ public class SavedDataTests : PlayTest
         saved.GearSavedData.EquippedShield = "Prefabs/Shields/SITM";
         saved.AchievementsSavedData.GamesPlayed = 4;
         DateTime next = new DateTime(2030, 1, 2, 3, 4, 5);
-        saved.AdSavedData.NextTimeChipRewardVideoAvailable = next;
+        saved.AdSavedData.LastTimeChipRewardVideoSeen = next;
         saved.saveScoreSavedData();
         saved.saveSettingsSavedData();
         saved.saveUnlockedItemsSavedData();
@@ -37,7 +37,7 @@ public class SavedDataTests : PlayTest
         Assert.NotNull(saved.UnlockedItemsSavedData.getUnlockedShield("shield_SITM"));
         Assert.Equal("Prefabs/Shields/SITM", saved.GearSavedData.EquippedShield);
         Assert.Equal(4, saved.AchievementsSavedData.GamesPlayed);
-        Assert.Equal(next, saved.AdSavedData.NextTimeChipRewardVideoAvailable);
+        Assert.Equal(next, saved.AdSavedData.LastTimeChipRewardVideoSeen);
         Assert.Empty(Host.errors);
     }
 
@@ -91,7 +91,7 @@ public class SavedDataTests : PlayTest
         saved.saveSettingsSavedData();
         saved.saveAchievementsSavedData();
         DateTime next = new DateTime(2031, 5, 6);
-        saved.AdSavedData.NextTimeChipRewardVideoAvailable = next;
+        saved.AdSavedData.LastTimeChipRewardVideoSeen = next;
         saved.saveAdsSavedData();
 
         saved.resetGame();
@@ -102,7 +102,7 @@ public class SavedDataTests : PlayTest
         Assert.False(File.Exists(Path.Combine(Folder, "achievements.dat")));
         Assert.Equal("weapon_IonCannon", saved.GearSavedData.EquippedGearWeaponItemID);
         Restart("Copyright");
-        Assert.Equal(next, SavedDataController.instance.AdSavedData.NextTimeChipRewardVideoAvailable);
+        Assert.Equal(next, SavedDataController.instance.AdSavedData.LastTimeChipRewardVideoSeen);
         Assert.Equal(0, SavedDataController.instance.ScoreSavedData.Money);
     }
 
