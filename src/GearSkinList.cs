@@ -8,7 +8,7 @@ using UnityEngine.UI;
 public class GearSkinList : MonoBehaviour
 {
     /// <summary>
-    /// Not read in the shown code.
+    /// Not read by any script.
     /// </summary>
     public string defaultSkinID;
 

@@ -21,7 +21,7 @@ public class GearWeaponList : MonoBehaviour {
 	/// </summary>
 	public float maxHeight;			// Altura máxima que puede alcanzar esta lista.
 	/// <summary>
-	/// Lower limit for content.localPosition.y. The field name is used as it stands.
+	/// Lower limit for content.localPosition.y.
 	/// </summary>
 	public float minHegith;			// Altura mínima a la que puede bajar esta lista.
 	private Vector3 auxVec;			// Vector 3 auxiliar para colocar los elementos de la lista.
