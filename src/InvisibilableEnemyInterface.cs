@@ -4,5 +4,5 @@ using UnityEngine;
 /// The flag sets the enemy's visibility from outside its own logic.
 /// </summary>
 public interface InvisibilableEnemyInterface {
-    void makeInvisibleExternal(bool visibleState);
+    void makeInvisibleExternal(bool invisibleState);
 }
