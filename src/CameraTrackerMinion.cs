@@ -155,8 +155,8 @@ public class CameraTrackerMinion : EnemyTrakerController {
 			// can still pay when Random.value returns exactly 0.
 			if (UnityEngine.Random.value <= moneyChance) {
 				// The int Range upper bound is exclusive, hence +1 to include maxMoneyGiven.
-				int number = UnityEngine.Random.Range (minMoneyGiven, maxMoneyGiven + 1);
-				int[] coins = Coin.getCoinsFromValue (number);
+				int moneyGiven = UnityEngine.Random.Range (minMoneyGiven, maxMoneyGiven + 1);
+				int[] coins = Coin.getCoinsFromValue (moneyGiven);
 				if (coins != null) {
 					for (int i = 0; i < coins.Length; i++) {
 						auxObject = PoolsController.instance.getFromPool (PoolableEnum.Coin);

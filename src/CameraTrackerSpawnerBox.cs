@@ -258,8 +258,8 @@ public class CameraTrackerSpawnerBox : EnemyController {
 			// Same loot and coin rules as CameraTrackerMinion: <= makes a chance of 1 always pay
 			// out.
 			if (UnityEngine.Random.value <= moneyChance) {
-				int number = UnityEngine.Random.Range (minMoneyGiven, maxMoneyGiven + 1);
-				int[] coins = Coin.getCoinsFromValue (number);
+				int moneyGiven = UnityEngine.Random.Range (minMoneyGiven, maxMoneyGiven + 1);
+				int[] coins = Coin.getCoinsFromValue (moneyGiven);
 				if (coins != null) {
 					for (int i = 0; i < coins.Length; i++) {
 						auxObject = PoolsController.instance.getFromPool (PoolableEnum.Coin);
