@@ -149,18 +149,18 @@ public class CameraTrackerSpawnerBox : EnemyController {
 	}
 
 	private void spawnMinion() {
-		CameraTrackerMinion auxPool = minionsPool.getObjectFromPool(PoolableEnum.CameraTrackerMinion).GetComponent<CameraTrackerMinion> ();
+		CameraTrackerMinion auxMinion = minionsPool.getObjectFromPool(PoolableEnum.CameraTrackerMinion).GetComponent<CameraTrackerMinion> ();
 		int round = spawnRound;
-		auxPool.onSpawn ();
+		auxMinion.onSpawn ();
 		// Fires along -right, yawed randomly by -12 to 11 degrees (integer Range excludes the top)
 		// at 6 to 10 units per second.
-		auxPool.launch (Quaternion.Euler(0, UnityEngine.Random.Range (-12, 12), 0) * -transform.right * UnityEngine.Random.Range (6f, 10f), minionsPool, minion => {
+		auxMinion.launch (Quaternion.Euler(0, UnityEngine.Random.Range (-12, 12), 0) * -transform.right * UnityEngine.Random.Range (6f, 10f), minionsPool, minion => {
 			if (round == spawnRound) {
 				minionDeath (minion);
 			}
 		});
-		auxPool.transform.rotation = UnityEngine.Random.rotation;
-		auxPool.transform.position = minionsPool.transform.position;
+		auxMinion.transform.rotation = UnityEngine.Random.rotation;
+		auxMinion.transform.position = minionsPool.transform.position;
 		minionsCount++;
 	}
 
