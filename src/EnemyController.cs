@@ -349,15 +349,15 @@ public abstract class EnemyController : MonoBehaviour
 
     void OnDrawGizmos()
     {
-        Matrix4x4 prev = Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one);
-        Gizmos.matrix = prev;
+        Matrix4x4 gizmoMatrix = Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one);
+        Gizmos.matrix = gizmoMatrix;
 
         if (alive)
         {
             // Debug bar coloured by fraction of life lost: green when full, red when empty.
-            float currentLife = this.initLife + this.lifeIncrement - this.life;
+            float lostLife = this.initLife + this.lifeIncrement - this.life;
             float maxLife = this.initLife + this.lifeIncrement;
-            float tLife = currentLife / maxLife;
+            float tLife = lostLife / maxLife;
             Gizmos.color = Color.Lerp(Color.green, Color.red, tLife);
             Gizmos.DrawCube(Vector3.up * 3f, (Vector3.one * 0.55f) + (Vector3.forward * ((float)this.life) / 10f));
         }
