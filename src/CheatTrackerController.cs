@@ -271,7 +271,7 @@ public class CheatTrackerController : EnemyTrakerController, InvisibilableEnemyI
 		while (auxTimer2 < recoverTime)
 		{
 			auxTimer2 += Time.deltaTime;
-			fakePartMeshRenderer.SetBlendShapeWeight(blendShapeDamageIndex, skinedMeshRenderer.GetBlendShapeWeight(blendShapeDamageIndex) - ((float)100 / recoverTime) * Time.deltaTime);
+			fakePartMeshRenderer.SetBlendShapeWeight(blendShapeDamageIndex, skinedMeshRenderer.GetBlendShapeWeight(blendShapeDamageIndex) - (100f / recoverTime) * Time.deltaTime);
 			yield return null;
 		}
 

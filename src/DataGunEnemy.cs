@@ -143,7 +143,7 @@ public class DataGunEnemy : EnemyOrbitController
 		// effect plays.
 		rigidBody.velocity = dieSpeed.normalized * 4f;
 
-		((Renderer)skinedMeshRenderer).enabled = false;
+		skinedMeshRenderer.enabled = false;
 		collider.enabled = false;
 		deathEffect.SetActive (true);
 
@@ -153,7 +153,7 @@ public class DataGunEnemy : EnemyOrbitController
 		// Renderer and collider are switched back on after pooling so the object is whole when it
 		// is taken out again.
 		PoolsController.getInstance ().putIntoPool (GetComponent<Poolable> ());
-		((Renderer)skinedMeshRenderer).enabled = true;
+		skinedMeshRenderer.enabled = true;
 		collider.enabled = true;
 
 	}

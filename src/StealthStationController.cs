@@ -251,7 +251,7 @@ public class StealthStationController : EnemySemiStaticController
 			auxTimer2 += Time.deltaTime;
 			// The weight is taken from skinedMeshRenderer and applied to centerMeshRenderer, so
 			// the center follows the body's weight.
-			centerMeshRenderer.SetBlendShapeWeight(blendShapeDamageIndex, skinedMeshRenderer.GetBlendShapeWeight(blendShapeDamageIndex) - ((float)100 / recoverTime) * Time.deltaTime);
+			centerMeshRenderer.SetBlendShapeWeight(blendShapeDamageIndex, skinedMeshRenderer.GetBlendShapeWeight(blendShapeDamageIndex) - (100f / recoverTime) * Time.deltaTime);
 			yield return null;
 		}
 
