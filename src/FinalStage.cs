@@ -68,7 +68,7 @@ public class FinalStage : Stage {
     public void levelBEndedAnimation()
     {
         MusicCenterController.instance.CurrentLoop.playNextLayer(7f, 7f);
-        // Here A is hidden only after the wait, then C is shown, with no overlap.
+        // Here B is hidden only after the wait, then C is shown, with no overlap.
         StartCoroutine(changeLevelCoroutine(2f, levelB, levelC));
     }
 
@@ -77,21 +77,18 @@ public class FinalStage : Stage {
         NotificationCenter.DefaultCenter.PostNotification(this, "GameFinished");
     }
 
-    /// <summary>
-    /// The parameter names hide the fields; callers pass the phases in other roles.
-    /// </summary>
-    private IEnumerator changeLevelCoroutine(float waitTime, GameObject levelA, GameObject levelB)
+    private IEnumerator changeLevelCoroutine(float waitTime, GameObject levelToHide, GameObject levelToShow)
     {
         yield return new WaitForSeconds(waitTime);
-        levelA.SetActive(false);
-        levelB.SetActive(true);
+        levelToHide.SetActive(false);
+        levelToShow.SetActive(true);
     }
 
-    private IEnumerator changeLevelCoroutine(GameObject levelB, float waitTime, GameObject levelA)
+    private IEnumerator changeLevelCoroutine(GameObject levelToShow, float waitTime, GameObject levelToHide)
     {
-        levelB.SetActive(true);
+        levelToShow.SetActive(true);
         yield return new WaitForSeconds(waitTime);
-        levelA.SetActive(false);
+        levelToHide.SetActive(false);
     }
 
     private void createColorPulse()
