@@ -399,11 +399,11 @@ public class RamielController : EnemyController
                     // One minion per minionInitLife points of damage. Example: damage 25 and
                     // minionInitLife 10 give RoundToInt(2.5) = 2, since Mathf rounds halves to
                     // even.
-                    int x = Mathf.RoundToInt((float)damage / (float)this.minionInitLife);
+                    int minionsToSpawn = Mathf.RoundToInt((float)damage / (float)this.minionInitLife);
                     // A hit smaller than half of minionInitLife still spawns one minion.
-                    x = (x == 0) ? 1 : x;
+                    minionsToSpawn = (minionsToSpawn == 0) ? 1 : minionsToSpawn;
                     // Spawning stops at maxMinionsAlive, even if the damage would allow more.
-                    for (int i = 0; i < x && this.currentMinionsAlive.Count < this.maxMinionsAlive; i++) {
+                    for (int i = 0; i < minionsToSpawn && this.currentMinionsAlive.Count < this.maxMinionsAlive; i++) {
                         spawnMinion();
                     }
 
