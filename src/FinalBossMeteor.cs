@@ -25,7 +25,7 @@ public class FinalBossMeteor : MonoBehaviour
 	{
 		meteorRender.transform.position = meteorOriginalPosition.position;
 		aimPlaneRender.enabled = true;
-		transform.rotation = Quaternion.Euler (0, (float)Random.Range (0, 360), 0);
+		transform.rotation = Quaternion.Euler (0, Random.Range (0, 360), 0);
 		meteorRender.transform.rotation = Random.rotation;
 
 		// Alpha starts at 0 so the meteor fades in as it falls.

@@ -399,7 +399,7 @@ public class RamielController : EnemyController
                     // One minion per minionInitLife points of damage. Example: damage 25 and
                     // minionInitLife 10 give RoundToInt(2.5) = 2, since Mathf rounds halves to
                     // even.
-                    int minionsToSpawn = Mathf.RoundToInt((float)damage / (float)this.minionInitLife);
+                    int minionsToSpawn = Mathf.RoundToInt((float)damage / this.minionInitLife);
                     // A hit smaller than half of minionInitLife still spawns one minion.
                     minionsToSpawn = (minionsToSpawn == 0) ? 1 : minionsToSpawn;
                     // Spawning stops at maxMinionsAlive, even if the damage would allow more.
@@ -416,7 +416,7 @@ public class RamielController : EnemyController
 
                     // Blend shape 1 rises as life falls. Example: 50 life out of 100 gives 35 -
                     // 17.5 = 17.5; it reaches 35 at zero life.
-                    this.skinedMeshRenderer.SetBlendShapeWeight(1, (35f - (float)this.life / (float)this.initLife * 35f));
+                    this.skinedMeshRenderer.SetBlendShapeWeight(1, (35f - (float)this.life / this.initLife * 35f));
                     
                     // Runs the damage blend shape recoil for invencibilityTime, while
                     // flickerCorutine briefly drops the exterior alpha.

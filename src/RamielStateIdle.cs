@@ -15,7 +15,7 @@ public class RamielStateIdle : IRamielState {
         waitTime = UnityEngine.Random.Range(ramielController.waitIdleTime.x, ramielController.waitIdleTime.y);
         // The pause shrinks with health lost, down to 20% of the roll at zero life; for example,
         // half life turns a 5 s roll into 3 s.
-        waitTime = waitTime - ((float)ramielController.initLife - (float)ramielController.life) / ramielController.initLife * waitTime * 0.8F;
+        waitTime = waitTime - ((float)ramielController.initLife - ramielController.life) / ramielController.initLife * waitTime * 0.8F;
 
         currentWaitTime = 0;
     }
