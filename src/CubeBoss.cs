@@ -32,7 +32,7 @@ public class CubeBoss : EnemyOrbitController {
     /// </summary>
     Vector3 LookDirection {
         get {
-            auxLookDirection.Set(Mathf.Sin(transform.rotation.eulerAngles.y * 0.0174532925f), 0, Mathf.Cos(transform.rotation.eulerAngles.y * 0.0174532925f));
+            auxLookDirection.Set(Mathf.Sin(transform.rotation.eulerAngles.y * Mathf.Deg2Rad), 0, Mathf.Cos(transform.rotation.eulerAngles.y * Mathf.Deg2Rad));
             return auxLookDirection.normalized;
         }
     }
