@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Each phase has a pre step and a bool step, presumably repeated until it returns true.
+/// Each phase has a pre step and a bool step, repeated each frame while it returns true.
 /// </summary>
 public interface IRamielState {
     void preBeginState();
