@@ -230,7 +230,6 @@ public class RamielController : EnemyController
 
         this.isFiringMiniLasers = false;
         this.isInMaterialCorutine = false;
-        this.isInMaterialCorutine = false;
 
         // Each run starts in idle; the 3 second appear animation ends before the 5 second delayed
         // first state starts.
@@ -689,7 +688,7 @@ public class RamielController : EnemyController
             // Each entry is rolled on its own, so one drop can hold several loot items or none.
             if (UnityEngine.Random.value < loot[i].probability) {
                 lootObject = PoolsController.getInstance().getFromPool(loot[i].loot);
-                // Loot is kept inactive under the holder; the shown code does not activate it.
+                // Loot is kept inactive under the holder; nothing in this class activates it.
                 lootObject.SetActive(false);
                 lootObject.transform.SetParent(lootTransform);
             } 
