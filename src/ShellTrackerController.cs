@@ -18,8 +18,7 @@ public class ShellTrackerController : EnemyTrakerController {
     private SoundFXController fxController;
 
     /// <summary>
-    /// The animator and sound controller are fetched before base.initStats, presumably so they
-    /// exist before base setup, which may already rely on them.
+    /// The animator and sound controller are fetched once, from Awake, before the base setup.
     /// </summary>
     protected override void initStats()
     {
