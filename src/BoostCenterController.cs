@@ -60,12 +60,12 @@ public class BoostCenterController : MonoBehaviour
     /// </summary>
     public Boost getBoostByProb()
     {
-        float num = UnityEngine.Random.value;
+        float roll = UnityEngine.Random.value;
         float end = 0;
         Boost idResult = null;
         for (int i = 0; i < boosts.Length; i++)
         {
-            if (num >= end && num <= boosts[i].probabilty + end)
+            if (roll >= end && roll <= boosts[i].probabilty + end)
             {
                 idResult = boosts[i];
                 break;
