@@ -144,9 +144,9 @@ public class SpawnManager : MonoBehaviour {
         nextSpawn = 0;        
         // Matamos todos los spawners
         if (!keepSpawnersBetweenLevels) {
-            Poolable[] array = GetComponentsInChildren<Poolable>();
-            for (int i = 0; i < array.Length; i++) {
-                PoolsController.getInstance().putIntoPool(array[i]);
+            Poolable[] poolables = GetComponentsInChildren<Poolable>();
+            for (int i = 0; i < poolables.Length; i++) {
+                PoolsController.getInstance().putIntoPool(poolables[i]);
             }
         }
         // The level number advances before initLevel, so readData loads the next level's data.
