@@ -100,14 +100,14 @@ public class Pool : MonoBehaviour {
     /// Deactivates the object and puts it under the pooled-entities parent; the same object added
     /// twice would be listed twice.
     /// </summary>
-    public void putGameObjectIntoPool(Poolable obj) {
-        if (obj.gameObject.activeSelf) {
-            obj.gameObject.SetActive(false);
+    public void putGameObjectIntoPool(Poolable poolable) {
+        if (poolable.gameObject.activeSelf) {
+            poolable.gameObject.SetActive(false);
         }
 
-        objectPool.Add(obj);
+        objectPool.Add(poolable);
 
-        obj.gameObject.transform.parent = pooledEntities.transform;
+        poolable.gameObject.transform.parent = pooledEntities.transform;
     }
 }
 

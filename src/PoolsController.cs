@@ -54,9 +54,9 @@ public class PoolsController : MonoBehaviour {
     /// <summary>
     /// With an unregistered type TryGetValue sets auxPool to null, so the following call throws.
     /// </summary>
-    public void putIntoPool(Poolable obj) {
-        poolPoolableDictionary.TryGetValue(obj.poolableType, out auxPool);
-        auxPool.putGameObjectIntoPool(obj);
+    public void putIntoPool(Poolable poolable) {
+        poolPoolableDictionary.TryGetValue(poolable.poolableType, out auxPool);
+        auxPool.putGameObjectIntoPool(poolable);
     }
 
     public static PoolsController getInstance() {
