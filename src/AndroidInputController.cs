@@ -111,7 +111,7 @@ public class AndroidInputController : InputController {
         if (auxTouch.phase == TouchPhase.Began) {
           // This is a point-in-circle test that compares squared distance with squared radius. A
           // touch that begins inside neither circle is ignored.
-          if (Math.Pow (auxTouch.position.x - (float)centroI.x, 2) + Math.Pow (auxTouch.position.y - (float)centroI.y, 2) < Math.Pow (radio, 2)) {
+          if (Math.Pow (auxTouch.position.x - centroI.x, 2) + Math.Pow (auxTouch.position.y - centroI.y, 2) < Math.Pow (radio, 2)) {
             if (!touchI.active) {
               // The tap check runs before lastBegan is updated, so it compares this touch with the
               // previous one.
@@ -121,7 +121,7 @@ public class AndroidInputController : InputController {
               touchI.lastBegan = Time.time;
             }
           }
-          else if (Math.Pow (auxTouch.position.x - (float)centroD.x, 2) + Math.Pow (auxTouch.position.y - (float)centroD.y, 2) < Math.Pow (radio, 2)) {
+          else if (Math.Pow (auxTouch.position.x - centroD.x, 2) + Math.Pow (auxTouch.position.y - centroD.y, 2) < Math.Pow (radio, 2)) {
             if (!touchD.active) {
               touchD.convertFromTouch (auxTouch);
               // ACTIVE
@@ -132,7 +132,7 @@ public class AndroidInputController : InputController {
         }
 				else if (auxTouch.phase == TouchPhase.Moved)
         {
-          if (Math.Pow (auxTouch.position.x - (float)centroI.x, 2) + Math.Pow (auxTouch.position.y - (float)centroI.y, 2) < Math.Pow (radio, 2)) {
+          if (Math.Pow (auxTouch.position.x - centroI.x, 2) + Math.Pow (auxTouch.position.y - centroI.y, 2) < Math.Pow (radio, 2)) {
             // A finger that slides into a free stick takes it over and is removed from the other
             // stick, so one finger never drives both sticks.
             if (!touchI.active) {
@@ -143,7 +143,7 @@ public class AndroidInputController : InputController {
             }
             
           }
-          else if (Math.Pow (auxTouch.position.x - (float)centroD.x, 2) + Math.Pow (auxTouch.position.y - (float)centroD.y, 2) < Math.Pow (radio, 2)) {
+          else if (Math.Pow (auxTouch.position.x - centroD.x, 2) + Math.Pow (auxTouch.position.y - centroD.y, 2) < Math.Pow (radio, 2)) {
             if (!touchD.active) {
               touchD.convertFromTouch (auxTouch);
               if (touchI.active && touchI.id == auxTouch.fingerId) {
@@ -168,7 +168,7 @@ public class AndroidInputController : InputController {
         if (touchI.active) {
           if (auxTouch.fingerId == touchI.id) {
             touchI.pos = auxTouch.position;
-            float angulo = Mathf.Atan2 (touchI.pos.y - (float)centroI.y, touchI.pos.x - (float)centroI.x);
+            float angulo = Mathf.Atan2 (touchI.pos.y - centroI.y, touchI.pos.x - centroI.x);
             // Direction only: this is a unit vector whatever the distance from the centre, so
             // movement is always full speed.
             moveDirection.x = (float)Math.Cos (angulo);
@@ -183,10 +183,10 @@ public class AndroidInputController : InputController {
         if (touchD.active) {
           if (auxTouch.fingerId == touchD.id) {
             touchD.pos = auxTouch.position;
-            vAux.x = (float)touchD.pos.x - centroD.x;
+            vAux.x = touchD.pos.x - centroD.x;
             // Screen Y maps to world Z, so aim lies on the horizontal XZ plane.
             vAux.y = 0;
-            vAux.z = (float)touchD.pos.y - centroD.y;
+            vAux.z = touchD.pos.y - centroD.y;
             weaponRotation = Quaternion.LookRotation (vAux);
             shooting = true;
           }
