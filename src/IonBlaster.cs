@@ -87,10 +87,10 @@ public class IonBlaster : BasicShootWeapon
 		ammoInfo.maxTimeAlive = bulletLifeWhileCharging;
 		ammoInfo.setSpeed(Vector3.zero);
 		ammoInfo.WeaponDamage = weaponDamage;
-		((AmmoController)ammoInfo).transform.rotation = this.transform.rotation;
-		((AmmoController)ammoInfo).transform.SetParent (anchorPoint);
-		((AmmoController)ammoInfo).GetComponent<Rigidbody> ().isKinematic = true;
-		((AmmoController)ammoInfo).GetComponent<Collider> ().enabled = false;
+		ammoInfo.transform.rotation = this.transform.rotation;
+		ammoInfo.transform.SetParent (anchorPoint);
+		ammoInfo.GetComponent<Rigidbody> ().isKinematic = true;
+		ammoInfo.GetComponent<Collider> ().enabled = false;
 		// The cast requires the pooled ammo to be an IonBlasterAmmo.
 		auxAmmoInfo = (IonBlasterAmmo)ammoInfo;
 
@@ -146,8 +146,8 @@ public class IonBlaster : BasicShootWeapon
 		// The ball is detached from the anchor and its physics turned back on, so it stops
 		// following the aim and can hit things.
 		ammoAux.transform.parent = aliveAmmoContainer.transform;
-		((AmmoController)auxAmmoInfo).GetComponent<Rigidbody> ().isKinematic = false;
-		((AmmoController)auxAmmoInfo).GetComponent<Collider> ().enabled = true;
+		auxAmmoInfo.GetComponent<Rigidbody> ().isKinematic = false;
+		auxAmmoInfo.GetComponent<Collider> ().enabled = true;
 		auxAmmoInfo = null;
 	}
 
