@@ -799,7 +799,7 @@ public class PlayerController : MonoBehaviour {
 				break;
 			case "Explosion":
 				// here we check which type of explosion hit us.
-				if((int)other.GetComponentInParent<ExplosionController>().explosionDamageType == (int)ExplosionController.ExplosionDamageType.All || other.GetComponentInParent<ExplosionController>().explosionDamageType == ExplosionController.ExplosionDamageType.Player){
+				if(other.GetComponentInParent<ExplosionController>().explosionDamageType == ExplosionController.ExplosionDamageType.All || other.GetComponentInParent<ExplosionController>().explosionDamageType == ExplosionController.ExplosionDamageType.Player){
 					this.hit(null);
 				}
 				break;
