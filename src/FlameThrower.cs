@@ -72,10 +72,9 @@ public class FlameThrower : BasicShootWeapon
 				ammoAux.transform.position = this.transform.position;
 				ammoAux.transform.rotation = anchorPoint.rotation;
 				fireDirectionAux.y = 0;
-				// 0.0174532925 is degrees to radians. The direction is the anchor's yaw plus a
-				// random spread plus this cannon's fixed offset.
-				fireDirectionAux.x = projectileSpeed * Mathf.Sin(((anchorPoint.transform.rotation.eulerAngles.y + fireAngle + angleDesviationFromOrigin) * 0.0174532925f));
-				fireDirectionAux.z = projectileSpeed * Mathf.Cos(((anchorPoint.transform.rotation.eulerAngles.y + fireAngle + angleDesviationFromOrigin) * 0.0174532925f));
+				// The direction is the anchor's yaw plus a random spread plus this cannon's fixed offset.
+				fireDirectionAux.x = projectileSpeed * Mathf.Sin(((anchorPoint.transform.rotation.eulerAngles.y + fireAngle + angleDesviationFromOrigin) * Mathf.Deg2Rad));
+				fireDirectionAux.z = projectileSpeed * Mathf.Cos(((anchorPoint.transform.rotation.eulerAngles.y + fireAngle + angleDesviationFromOrigin) * Mathf.Deg2Rad));
 
 				ammoController = ammoAux.GetComponent <FlameThrowerAmmo>();
 				ammoController.PlayerRigidBody = player.gameObject.GetComponent <Rigidbody>();
