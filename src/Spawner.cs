@@ -736,8 +736,7 @@ public class Spawner : MonoBehaviour
         // reaching the null return; every member must carry the attribute.
         if (memInfo[0] != null)
         {
-            SpawnPoolAttribute attribute = (SpawnPoolAttribute)memInfo[0].GetCustomAttributes(typeof(SpawnPoolAttribute), false)[0];
-            return attribute;
+            return (SpawnPoolAttribute)memInfo[0].GetCustomAttributes(typeof(SpawnPoolAttribute), false)[0];
         }
 
         return null;
