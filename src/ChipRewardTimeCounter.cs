@@ -14,7 +14,7 @@ public class ChipRewardTimeCounter : MonoBehaviour
     Animator animator;
     Button button;
 
-    double timeElapsed;
+    double timeRemaining;
 
     int hours;
     int minutes;
@@ -65,15 +65,15 @@ public class ChipRewardTimeCounter : MonoBehaviour
 
     void Update()
     {
-        timeElapsed = AdCenterController.instance.secondsBetweenChipRewardVideo - (DateTime.UtcNow - SavedDataController.instance.AdSavedData.LastTimeChipRewardVideoSeen).TotalSeconds;
+        timeRemaining = AdCenterController.instance.secondsBetweenChipRewardVideo - (DateTime.UtcNow - SavedDataController.instance.AdSavedData.LastTimeChipRewardVideoSeen).TotalSeconds;
 
-        if (timeElapsed > 0)
+        if (timeRemaining > 0)
         {
             // Splits the remaining time into h:m:s, e.g. 3725 s gives 01:02:05. Hours are not
             // wrapped, so 100 hours shows as 100.
-            seconds = (int)timeElapsed % 60;
-            minutes = (int)(timeElapsed / 60) % 60;
-            hours = (int)(timeElapsed / (60 * 60));
+            seconds = (int)timeRemaining % 60;
+            minutes = (int)(timeRemaining / 60) % 60;
+            hours = (int)(timeRemaining / (60 * 60));
 
             if (seconds < 10)
             {
