@@ -114,7 +114,7 @@ public class FlameThrower : BasicShootWeapon
 			// Until configureUpgrade runs, the level 1 lifetime is used.
 			ammoLife = ammoLifePerLevel [0];
 
-			if (IsMainWeapon && IsMainWeapon)
+			if (IsMainWeapon)
 			{
 				// A fresh list replaces the old one on each call, and cannons built earlier are
 				// not destroyed here.

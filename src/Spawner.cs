@@ -211,7 +211,7 @@ public class Spawner : MonoBehaviour
         isNextSpawnDelayed = false;
         // A first spawn delay applies only after addInitialEnemys set the flag; the flag is then
         // cleared, so later resets start spawning at once.
-        nextSpawn = isFirstSpawnDealyed ? nextSpawn = Time.fixedTime + UnityEngine.Random.Range(minDelayBetweenSpawns, maxDelayBetweenSpawns) : 0;
+        nextSpawn = isFirstSpawnDealyed ? Time.fixedTime + UnityEngine.Random.Range(minDelayBetweenSpawns, maxDelayBetweenSpawns) : 0;
         isFirstSpawnDealyed = false;
         totalEnemysKilled = 0;
         totalEnemysSpawned = 0;
