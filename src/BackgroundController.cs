@@ -53,24 +53,29 @@ public class BackgroundController : MonoBehaviour
 
 
 
+	//blend the material colours from the current colour to the next one
+	private void blendColors()
+	{
+		// A zero transitionDuration snaps to the next colour instead of dividing by zero.
+		if(currentColor.transitionDuration > 0)
+		{
+			material.SetColor("_ColorA", Color.Lerp(currentColor.colorBase, nextColor.colorBase, auxTime/currentColor.transitionDuration));
+			material.SetColor("_ColorB", Color.Lerp(currentColor.colorChips, nextColor.colorChips, auxTime/currentColor.transitionDuration));
+		}
+		else
+		{
+			material.SetColor("_ColorA", nextColor.colorBase);
+			material.SetColor("_ColorB", nextColor.colorChips);
+		}
+	}
+
 	//perform the animation of the background
 	private void doAnimation()
 	{
 		switch (currentState) 
 		{
 		case State.Forward:
-			// A zero transitionDuration snaps to the next colour instead of dividing by zero.
-			if(currentColor.transitionDuration > 0)
-			{
-				material.SetColor("_ColorA", Color.Lerp(currentColor.colorBase, nextColor.colorBase, auxTime/currentColor.transitionDuration));
-				material.SetColor("_ColorB", Color.Lerp(currentColor.colorChips, nextColor.colorChips, auxTime/currentColor.transitionDuration));
-			}
-			else
-			{
-				
-				material.SetColor("_ColorA", nextColor.colorBase);
-				material.SetColor("_ColorB", nextColor.colorChips);
-			}
+			blendColors();
 			if(auxTime < currentColor.transitionDuration)
 			{
 				auxTime += Time.fixedDeltaTime;
@@ -97,16 +102,7 @@ public class BackgroundController : MonoBehaviour
 			}
 			break;
 		case State.Transition:
-			if(currentColor.transitionDuration > 0)
-			{
-				material.SetColor("_ColorA", Color.Lerp(currentColor.colorBase, nextColor.colorBase, auxTime/currentColor.transitionDuration));
-				material.SetColor("_ColorB", Color.Lerp(currentColor.colorChips, nextColor.colorChips, auxTime/currentColor.transitionDuration));
-			}
-			else
-			{
-				material.SetColor("_ColorA", nextColor.colorBase);
-				material.SetColor("_ColorB", nextColor.colorChips);
-			}
+			blendColors();
 			if(auxTime < currentColor.transitionDuration)
 			{
 				auxTime += Time.fixedDeltaTime;
